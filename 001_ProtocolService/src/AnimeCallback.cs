@@ -1,0 +1,4 @@
+/// <summary>
+/// アニメーション通知用delegate
+/// </summary>
+public delegate void AnimeCallback(object sender, object param);

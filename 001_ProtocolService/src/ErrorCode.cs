@@ -1,0 +1,7 @@
+/// <summary>
+/// エラーコードクラス
+/// </summary>
+public class ErrorCode {
+
+
+}

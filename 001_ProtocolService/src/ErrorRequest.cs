@@ -1,0 +1,7 @@
+using ProtocolService;
+
+public class ErrorRequest
+{
+    public ProtocolServiceBase service;
+    public IndicatorPosition indicatorPosition;
+}

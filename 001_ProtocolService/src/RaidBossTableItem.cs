@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to the base table item beyond exposing content.
+/// </summary>
+public class RaidBossTableItem : TDUITableItem
+{
+	public override object content {
+		get {
+			return base.content;
+		}
+		set {
+			base.content = value;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// TDWebResrouceServer.
+/// </summary>
+public class TDWebResrouceServer
+{
+}

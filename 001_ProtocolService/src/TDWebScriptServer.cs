@@ -1,0 +1,6 @@
+/// <summary>
+/// TDWebScriptServer.
+/// </summary>
+public class TDWebScriptServer
+{
+}
