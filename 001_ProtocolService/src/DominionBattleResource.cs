@@ -378,11 +378,11 @@ public class DominionBattleResource : MonoBehaviour
 			{
 				if (detail.effect.attackEffect != 0)
 				{
-					yield return TDEffectManager.instance.LoadEffect(detail.effect.attackEffect, 1, Vector3.zero, true);
+					yield return TDEffectManager.instance.LoadEffect((int)detail.effect.attackEffect, 1, Vector3.zero, true);
 				}
 				if (detail.effect.damageEffect != 0)
 				{
-					yield return TDEffectManager.instance.LoadEffect(detail.effect.damageEffect, 1, Vector3.zero, true);
+					yield return TDEffectManager.instance.LoadEffect((int)detail.effect.damageEffect, 1, Vector3.zero, true);
 				}
 			}
 			SkillMap skillMap = SkillMap.GetSkill(cardData.normalSkId);
@@ -395,11 +395,11 @@ public class DominionBattleResource : MonoBehaviour
 				{
 					if (effect.attackEffect != 0)
 					{
-						yield return TDEffectManager.instance.LoadEffect(effect.attackEffect, 1, Vector3.zero, true);
+						yield return TDEffectManager.instance.LoadEffect((int)effect.attackEffect, 1, Vector3.zero, true);
 					}
 					if (effect.damageEffect != 0)
 					{
-						yield return TDEffectManager.instance.LoadEffect(effect.damageEffect, 1, Vector3.zero, true);
+						yield return TDEffectManager.instance.LoadEffect((int)effect.damageEffect, 1, Vector3.zero, true);
 					}
 				}
 			}

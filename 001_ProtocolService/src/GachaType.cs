@@ -1,5 +1,7 @@
 using UnityEngine;
 
+// Left out of the build: GachaType.2.cs holds the GachaType that the callers (GachaType.NONE) and protocolType() fit.
+#if false
 /// <summary>
 /// The order of this enum is not the same as the protocol numbers. Use protocolType() to get the
 /// number.
@@ -12,6 +14,7 @@ public enum GachaType
     LIMITED,
     LIVE,
 }
+#endif
 
 public static class GachaTypeExt
 {

@@ -10,4 +10,5 @@ public enum LoadingTarget
 	Quest,     //!< バトル
 	Dominion,  //!< ドミネーション
 	Other,     //!< それ以外
+	Shop,      //!< ショップ (shown like Other)
 }

@@ -8,6 +8,7 @@ public enum ProtocolId{
 	/// LoginService is 2 and LearnCardSkill is 24.
 	/// </summary>
 	None = 0,
+	Null = None,	//!< None の別名
 	
 	HeartBeat = 1,
 	

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+// Left out of the build: ProtocolResultCode.cs holds the PurchaseType with the numbers the server records.
+#if false
 /// <summary>
 /// The order of these values matters: CreteRequest sends (int)type to the server, so inserting or
 /// reordering entries changes the request value.
@@ -19,6 +21,7 @@ public enum PurchaseType {
 	RETURN					,	//		戻る												
 	PURCHASED				,	//		購入済み
 }
+#endif
 
 public static class PurchaseTypeExt {
 	public static void	SetupWidget( this PurchaseType type, S105_PurchaseDialog dialog ) {

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// ドロップアイテムの表示
 /// </summary>
-public class RaidBattleDropItem : MonoBehaviour {
+public partial class RaidBattleDropItem : MonoBehaviour {
 
 	#region Inspector
 

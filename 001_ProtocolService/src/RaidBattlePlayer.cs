@@ -267,7 +267,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 				
 				rbc.gameObject.transform.localPosition = SummonerStartPosition;
 				rbc.gameObject.transform.localEulerAngles = new Vector3(0, 90, 0);
-				MoveObject(rbc.gameObject, Grid.GridLocaleToWorldPosition((LocaleType)ru.position, 0) + UnitOffset, 0.5f);
+				MoveObject(rbc.gameObject, Grid.GridLocaleToWorldPosition((Vector2)ru.position, 0) + UnitOffset, 0.5f);
 				RotateObject(rbc.gameObject, new Vector3(0, 90, 180), 0.5f);
 			}
 			yield return new WaitForSeconds(0.1f);
@@ -277,7 +277,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 		foreach (RaidBattleCard rbc in cards.Values) {if (this.isSkipbattle) yield break;
 			// A summon effect is placed at each card's grid slot and the unit is spawned under
 			// that card. The card graphic is then hidden, so only the unit shows.
-			SetAndPlayEffect(EffectId.E00001SummonUnit, Grid.GridLocaleToWorldPosition((LocaleType)rbc.raidUnit.position, -10));
+			SetAndPlayEffect(EffectId.E00001SummonUnit, Grid.GridLocaleToWorldPosition((Vector2)rbc.raidUnit.position, -10));
 			var unit = SetUnit(rbc.cardData.unitId, rbc.gameObject.transform.position, rbc);
 			rbc.unit = unit;
 			rbc.card.SetActiveRecursively(false);
@@ -644,11 +644,11 @@ public class RaidBattlePlayer : MonoBehaviour {
 		var sm			= TDSoundManager.Instance;
 		TDRaidBattleStatus rbs	= TDDataManager.instance.raidData.battleStatus;
 		Dictionary<RewardType, int> dropSummary = new Dictionary<RewardType, int>();
-		foreach (RaidBattleReward rr in rbs.battleRaidRewards) {
-			if (!dropSummary.ContainsKey(rr.itemKind)) {
-				dropSummary.Add(rr.itemKind, 0);
+		foreach (RaidBattleReward rr in rbs.rewards) {
+			if (!dropSummary.ContainsKey((RewardType)rr.type)) {
+				dropSummary.Add((RewardType)rr.type, 0);
 			}
-			dropSummary[rr.itemKind]++;
+			dropSummary[(RewardType)rr.type]++;
 		}
 		
 		List<RewardType> checkMax = new List<RewardType>();

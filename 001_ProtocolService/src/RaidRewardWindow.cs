@@ -227,7 +227,7 @@ public class RaidRewardWindow : MonoBehaviour
 				win, "Result_Win",true,AnimationOrTween.Direction.Forward, AnimationOrTween.DisableCondition.DoNotDisable
 			));			
 		}
-		else if(rbs.battleResult == TDRaidBattleStatus.BattleResult.Lose)
+		else if(rbs.battleResult == TDRaidBattleStatus.BattleResult.Break)
 		{
 			yield return StartCoroutine( TDGameObjectUtility.CoPlayAnimation(
 				lose, "Result_Lose",true,AnimationOrTween.Direction.Forward, AnimationOrTween.DisableCondition.DoNotDisable

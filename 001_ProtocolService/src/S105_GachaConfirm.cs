@@ -483,7 +483,7 @@ public class S105_GachaConfirm : MonoBehaviour
 			return;
 		}
 		
-		TDScene scene = TDSceneManager.instance.GetScene( TDSceneId.S105_Shop_Orb );
+		TDSceneRoot scene = TDSceneManager.instance.GetScene( TDSceneId.S105_Shop_Orb );
 		// Changes scene only when the shop scene is not already loaded; the Gacha marker tells the
 		// shop which screen it was opened from.
 		if (scene == null)

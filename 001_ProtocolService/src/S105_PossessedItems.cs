@@ -312,7 +312,7 @@ public class S105_PossessedItems : S105_ItemSelectorSettings
 		TDSceneManager.instance.BlockControl(false);
 		
 		// Error means no caller scene was recorded, so the screen goes to My Page instead.
-		if (_returnSceneId != TDSceneId.Error) {
+		if (_returnSceneId != TDSceneId.None) {
 			TDSceneManager.instance.ChangeScene(_returnSceneId, null);
 		} else {
 			

@@ -532,7 +532,7 @@ public class S105_ShopMenu : MonoBehaviour {
 		itemPurchaseMenu.gameObject.SetActiveRecursively(false);
 		
 		//アシスト一覧
-		List<ProductItems> assistList = TDDataManager.instance.productItemsData.productItems
+		List<ProtocolStruct.ProductItems> assistList = TDDataManager.instance.productItemsData.productItems
 			.FindAll(o => o.isRecommend == 1);
 		_itemContainer.SetContents(assistList.ToArray());
 	}
@@ -567,7 +567,7 @@ public class S105_ShopMenu : MonoBehaviour {
 		itemPurchaseMenu.gameObject.SetActiveRecursively(false);
 		
 		//強化の書一覧
-		List<ProductItems> kiwamiList = TDDataManager.instance.productItemsData.productItems
+		List<ProtocolStruct.ProductItems> kiwamiList = TDDataManager.instance.productItemsData.productItems
 			.FindAll(o => o.category == 1);
 		_itemContainer.SetContents(kiwamiList.ToArray());
 	}
@@ -632,7 +632,7 @@ public class S105_ShopMenu : MonoBehaviour {
 		itemPurchaseMenu.gameObject.SetActiveRecursively(false);
 		
 		//着せ替えバック一覧
-		List<ProductItems> changeBackList = TDDataManager.instance.productItemsData.productItems
+		List<ProtocolStruct.ProductItems> changeBackList = TDDataManager.instance.productItemsData.productItems
 			.FindAll(o => o.category == 2);
 		_itemContainer.SetContents(changeBackList.ToArray());
 	}
@@ -667,7 +667,7 @@ public class S105_ShopMenu : MonoBehaviour {
 		itemPurchaseMenu.gameObject.SetActiveRecursively(false);
 		
 		//技/コスチュームアイテム一覧
-		List<ProductItems> waza_CosList = TDDataManager.instance.productItemsData.productItems
+		List<ProtocolStruct.ProductItems> waza_CosList = TDDataManager.instance.productItemsData.productItems
 			.FindAll(o => o.category == 3 || o.category ==4);
 		_itemContainer.SetContents(waza_CosList.ToArray());
 	}

@@ -42,7 +42,7 @@ public class S106_FriendList : MonoBehaviour {
 		container.SetContents(list.ToArray());
 
 		// One request or none makes the dialogs go back to S10200; more return to S10600.
-		TDSceneId	sceneId	= service.response.otherUserInfo.Length <= 1 ? TDSceneId.S10200 : TDSceneId.S10600;
+		TDSceneId	sceneId	= service.response.otherUserInfo.Length <= 1 ? TDSceneId.S102_MyPage : TDSceneId.S106_Friend;
 		dialog.sceneId	= sceneId;
 		dialog.nextDialog.sceneId	= sceneId;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ProtocolService.GetItemList;
+using static ProtocolService.GetItemList;
 
 /// <summary>
 /// Item scene root: it links the selector's return callback to leaving for the menu.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ProtocolService.GetItemList;
+using static ProtocolService.GetItemList;
 
 /// <summary>
 /// One item row, showing the item's name and count.

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using ProtocolService;
-using ProtocolService.GetItemList;
+using static ProtocolService.GetItemList;
 
 /// @brief ItemSector class.
 ///

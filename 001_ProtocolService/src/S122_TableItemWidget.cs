@@ -3,7 +3,7 @@
 /// 
 
 using UnityEngine;
-using ProtocolService.GetItemList;
+using static ProtocolService.GetItemList;
 
 /// @brief TableItemWidget class.
 ///

@@ -182,7 +182,7 @@ public class S124_FriendList : MonoBehaviour {
 			Debug.Log("Bushi GetAvatar");
 			// The plugin calls back by GameObject name, so renaming this object breaks
 			// OnReceiveAvatarURL.
-			TDNativePlugin.GetAvatar(bushiIds, TDNativePlugin.GetAvatarType.Bushi, TDNativePlugin.GetAvatarSize.S , this.gameObject.name );
+			TDNativePlugin.GetAvatar(bushiIds, TDNativePlugin.GetAvatarType.bustup, TDNativePlugin.GetAvatarSize.small , this.gameObject.name );
 		}
 
 		//ユーザデータの表示
@@ -304,7 +304,7 @@ public class S124_FriendList : MonoBehaviour {
 				}
 				bushiIds = bushiIds + item;
 			}	
-			TDNativePlugin.GetAvatar(bushiIds, TDNativePlugin.GetAvatarType.Bushi, TDNativePlugin.GetAvatarSize.S , this.gameObject.name );
+			TDNativePlugin.GetAvatar(bushiIds, TDNativePlugin.GetAvatarType.bustup, TDNativePlugin.GetAvatarSize.small , this.gameObject.name );
 		}
 		
 		//申請中ユーザデータの表示

@@ -137,7 +137,7 @@ public class S124_TableItemWidget : TDUITableItemWidget
 	private void LoadAvatar()
 	{
 		Debug.Log("LoadAvatar");
-		StartCoroutine(AssetBundleLoader.instance.LoadWWWImage(avatarUrl, OnLoadAvatar));
+		StartCoroutine(AssetBundleLoader.instance.LoadWWWImage(avatarUrl, OnLoadAvatar, null));
 	}
 	
 	void OnLoadAvatar(Texture2D asset, object data = null)

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class S201_Option : FadeWindow {
+public partial class S201_Option : FadeWindow {
 	[SerializeField] private Animation _options;
 	[SerializeField] private UISlider _sound_slider;
 	[SerializeField] private UISlider _bgm_slider;

@@ -55,7 +55,7 @@ public static class S201_QuestUtil
 	{
 		// Only the x offset is mirrored; y is never flipped, so rows stay the same for both sides.
 		// Any side other than LEFT counts as mirrored, e.g. an offset of x=2 becomes x=-2.
-		int rev = (side == Side.LEFT) ? 1 : -1;
+		int rev = (side == Side.Player) ? 1 : -1;
 
 		// A new list is built on each call, so a caller may change it without affecting later
 		// calls.

@@ -218,7 +218,7 @@ public class S201_ResultWindow : FadeWindow
 				yield return new WaitForSeconds(0.66f);
 				
 				
-				cardDetail.GetResultCard(data.detail as ProtocolStruct.CardInfo);
+				cardDetail.SetCardData(new TDCardData(data.detail as ProtocolStruct.CardInfo));
 				cardDetail.gameObject.SetActiveRecursively(true);
 				cardDetail.animation.Stop();
 				cardDetail.animation.Play("Start");
@@ -247,7 +247,7 @@ public class S201_ResultWindow : FadeWindow
 		if(lastData != null)
 		{
 			Vector3 screenPoint = TDApplication.instance.uiCamera.WorldToScreenPoint(lastData.icons.gameObject.transform.position);
-			targetPoint = TDApplication.instance.uiMainCamera.ScreenToWorldPoint(screenPoint);
+			targetPoint = Camera.mainCamera.ScreenToWorldPoint(screenPoint);
 		}
 		
 		rewardList.SetActiveRecursively(false);

@@ -239,7 +239,7 @@ public class SelectAffiliationPanel : MonoBehaviour {
 	/// Turns the carousel by one slot step. Buttons stay disabled until OnDetailShowFinished runs.
 	/// A duration of 0 snaps the carousel and finishes in the same call.
 	/// </summary>
-	public void ShowAffliation(TDAffiliationCode affiliation, bool forward, float duration = 0) {
+	public void ShowAffliation(TDAffiliationCode affiliation, bool forward = true, float duration = 0) {
 		if (list == null) {
 			return;
 		}

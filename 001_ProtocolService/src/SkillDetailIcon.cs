@@ -64,7 +64,7 @@ public class SkillDetailIcon : MonoBehaviour
 		SkillMap skill = SkillMap.GetSkill(_skillId);
 		// A skill whose attack type maps to the Non category is treated the same as a missing
 		// skill, so every icon is hidden.
-		if (skill != null && TDCardUtility.GetAtkTypeCategory((AtkType)skill.atkType) != TDCardUtility.AtkCategory.Non) {
+		if (skill != null && TDCardUtility.GetAtkTypeCategory((AtkType)skill.atkType) != AtkTypeCategory.None) {
 			hasIcon = true;
 			// atk
 			S201_SkillData s201Skill = new S201_SkillData(skill, Side.Player);

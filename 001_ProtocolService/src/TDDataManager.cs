@@ -500,7 +500,7 @@ public class TDDataManager : MonoBehaviour
 		List<ProtocolStruct.AppserialData> sendData = new List<ProtocolStruct.AppserialData>();
 		foreach(ProtocolStruct.AppserialInfo info in _appserialData)
 		{
-			if(info != null && info.serialStatus == (int)AppSerialStatus.ProcessPending)
+			if(info != null && info.serialStatus == (int)AppserialStatus.Cleared)
 			{
 				waitforResponse = true;
 				TDNativePlugin.useSerial(info.campKey, info.appSerial, gameObject.name);
@@ -518,7 +518,7 @@ public class TDDataManager : MonoBehaviour
 						ProtocolStruct.AppserialData data = new ProtocolStruct.AppserialData();
 						data.campKey = info.campKey;
 						data.appSerial = info.appSerial;
-						data.serialStatus = (int)AppSerialStatus.Processed;
+						data.serialStatus = (int)AppserialStatus.Complete;
 						sendData.Add(data);
 					}
 					break;

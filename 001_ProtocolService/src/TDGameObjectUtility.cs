@@ -4,14 +4,14 @@ using UnityEngine;
 /// <summary>
 /// ゲームオブジェクト共通処理パック
 /// </summary>
-public class TDGameObjectUtility
+public static class TDGameObjectUtility
 {
 	/// <summary>
 	/// One shared flag, so CoPlayAnimation calls from all callers run one at a time.
 	/// </summary>
 	private static bool isPlayAnimation = false;
 	#region レイヤー操作
-	public static void SetLayerRecursively( GameObject target, int layer )
+	public static void SetLayerRecursively( this GameObject target, int layer )
 	{
 		target.layer = layer;
 		
@@ -26,8 +26,8 @@ public class TDGameObjectUtility
 	
 	#region Animation
 	public static ActiveAnimation PlayAnimation(
-		Animation target, string clipName, bool forward,
-		AnimationOrTween.Direction playDirection,
+		Animation target, string clipName, bool forward = true,
+		AnimationOrTween.Direction playDirection = AnimationOrTween.Direction.Forward,
 		AnimationOrTween.DisableCondition disableDirection
 			= AnimationOrTween.DisableCondition.DoNotDisable )
 	{
@@ -50,8 +50,8 @@ public class TDGameObjectUtility
 	}
 	
 	public static IEnumerator CoPlayAnimation(
-		Animation target, string clipName, bool forward,
-		AnimationOrTween.Direction playDirection,
+		Animation target, string clipName, bool forward = true,
+		AnimationOrTween.Direction playDirection = AnimationOrTween.Direction.Forward,
 		AnimationOrTween.DisableCondition disableDirection
 			= AnimationOrTween.DisableCondition.DoNotDisable )
 	{

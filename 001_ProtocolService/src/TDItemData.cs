@@ -139,7 +139,7 @@ public class TDItemData
 	/// <returns></returns>
 	public SkillMap getSkillMap(){
 		// Non-skill items return null, so callers must check before using the result.
-		if( type == TDItemType.SKILL){
+		if( type == TDItemType.Skill){
 			var skill = SkillMap.GetSkill(value);
 			return skill;
 		}

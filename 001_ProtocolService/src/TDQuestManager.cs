@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// <summary>
 /// TDクエストの状態保持クラス
 /// </summary>
-public class TDQuestManager : MonoBehaviour {
+public partial class TDQuestManager : MonoBehaviour {
 	/// <summary>
 	/// インスタンス
 	/// </summary>

@@ -9,7 +9,7 @@ public class TDScenarioActor_Bg : TDScenarioActor_Basis<Act_Background>
 	UITexture _texture_main = null;
 	[SerializeField]
 	UITexture _texture_sub = null;
-	EffectController _effectController = null;
+	TDScenario.EffectController _effectController = null;
 
 	protected override void OnInitializeScenario ()
 	{
@@ -21,7 +21,7 @@ public class TDScenarioActor_Bg : TDScenarioActor_Basis<Act_Background>
 		isAutoFinishBlankAct = true;
 		isAutoStepNextAct = true;
 
-		_effectController = new EffectController(this, OnEffectFinished);
+		_effectController = new TDScenario.EffectController(this, OnEffectFinished);
 		_texture_main.enabled = false;
 		_texture_sub.enabled = false;
 
@@ -58,7 +58,7 @@ public class TDScenarioActor_Bg : TDScenarioActor_Basis<Act_Background>
 	/// <summary>
 	/// Every effect queued for the act has ended, so the next act may start.
 	/// </summary>
-	void OnEffectFinished (EffectController controller)
+	void OnEffectFinished (TDScenario.EffectController controller)
 	{
 		FinishScenarioAct ();
 	}

@@ -22,7 +22,7 @@ public class TDScenarioActor_Char : TDScenarioActor_Basis<Act_Character>
 	UISprite _sprite_Sub = null;
 	[SerializeField]
 	GameObject _layer = null;
-	EffectController _effectController = null;
+	TDScenario.EffectController _effectController = null;
 
 	public GameObject actorBody {
 		get {
@@ -44,7 +44,7 @@ public class TDScenarioActor_Char : TDScenarioActor_Basis<Act_Character>
 
 	protected override void OnInitializeScenario ()
 	{
-		_effectController = new EffectController(this, OnEffectFinished);
+		_effectController = new TDScenario.EffectController(this, OnEffectFinished);
 		
 		transform.parent = scenarioManager.layerChar.transform;
 		transform.localScale = Vector3.one;
@@ -157,7 +157,7 @@ public class TDScenarioActor_Char : TDScenarioActor_Basis<Act_Character>
 		}
 	}	
 
-	void OnEffectFinished (EffectController controller)
+	void OnEffectFinished (TDScenario.EffectController controller)
 	{
 		// Refreshes NGUI drawing of main after tweens changed it.
 		_sprite_Main.MarkAsChanged ();

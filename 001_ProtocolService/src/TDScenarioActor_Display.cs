@@ -8,7 +8,7 @@ public class TDScenarioActor_Display : TDScenarioActor_Basis<Act_Display>
 	[SerializeField]
 	UISprite _blend_Display = null;
 
-	EffectController _effectController = null;
+	TDScenario.EffectController _effectController = null;
 
 	public override float actorWidth {
 		get {	
@@ -37,7 +37,7 @@ public class TDScenarioActor_Display : TDScenarioActor_Basis<Act_Display>
 
 		transform.parent = scenarioManager.layerDisplay.transform;
 
-		_effectController = new EffectController(this, OnEffectFinished);
+		_effectController = new TDScenario.EffectController(this, OnEffectFinished);
 
 		FinishScenarioInitialize ();
 	}
@@ -60,7 +60,7 @@ public class TDScenarioActor_Display : TDScenarioActor_Basis<Act_Display>
 	/// <summary>
 	/// Reached when every filter effect has ended; hands control back to the base to advance acts.
 	/// </summary>
-	void OnEffectFinished (EffectController controller)
+	void OnEffectFinished (TDScenario.EffectController controller)
 	{
 		FinishScenarioAct ();
 	}

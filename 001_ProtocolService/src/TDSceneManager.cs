@@ -83,7 +83,7 @@ public class TDScenePosition : MonoBehaviour
 /// <summary>
 /// ゲーム内共通シーン遷移・生成・削除管理マネジャー。
 /// </summary>
-public class TDSceneManager : MonoBehaviour
+public partial class TDSceneManager : MonoBehaviour
 {
 	#region ダイアログ用
 	public	GameObject		_dialogEventReciever;
@@ -319,7 +319,7 @@ public class TDSceneManager : MonoBehaviour
 	/// Calls are counted so nested block and unblock pairs from the indicator and scene changes
 	/// overlap correctly; extra unblocks clamp at zero.
 	/// </summary>
-	public void BlockControl(bool isBlock)
+	public void BlockControl(bool isBlock = true)
 	{
 		_callBlockControlCount	+= isBlock ? 1 : -1;
 		if(_callBlockControlCount < 0) { _callBlockControlCount = 0; }
@@ -1105,7 +1105,7 @@ public class TDSceneManager : MonoBehaviour
 			}
 		}
 		
-		scene.gameObject.SetActive(true);
+		scene.gameObject.SetActiveRecursively(true);
 
 		// Boot messages go out one frame apart in a fixed order: awake, pre-start, start.
 		scene.BroadcastMessage("OnAwakeScene", new TDSceneEvent(TDSceneEvent.Type.Awake, param), SendMessageOptions.DontRequireReceiver);

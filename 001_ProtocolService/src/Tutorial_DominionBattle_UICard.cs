@@ -397,7 +397,7 @@ public class Tutorial_DominionBattle_UICard : MonoBehaviour
 
         // Records the cell under the touch on every drag. DropCard reads this value when the touch
         // is released.
-        if (!_formationManager.player.allyGrid.TryScreenToCellIndex(ev.touchPoint, out _cellIndex))
+        if (!_formationManager.player.allyGrid.TryScreenToCellIndex(ev.touchPoint, ref _cellIndex))
             _cellIndex = -1;
     }
 }

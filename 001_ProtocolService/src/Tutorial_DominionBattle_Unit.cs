@@ -361,7 +361,7 @@ public class Tutorial_DominionBattle_Unit : MonoBehaviour
 	{
 		int num = -1;
 		// Touches outside the grid leave the formation unchanged.
-		if (this._player.allyGrid.TryScreenToCellIndex(ev.touchPoint, out num))
+		if (this._player.allyGrid.TryScreenToCellIndex(ev.touchPoint, ref num))
 		{
 			this._player.formation.SetCardToGrid(this.cardData, num);
 		}

@@ -470,7 +470,7 @@ public class Tutorial_DominionBattle_WarManager : MonoBehaviour
 		Tutorial_DominionBattle_Unit target = GetIdleUnit(targets);
 
 		if (attacker.unit.IsPlaying ("Idle")) {
-			AtkTypeDetail atkDetail = TDCardUtility.GetAtkTypeDetail (attacker.cardData.atkType);
+			AtkTypeDetail atkDetail = TDCardUtility.GetAtkTypeDetail ((AtkType)attacker.cardData.atkType);
 			// A healer plays the heal on its whole line and still hits the target, but without a
 			// second attack animation or effect.
 			if (atkDetail.isHeal) {
@@ -554,8 +554,8 @@ public class Tutorial_DominionBattle_WarManager : MonoBehaviour
 				attacker.unit.Play ("Attack0", 1);
 			}
 			attacker.unit.PlayQueued ("Idle");
-			attacker.ShowEffect(TDCardUtility.GetDominionSkillEffect(attacker.attribute).attackEffect);
-			target.ShowEffect(TDCardUtility.GetDominionSkillEffect(attacker.attribute).damageEffect);
+			attacker.ShowEffect(TDCardUtility.GetDominionSkillEffect((Attribute)attacker.attribute).attackEffect);
+			target.ShowEffect(TDCardUtility.GetDominionSkillEffect((Attribute)attacker.attribute).damageEffect);
 		}
 
 		// A knockdown is possible only for the side that wins this line, and only while targets

@@ -77,7 +77,7 @@ public class UIRoot_S100_Title_Account : MonoBehaviour
         ProtocolService.GetRandomUserName prt_service = protocolEvent.protocolService as ProtocolService.GetRandomUserName;
         // On any failure the lists stay null, so the random-name button does nothing and the input
         // stays empty.
-        if (prt_service.response.status == (int)Status.SUCCESS)
+        if (prt_service.response.status == (int)CommonTransportResponse.ResponseStatus.SUCCEED)
         {
             if (prt_service.response.name != null)
             {
@@ -252,7 +252,7 @@ public class UIRoot_S100_Title_Account : MonoBehaviour
         // Default suggestion when the request fails.
         var Affiliation = TDAffiliationCode.Ferarudo;
         
-        if (service.response.status == (int)Status.SUCCESS)
+        if (service.response.status == (int)CommonTransportResponse.ResponseStatus.SUCCEED)
         {
             // A successful response is assumed to hold at least one faction; an empty list throws
             // here.
@@ -304,7 +304,7 @@ public class UIRoot_S100_Title_Account : MonoBehaviour
 	private void OnClosedAffiliationConfirmDialog(Dialog dialog)
 	{
 		// RIGHT is taken as confirmation; any other result re-enables the button.
-		if (dialog == Dialog.RIGHT)
+		if (dialog == Dialog.YES)
 		{
             // Swipe and button stay locked while registration runs; OnClosedStatusErrorDialog
             // unlocks both if the server rejects it.
@@ -407,7 +407,7 @@ public class UIRoot_S100_Title_Account : MonoBehaviour
         TDSceneId next = TDSceneId.S4010_Tutorial_Root;
         // Players already past the matching-mission tutorial step skip the tutorial and go to the
         // main root.
-        if (TDDataManager.instance.userData.tutorialStep >= TDTutorialStep.S4070_Matching_Mission_Start)
+        if (TDDataManager.instance.userData.tutorialStep >= TDTutorialStep.Finished)
         {
             next = TDSceneId.S101_Root;
         }
@@ -465,7 +465,7 @@ public class UIRoot_S100_Title_Account : MonoBehaviour
 		TDDataManager.instance.userData.SetRalbenorChainResponse(service);
 
 		// A userId of 0 counts as "no linked account" even with a success status.
-		if ((service.response.status == (int)Status.SUCCESS) &&
+		if ((service.response.status == (int)CommonTransportResponse.ResponseStatus.SUCCEED) &&
 			(service.response.userId != 0))
 		{
 			//連携ユーザーとしてユーザー情報の更新をリクエストする

@@ -1598,7 +1598,7 @@ public class UIRoot_S102_MyPage : MonoBehaviour
     void OnResponseOpenReview(CommonProtocolEvent ev)
     {
         ProtocolService.OpenReview request = ev.data as ProtocolService.OpenReview;
-        if (request.resultCode == ResultCode.COMMON_SUCCESS)
+        if (request.resultCode == ProtocolResultCode.None)
         {
             TDDataManager.instance.userData.isReviewed = true;
             PlayerPrefs.SetInt(TDPlayerPrefKey.openMypageCount, 11);

@@ -109,11 +109,11 @@ public class UIRoot_S107_Dominion_001_Menu : MonoBehaviour {
 			{
 				TDSceneManager.instance.ShowAlertDialog (
 					style: DialogStyle.AlertDialog ,
-					eventObject: null ,
-					eventReveicer: null ,
+					closeHandlerMethodName: null ,
+					reciever: null ,
 					message: "[デバッグビルド時メッセージ]\n"+"予期せぬエラー\n"+exception.Message ,
 					title: "錯誤" ,
-					isForceClose: false );
+					closeButtonEnable: false );
 			}
 		}
 
@@ -122,7 +122,7 @@ public class UIRoot_S107_Dominion_001_Menu : MonoBehaviour {
 		TDSceneManager.instance.ShowFooter ();
 		if (NaviCharacter.main != null) 
 		{
-			NaviCharacter.main.HideCharacter (NaviCharacter.Position.None, immediate: true);
+			NaviCharacter.main.HideCharacter (NaviCharacter.Position.None, isAnimation: false);
 		}
 
 		// The battle-time monitor stays hidden until the top info arrives.
@@ -309,6 +309,6 @@ public class UIRoot_S107_Dominion_001_Menu : MonoBehaviour {
 	/// <summary>初回包囲戦報酬_受け取りボタン</summary>
 	private void OnFrstDialogReturn() 
 	{
-		var ac = TDGameObjectUtility.PlayAnimation (_firstDominionDialog, "FirstDialog", isForceSync: true, direction: AnimationOrTween.Direction.Forward);
+		var ac = TDGameObjectUtility.PlayAnimation (_firstDominionDialog, "FirstDialog", forward: true, playDirection: AnimationOrTween.Direction.Forward);
 	}
 }

@@ -359,7 +359,7 @@ public class UIRoot_S120_Menu : MonoBehaviour
     {
         Transform buttonTransform = null;
         ProtocolService.OpenReview protocol = ev.data as ProtocolService.OpenReview;
-        if (protocol.resultCode == ResultCode.SUCCESS)
+        if (protocol.resultCode == ProtocolResultCode.None)
         {
             TDDataManager.instance.userData.isReviewed = true;
             buttonTransform = _buttonsTable.children.Find(o => o.GetComponent<S120_Button>() != null && o.GetComponent<S120_Button>().localize.key == "S120_Button_Text_Review");

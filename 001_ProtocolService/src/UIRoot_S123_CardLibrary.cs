@@ -1,5 +1,4 @@
 using UnityEngine;
-using CardLibraryType = ProtocolService.GetCardLibrary.Card.Type;
 using System.Collections;
 using System.Collections.Generic;
 

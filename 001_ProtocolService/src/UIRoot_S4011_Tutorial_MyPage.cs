@@ -55,7 +55,7 @@ public class UIRoot_S4011_Tutorial_MyPage : MonoBehaviour
 		
 		// Any step at or past T10_FinishTutorial takes the finishing path, so steps added after it
 		// also count as finished.
-		if (TDDataManager.instance.userData.tutorialStep >= TDTutorialStep.T10_FinishTutorial)
+		if (TDDataManager.instance.userData.tutorialStep >= TDTutorialStep.Finished)
 		{
 			TDTutorialUtility.ReloadUserInfo(true);
 			StartCoroutine(CoFinishTutorial());

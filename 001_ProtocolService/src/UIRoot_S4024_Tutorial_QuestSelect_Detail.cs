@@ -49,7 +49,7 @@ public class UIRoot_S4024_Tutorial_QuestSelect_Detail : MonoBehaviour
 		// Each non-VM reward removes one icon from the front of the list, and every icon left
 		// after that is hidden. With 4 slots and 2 such rewards, two icons stay and two are
 		// hidden. More than 4 non-VM rewards would index an empty list.
-		TDRewardData[] rewardDatas = TDTutorialUtility.GetQuestReward(TDDataManager.instance.userData.tutorialStep);
+		List<TDRewardData> rewardDatas = TDTutorialUtility.GetQuestReward(TDDataManager.instance.userData.tutorialStep);
 		foreach (TDRewardData reward in rewardDatas) {
 			if (reward.type != RewardType.VM) {
 				rewardIconsList[0].data = null;

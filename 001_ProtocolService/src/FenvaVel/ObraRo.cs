@@ -130,7 +130,7 @@ namespace FenvaVel
 						m_bTestMode = a_bTestMode;
 				}
 
-                public void Open(ObraRo_PROTOCOL a_protocol, string[] a_message)
+                public void Open(ObraRo_PROTOCOL a_protocol, string[] a_message = null)
                 {
                         m_curProcess = a_protocol;
 						m_curMsg = a_message;

@@ -53,7 +53,7 @@ namespace ProtocolService
 		public class Card
 		{
 			public int cardId;
-			public int type;
+			public CardLibraryType type;
 			/// <summary>
 			/// The creation time is kept as the server's string.
 			/// </summary>

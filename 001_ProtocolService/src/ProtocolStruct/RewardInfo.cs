@@ -1,5 +1,5 @@
 namespace ProtocolStruct {
-	public class RewardInfo {
+	public partial class RewardInfo {
 		public int rewardId;
 		public int cond;
 		public int progress;

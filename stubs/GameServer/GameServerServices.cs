@@ -1,0 +1,445 @@
+// The game-server stand-in's answers to the protocol services, by the name in their url. Every service gets the default answer
+// (FillDefault): its Response with the fields of services.json for that service, the fields the request
+// sent under the same name, the user's UserInfo, the map files the client lacks, and empty arrays for the
+// rest. Serve then changes state and fields where the default is not enough.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using ProtocolService;
+using ProtocolStruct;
+
+public partial class GameServer
+{
+	private class Call
+	{
+		public string name;
+		public JObject request;
+		public User user;
+		public object response;
+		public ProtocolResultCode result = ProtocolResultCode.None;
+
+		public Call(string name, JObject request, User user, object response)
+		{
+			this.name = name;
+			this.request = request;
+			this.user = user;
+			this.response = response;
+		}
+
+		public T Get<T>(string field)
+		{
+			JToken value = request[field];
+			return value == null || value.Type == JTokenType.Null ? default(T) : value.ToObject<T>();
+		}
+	}
+
+	private void FillDefault(Call call)
+	{
+		JToken seed = _serviceSeeds[call.name];
+		if (seed != null)
+		{
+			JsonConvert.PopulateObject(seed.ToString(), call.response);
+		}
+		foreach (FieldInfo field in call.response.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (field.FieldType == typeof(UserInfo))
+			{
+				if (call.user != null)
+				{
+					field.SetValue(call.response, call.user.userInfo);
+				}
+				continue;
+			}
+			if (field.FieldType == typeof(MapInfo[]))
+			{
+				field.SetValue(call.response, MapsFor(call.request["maps"]));
+				continue;
+			}
+			JToken sent = call.request[field.Name];
+			object value = field.GetValue(call.response);
+			bool isDefault = value == null || (field.FieldType.IsValueType && value.Equals(Activator.CreateInstance(field.FieldType)));
+			if (sent != null && sent.Type != JTokenType.Null && isDefault)
+			{
+				try
+				{
+					field.SetValue(call.response, sent.ToObject(field.FieldType));
+				}
+				catch (Exception)
+				{
+					// Same name, other shape: not an echo.
+				}
+			}
+			if (field.FieldType.IsArray && field.GetValue(call.response) == null)
+			{
+				field.SetValue(call.response, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+			}
+		}
+	}
+
+	private void Serve(Call call)
+	{
+		User user = call.user;
+		switch (call.name)
+		{
+			case "LoginService":
+			{
+				LoginService.Response r = (LoginService.Response)call.response;
+				if (user == null)
+				{
+					// Not registered: the title goes on to the account screen.
+					r.status = 1;
+					return;
+				}
+				user.accessToken = call.Get<string>("accessToken");
+				r.cards = user.cards.ToArray();
+				r.items = user.items.ToArray();
+				r.actRecoveryTime = user.userInfo.actRecoveryTime ?? Now();
+				r.msgDate = r.msgDate ?? Now();
+				r.optionSetting = user.optionSetting;
+				r.loginBonus = TakeLoginBonus(user);
+				return;
+			}
+			case "RegistryUser":
+			{
+				RegistryUser.Response r = (RegistryUser.Response)call.response;
+				user = call.user = NewUser(call.Get<string>("nickname"), call.Get<int>("affiliation"));
+				user.accessToken = call.Get<string>("accessToken");
+				r.userInfo = user.userInfo;
+				r.cards = user.cards.ToArray();
+				r.items = user.items.ToArray();
+				return;
+			}
+			case "RalbenorChain":
+			{
+				// accessToken is "<sign-in user id>,<token>" as the sign-in page gave them.
+				RalbenorChain.Response r = (RalbenorChain.Response)call.response;
+				string[] parts = (call.Get<string>("accessToken") ?? string.Empty).Split(',');
+				Account account = parts.Length == 2 ? _accounts.Find(o => o.sdkUserId == parts[0] && o.token == parts[1]) : null;
+				if (account == null)
+				{
+					r.status = 1;
+					return;
+				}
+				r.userId = account.userId;
+				r.exist = account.userId != 0 ? 1 : 0;
+				return;
+			}
+		}
+
+		if (user == null)
+		{
+			// The remaining services with state need a registered user.
+			return;
+		}
+		switch (call.name)
+		{
+			case "GetMyPageInfo":
+			{
+				GetMyPageInfo.Response r = (GetMyPageInfo.Response)call.response;
+				r.numPresent = user.presents.Count;
+				r.friendReq = user.friendRequestsIn.Count;
+				r.ruru = user.userInfo.ruru;
+				r.loginBonus = TakeLoginBonus(user);
+				break;
+			}
+			case "HeartBeat":
+			{
+				HeartBeat.Response r = (HeartBeat.Response)call.response;
+				r.actPt = user.userInfo.actPt;
+				break;
+			}
+			case "GetCards":
+				((GetCards.Response)call.response).cards = user.cards.ToArray();
+				break;
+			case "GetItemList":
+				((GetItemList.Response)call.response).itemInfo = user.items.ToArray();
+				break;
+			case "ChangeName":
+				user.userInfo.nickname = call.Get<string>("name");
+				break;
+			case "UpdateComment":
+				user.userInfo.comment = call.Get<string>("comment");
+				break;
+			case "ChangeAffiliation":
+				user.userInfo.affiliation = call.Get<int>("affiliation");
+				break;
+			case "UpdateTutorialStep":
+				user.userInfo.tutorialStep = call.Get<int>("tutorialStep");
+				break;
+			case "OptionUpdateSettings":
+				user.optionSetting = call.Get<int>("settings");
+				break;
+			case "CreateDeck":
+			{
+				int deckId = call.Get<int>("deckId");
+				foreach (CardInfo card in user.cards)
+				{
+					if (card.deckId == deckId)
+					{
+						card.deckId = 0;
+						card.role = 0;
+					}
+				}
+				foreach (DeckCard sent in call.Get<DeckCard[]>("cards") ?? new DeckCard[0])
+				{
+					CardInfo card = user.cards.Find(o => o.seqId == sent.seqId);
+					if (card != null)
+					{
+						card.deckId = deckId;
+						card.role = sent.role;
+					}
+				}
+				break;
+			}
+			case "SellCard":
+			{
+				// The price is the card map's sellVm, as the client shows it.
+				SellCard.Response r = (SellCard.Response)call.response;
+				foreach (int seqId in r.cards)
+				{
+					CardInfo card = user.cards.Find(o => o.seqId == seqId);
+					if (card != null)
+					{
+						user.userInfo.vm += (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "sellVm") ?? 0;
+						user.cards.Remove(card);
+					}
+				}
+				r.vm = user.userInfo.vm;
+				break;
+			}
+			case "GetPresentList":
+				((GetPresentList.Response)call.response).presentList = user.presents.ToArray();
+				break;
+			case "ReceivePresent":
+				ReceivePresents(user, call.Get<long>("presentId"), (ReceivePresent.Response)call.response);
+				break;
+			case "GetFriendList":
+			{
+				GetFriendList.Response r = (GetFriendList.Response)call.response;
+				r.otherUserInfo = Players(user.friends, 1);
+				r.friends = user.friends.Count;
+				break;
+			}
+			case "GetMyFriendRequestList":
+				((GetMyFriendRequestList.Response)call.response).otherUserInfo = Players(user.friendRequestsOut, 2);
+				break;
+			case "GetOtherFriendRequestList":
+				((GetOtherFriendRequestList.Response)call.response).otherUserInfo = Players(user.friendRequestsIn, 3);
+				break;
+			case "GetGuestUser":
+			{
+				List<long> ids = new List<long>(user.friends);
+				foreach (OtherPlayerInfo player in _players)
+				{
+					if (!ids.Contains(player.userId))
+					{
+						ids.Add(player.userId);
+					}
+				}
+				((GetGuestUserService.Response)call.response).guests = Players(ids, 0);
+				break;
+			}
+			case "FriendSearch":
+			{
+				// A user's code is their user id.
+				long id;
+				OtherPlayerInfo player = long.TryParse(call.Get<string>("code"), out id) && id != user.userId ? FindPlayer(id) : null;
+				((FriendSearch.Response)call.response).otherUserInfo = player != null ? new[] { player } : new OtherPlayerInfo[0];
+				break;
+			}
+			case "FriendRequest":
+			{
+				long id = call.Get<long>("userId");
+				if (!user.friends.Contains(id) && !user.friendRequestsOut.Contains(id))
+				{
+					user.friendRequestsOut.Add(id);
+				}
+				User other;
+				if (_users.TryGetValue(id, out other) && !other.friendRequestsIn.Contains(user.userId))
+				{
+					other.friendRequestsIn.Add(user.userId);
+				}
+				break;
+			}
+			case "FriendRequestAnswer":
+			{
+				long id = call.Get<long>("userId");
+				user.friendRequestsIn.Remove(id);
+				User other;
+				_users.TryGetValue(id, out other);
+				if (other != null)
+				{
+					other.friendRequestsOut.Remove(user.userId);
+				}
+				if (call.Get<int>("answer") == 1 && !user.friends.Contains(id))
+				{
+					user.friends.Add(id);
+					if (other != null && !other.friends.Contains(user.userId))
+					{
+						other.friends.Add(user.userId);
+						other.userInfo.friends = other.friends.Count;
+					}
+				}
+				user.userInfo.friends = user.friends.Count;
+				break;
+			}
+			case "FriendRelease":
+			{
+				long id = call.Get<long>("userId");
+				user.friends.Remove(id);
+				user.userInfo.friends = user.friends.Count;
+				User other;
+				if (_users.TryGetValue(id, out other))
+				{
+					other.friends.Remove(user.userId);
+					other.userInfo.friends = other.friends.Count;
+				}
+				((FriendRelease.Response)call.response).friends = user.friends.Count;
+				break;
+			}
+			case "FriendMsgSend":
+			{
+				MessageInfo message = new MessageInfo();
+				message.userId = user.userId;
+				message.targetId = call.Get<long>("userId");
+				message.time = Now();
+				message.msg = call.Get<string>("msg") ?? string.Empty;
+				user.messages.Add(message);
+				User other;
+				if (_users.TryGetValue(message.targetId, out other))
+				{
+					other.messages.Add(message);
+				}
+				((FriendMsgSend.Response)call.response).msgInfo = message;
+				break;
+			}
+			case "GetFriendMsgList":
+			{
+				// The messages between the user and that friend, newest first, cnt of them from idx.
+				long id = call.Get<long>("userId");
+				List<MessageInfo> messages = user.messages.FindAll(o => o.userId == id || o.targetId == id);
+				messages.Reverse();
+				int idx = Math.Max(0, call.Get<int>("idx"));
+				int cnt = call.Get<int>("cnt");
+				if (cnt <= 0)
+				{
+					cnt = messages.Count;
+				}
+				messages = messages.GetRange(Math.Min(idx, messages.Count), Math.Max(0, Math.Min(cnt, messages.Count - idx)));
+				((GetFriendMsgList.Response)call.response).msgInfoList = messages.ToArray();
+				break;
+			}
+			case "GetFriendMsgHistory":
+			{
+				List<long> ids = new List<long>();
+				for (int i = user.messages.Count - 1; i >= 0; i--)
+				{
+					long id = user.messages[i].userId == user.userId ? user.messages[i].targetId : user.messages[i].userId;
+					if (!ids.Contains(id))
+					{
+						ids.Add(id);
+					}
+				}
+				((GetFriendMsgHistory.Response)call.response).otherUserInfo = Players(ids, 1);
+				break;
+			}
+			case "FriendMsgDelete":
+			{
+				long sender = call.Get<long>("senderId");
+				long receiver = call.Get<long>("receiverId");
+				string date = call.Get<string>("msg_date");
+				user.messages.RemoveAll(o => o.userId == sender && o.targetId == receiver && o.time == date);
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The login bonus day, once a day: the count of days the user has logged in, or 0 when today's
+	/// bonus was already reported.
+	/// </summary>
+	private static int TakeLoginBonus(User user)
+	{
+		string today = DateTime.Now.ToString("yyyy-MM-dd");
+		if (user.loginBonusDate == today)
+		{
+			return 0;
+		}
+		user.loginBonusDate = today;
+		return ++user.loginBonusDays;
+	}
+
+	/// <summary>
+	/// Gives the user one present (or all of them for id 0) and answers what was given, by its
+	/// RewardType: VM 1, Item 2, Orb 3, Card 4, FriendPt 6, EventPoint 7, LivePoint 8, FreeOrb 9.
+	/// </summary>
+	private void ReceivePresents(User user, long presentId, ReceivePresent.Response r)
+	{
+		List<CardInfo> cards = new List<CardInfo>();
+		List<ItemInfo> items = new List<ItemInfo>();
+		List<PresentInfo> taken = user.presents.FindAll(o => presentId == 0 || o.presentId == presentId);
+		foreach (PresentInfo present in taken)
+		{
+			user.presents.Remove(present);
+			switch ((RewardType)present.itemType)
+			{
+				case RewardType.VM:
+					r.vm += present.itemNum;
+					break;
+				case RewardType.Orb:
+				case RewardType.FreeOrb:
+					r.orbCnt += present.itemNum;
+					break;
+				case RewardType.FriendPt:
+					r.friendPt += present.itemNum;
+					break;
+				case RewardType.EventPoint:
+					r.eventPt += present.itemNum;
+					break;
+				case RewardType.LivePoint:
+					r.livePt += present.itemNum;
+					break;
+				case RewardType.Card:
+					for (int i = 0; i < Math.Max(1, present.itemNum); i++)
+					{
+						CardInfo card = new CardInfo();
+						foreach (CardInfo owned in user.cards)
+						{
+							card.seqId = Math.Max(card.seqId, owned.seqId);
+						}
+						card.seqId++;
+						card.cardId = present.itemId;
+						card.level = 1;
+						card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
+						card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
+						card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
+						card.createDate = Now();
+						user.cards.Add(card);
+						cards.Add(card);
+					}
+					break;
+				default:
+				{
+					ItemInfo owned = user.items.Find(o => o.itemId == present.itemId);
+					if (owned == null)
+					{
+						owned = new ItemInfo { itemId = present.itemId };
+						user.items.Add(owned);
+					}
+					owned.itemCnt += present.itemNum;
+					items.Add(new ItemInfo { itemId = present.itemId, itemCnt = present.itemNum });
+					break;
+				}
+			}
+		}
+		user.userInfo.vm += r.vm;
+		user.userInfo.orbCnt += r.orbCnt;
+		user.userInfo.friendPt += r.friendPt;
+		user.userInfo.eventPt += r.eventPt;
+		user.userInfo.livePt += r.livePt;
+		r.cardInfo = cards.ToArray();
+		r.itemInfo = items.ToArray();
+	}
+}
