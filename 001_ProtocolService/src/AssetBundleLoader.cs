@@ -250,7 +250,7 @@ public class AssetBundleLoader : MonoBehaviour
 
 			//	WWWクラスのキャッシュ機能でキャッシュする場合
 			
-			int	ver = System.Int32.Parse(now.ToString("yyMMddHHmm"));
+			int	ver = (int)System.Int64.Parse(now.ToString("yyMMddHHmm"));
 			
 			if( dlList != null ){
 				TDAssetInfo	info = dlList.GetAssetInfo(packedName);
@@ -278,7 +278,7 @@ public class AssetBundleLoader : MonoBehaviour
 			//	WWWクラスのキャッシュ機能なしにする場合
 			
 			//	ランダマイザつける
-			www = new WWW(url + "?" + System.Int32.Parse(now.ToString("yyMMddHHmm")));
+			www = new WWW(url + "?" + (int)System.Int64.Parse(now.ToString("yyMMddHHmm")));
 		}
 		
 		//	ダウンロード待ち
@@ -387,7 +387,7 @@ public class AssetBundleLoader : MonoBehaviour
 		
 		//	時刻情報
 		System.DateTime	now = System.DateTime.Now;
-		int	ver = System.Int32.Parse(now.ToString("yyMMddHHmm"));
+		int	ver = (int)System.Int64.Parse(now.ToString("yyMMddHHmm"));
 		if( dlList != null )
 		{
 			// List lookup uses the file name without extension, while the cache file name keeps
@@ -527,7 +527,7 @@ public class AssetBundleLoader : MonoBehaviour
 		
 		//	時刻情報
 		System.DateTime	now = System.DateTime.Now;
-		int	ver = System.Int32.Parse(now.ToString("yyMMddHHmm"));
+		int	ver = (int)System.Int64.Parse(now.ToString("yyMMddHHmm"));
 		if( dlList != null )
 		{
 			TDAssetInfo	info = dlList.GetAssetInfo(System.IO.Path.GetFileNameWithoutExtension(assetName));

@@ -7,13 +7,13 @@ using System.Xml.Serialization;
 [XmlRoot("scenario")]
 public class TDScenarioDefinition{
 	[XmlElement("setting")]
-	public TDScenarioElement.Section_Setting setting { get; private set; }
+	public TDScenarioElement.Section_Setting setting { get; set; }
 
 	/// <summary>
 	/// Shared defaults that every Section_Step.Build merges into its own attributes and acts.
 	/// </summary>
 	[XmlElement("step")]
-	public TDScenarioElement.Section_Step_Def step { get; private set; }
+	public TDScenarioElement.Section_Step_Def step { get; set; }
 
 	public void Build( TDScenarioScript script ) {
 	}

@@ -373,7 +373,7 @@ public class TDScenarioManager : MonoBehaviour {
 		actor.gameObject.SetActive(false);
 		actor.transform.parent = _backStage.transform;
 		actor.name = id;
-		actor.soundId = actor.relativeId;
+		actor.soundId = actSnd.relativeId;
 
 		return actor;
 	}

@@ -13,17 +13,17 @@ public class TDScenarioScript
 	/// 章.
 	/// </summary>
 	[XmlAttribute("chapter")]
-	public string						chapter		{ get; private set; }
+	public string						chapter		{ get; set; }
 
 	/// <summary>
 	/// シナリオ定義(定数).
 	/// </summary>
 	[XmlElement("definition")]
-	public TDScenarioElement.Section_Step_Def	definition	{ get; private set; }
+	public TDScenarioElement.Section_Step_Def	definition	{ get; set; }
 
 	/// <summary>
 	/// シナリオのステップ配列.
 	/// </summary>
 	[XmlElement("step")]
-	public TDScenarioElement.Section_Step[]		steps		{ get; private set; }
+	public TDScenarioElement.Section_Step[]		steps		{ get; set; }
 }

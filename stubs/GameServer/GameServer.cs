@@ -24,22 +24,28 @@ public partial class GameServer
 	private readonly object _lock = new object();
 
 	/// <summary>
+	/// Test only (a test sets it through reflection; the Player never does): the text that the next protocol
+	/// answer carries instead of the served one, e.g. a body that is no JSON. Cleared once used.
+	/// </summary>
+	public static string testNextAnswer;
+
+	/// <summary>
 	/// "http://127.0.0.1:PORT/", ending with a slash.
 	/// </summary>
 	public string baseUrl { get; private set; }
 
 	/// <summary>
 	/// Starts the server on a free port of 127.0.0.1, seeded from dataDirectory (default: the Data folder
-	/// next to this assembly).
+	/// next to this assembly); with a statePath, its state is read from that file and kept there.
 	/// </summary>
-	public static GameServer Start(string dataDirectory = null)
+	public static GameServer Start(string dataDirectory = null, string statePath = null)
 	{
 		if (dataDirectory == null)
 		{
 			dataDirectory = Path.Combine(AppContext.BaseDirectory, "Data");
 		}
 		GameServer server = new GameServer();
-		server.LoadData(dataDirectory);
+		server.LoadData(dataDirectory, statePath);
 		for (int attempt = 0; ; attempt++)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -159,7 +165,9 @@ public partial class GameServer
 			}
 			string data;
 			ParseForm(body).TryGetValue("data", out data);
-			Answer(context, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(HandleProtocol(name, data)));
+			byte[] answer = Encoding.UTF8.GetBytes(HandleProtocol(name, data));
+			SaveState();
+			Answer(context, 200, "application/json; charset=utf-8", answer);
 		}
 		else if ((at = path.IndexOf("/download/map/", StringComparison.Ordinal)) >= 0)
 		{
@@ -245,6 +253,12 @@ public partial class GameServer
 	/// </summary>
 	private string HandleProtocol(string name, string data)
 	{
+		string testAnswer = testNextAnswer;
+		if (testAnswer != null)
+		{
+			testNextAnswer = null;
+			return testAnswer;
+		}
 		ProtocolResponse response = new ProtocolResponse();
 		response.date = Now();
 		response.serverVer = _settings.serverVer;

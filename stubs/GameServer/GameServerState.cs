@@ -58,7 +58,19 @@ public partial class GameServer
 		public long userId;
 	}
 
+	/// <summary>
+	/// What the server keeps between runs, in the state file.
+	/// </summary>
+	private class State
+	{
+		public long nextUserId;
+		public long nextPresentId;
+		public List<User> users = new List<User>();
+		public Dictionary<string, long> accountUserIds = new Dictionary<string, long>();
+	}
+
 	private string _dataDirectory;
+	private string _statePath;
 	private Settings _settings;
 	private string _userSeed;
 	private List<OtherPlayerInfo> _players;
@@ -69,17 +81,32 @@ public partial class GameServer
 	private long _nextUserId = 1000001;
 	private long _nextPresentId = 1;
 
-	private void LoadData(string dataDirectory)
+	private void LoadData(string dataDirectory, string statePath)
 	{
 		_dataDirectory = dataDirectory;
+		_statePath = statePath;
 		_settings = JsonConvert.DeserializeObject<Settings>(ReadData("server.json"));
 		_userSeed = ReadData("user.json");
 		_players = JsonConvert.DeserializeObject<List<OtherPlayerInfo>>(ReadData("players.json"));
 		_accounts = JsonConvert.DeserializeObject<List<Account>>(ReadData("accounts.json"));
 		_serviceSeeds = JObject.Parse(ReadData("services.json"));
+		State state = statePath != null && File.Exists(statePath) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(statePath)) : null;
+		if (state != null)
+		{
+			_nextUserId = state.nextUserId;
+			_nextPresentId = state.nextPresentId;
+			foreach (User user in state.users)
+			{
+				_users[user.userId] = user;
+			}
+			foreach (Account account in _accounts)
+			{
+				state.accountUserIds.TryGetValue(account.sdkUserId, out account.userId);
+			}
+		}
 		foreach (Account account in _accounts)
 		{
-			if (!string.IsNullOrEmpty(account.nickname))
+			if (state == null && !string.IsNullOrEmpty(account.nickname))
 			{
 				User user = NewUser(account.nickname, account.affiliation);
 				user.userInfo.tutorialStep = account.tutorialStep;
@@ -107,6 +134,23 @@ public partial class GameServer
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// Writes the state file, when there is one.
+	/// </summary>
+	private void SaveState()
+	{
+		if (_statePath == null)
+		{
+			return;
+		}
+		State state = new State { nextUserId = _nextUserId, nextPresentId = _nextPresentId, users = new List<User>(_users.Values) };
+		foreach (Account account in _accounts)
+		{
+			state.accountUserIds[account.sdkUserId] = account.userId;
+		}
+		File.WriteAllText(_statePath, JsonConvert.SerializeObject(state));
 	}
 
 	private string ReadData(string file)

@@ -63,8 +63,25 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
+	static readonly System.Collections.Generic.HashSet<UITweener> _running = new System.Collections.Generic.HashSet<UITweener>();
+
+	/// <summary>
+	/// Not NGUI API: true while a one-shot tween that calls back at its end is still running (the
+	/// console Player waits for it, as for a coroutine).
+	/// </summary>
+	public static bool anyCallbackPending
+	{
+		get
+		{
+			_running.RemoveWhere(t => t == null || !t.enabled || !t.gameObject.activeInHierarchy || t.style != Style.Once
+				|| (t.onFinished == null && (t.eventReceiver == null || string.IsNullOrEmpty(t.callWhenFinished))));
+			return _running.Count > 0;
+		}
+	}
+
 	void Update()
 	{
+		_running.Add(this);
 		float delta = Time.deltaTime;
 		float time = Time.time;
 

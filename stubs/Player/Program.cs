@@ -51,7 +51,8 @@ public static class Program
 	/// </summary>
 	public static void Start()
 	{
-		_server = GameServer.Start();
+		// The server's state is kept beside the game's saved data, so a user stays known from run to run.
+		_server = GameServer.Start(null, System.IO.Path.Combine(Application.persistentDataPath, "GameServer.json"));
 		Environment.SetEnvironmentVariable("GAME_SERVER", _server.baseUrl);
 		Levels.BuildBoot();
 		Wait(MaxWaitFrames);
@@ -95,7 +96,7 @@ public static class Program
 	{
 		for (int i = 0; i < frames && !UnityHost.quitRequested; ++i)
 		{
-			if (!exact && i > 0 && UnityHost.isIdle)
+			if (!exact && i > 0 && UnityHost.isIdle && !UITweener.anyCallbackPending)
 			{
 				break;
 			}

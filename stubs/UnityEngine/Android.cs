@@ -1,6 +1,7 @@
 // Stand-in for Unity's Android bridge (AndroidJavaClass, AndroidJavaObject, AndroidJavaRunnable):
 // there is no Java side; nothing is called and every answer is the default value (a Java object
-// answer is a blank object, so calls on it are answered the same way).
+// answer is a blank object, so calls on it are answered the same way), but for the push registration,
+// which the activity answers by a message.
 using System;
 
 namespace UnityEngine
@@ -18,6 +19,14 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args)
 		{
+			if (methodName == "GetGCMRegistrationId" && args.Length > 0) {
+				// The game's activity answers the push registration by a message to the named object
+				// ("id:<id>"); there is no push service here, so the id is empty.
+				GameObject target = GameObject.Find(args[0] as string);
+				if (target != null) {
+					target.SendMessage("OnReceiveRegistration", "id:", SendMessageOptions.DontRequireReceiver);
+				}
+			}
 		}
 
 		public T Call<T>(string methodName, params object[] args)

@@ -1,5 +1,7 @@
 // Stand-in for Unity's AssetBundle: the downloaded bundles hold no real assets here, so loading gives blank
 // placeholders (a placeholder prefab for a GameObject or no type, a blank asset of the asked type otherwise).
+// A bundle file that the server serves with a body is taken as a bundle of one text file (a scenario script):
+// that text is its main asset, a TextAsset.
 using System;
 using System.Collections.Generic;
 
@@ -9,13 +11,20 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
 
-		internal AssetBundle(string name)
+		readonly TextAsset _mainText;
+
+		internal AssetBundle(string name, string text = null)
 		{
 			this.name = name;
+			if (text != null) {
+				_mainText = new TextAsset();
+				_mainText.text = text;
+				_mainText.name = name;
+			}
 		}
 
-		/// The bundles carry no main asset; callers fall back to Load(name).
-		public Object mainAsset { get { return null; } }
+		/// A blank bundle carries no main asset (callers fall back to Load(name)); a bundle of text, that text.
+		public Object mainAsset { get { return _destroyed ? null : _mainText; } }
 
 		public Object Load(string name)
 		{

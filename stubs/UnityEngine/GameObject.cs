@@ -246,7 +246,8 @@ namespace UnityEngine
 		{
 			Component c = FindComponent(type);
 			if (c == null && CanAnswerWith(type)) {
-				c = AddComponent(type);
+				// A scene's collider is of a kind: a box, as NGUI's widgets have.
+				c = AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
 			return c;
 		}

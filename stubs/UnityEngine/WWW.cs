@@ -218,7 +218,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// A bundle of blank placeholder assets, when the download succeeded.
+		/// A bundle of blank placeholder assets, when the download succeeded (a body of text is its main text asset).
 		public AssetBundle assetBundle
 		{
 			get
@@ -227,7 +227,7 @@ namespace UnityEngine
 					return null;
 				}
 				if (_assetBundle == null) {
-					_assetBundle = new AssetBundle(_url);
+					_assetBundle = new AssetBundle(_url, bytes.Length > 0 ? text : null);
 				}
 				return _assetBundle;
 			}

@@ -35,7 +35,7 @@ namespace TDScenarioElement
         [XmlAttribute("color")]
         public string color;
 
-        [XmlAttribute("alpha")]
+        [XmlElement("alpha")]
         public Effect_Alpha alpha;
 
         [XmlAttribute("visible")]

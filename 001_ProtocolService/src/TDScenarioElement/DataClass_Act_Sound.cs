@@ -112,7 +112,7 @@ namespace TDScenarioElement
         [XmlElement("music")]
         public Effect_Music_Def music;
 
-        [XmlAttribute("se")]
+        [XmlElement("se")]
         public Effect_SE_Def se;
 
         [XmlElement("play")]

@@ -83,7 +83,7 @@ namespace TDScenarioElement
         [XmlAttribute("color")]
         public string color;
 
-        [XmlAttribute("alpha")]
+        [XmlElement("alpha")]
         public Effect_Alpha alpha;
     }
 }

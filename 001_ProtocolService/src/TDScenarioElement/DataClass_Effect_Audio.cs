@@ -23,7 +23,7 @@ namespace TDScenarioElement
             if (volume != null && definition.volume != null) { volume.Build(definition.volume); }
         }
 
-        [XmlAttribute("volume")]
+        [XmlElement("volume")]
         public Effect_Fade volume;
     }
 
@@ -35,7 +35,7 @@ namespace TDScenarioElement
         [XmlAttribute("duration")]
         public string duration;
 
-        [XmlAttribute("volume")]
+        [XmlElement("volume")]
         public Effect_Fade_Def volume;
     }
 }

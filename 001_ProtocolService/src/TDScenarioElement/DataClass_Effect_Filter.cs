@@ -24,10 +24,10 @@ namespace TDScenarioElement
 
     public class Effect_Blend_Def : Effect_Fade_Def
     {
-        [XmlAttribute("color")]
+        [XmlElement("color")]
         public Effect_Color_Def color;
 
-        [XmlAttribute("alpha")]
+        [XmlElement("alpha")]
         public Effect_Alpha_Def alpha;
     }
 }

@@ -1,0 +1,153 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Issue 4: from the start to my page (title, account, asset download, root and my page, login bonus,
+/// alert dialog), each job through the Player's commands against the server stand-in.
+/// </summary>
+public class MyPageTests
+{
+	/// <summary>
+	/// A new run whose asset load has been visited once, so its prologue scenario (issue 6) does not play.
+	/// </summary>
+	static GameRun Start(string dataPath)
+	{
+		GameRun game = new GameRun(dataPath);
+		game.Type("UnityEngine.PlayerPrefs").GetMethod("SetString").Invoke(null, new object[] { "openSceneFlag", "2" });
+		return game;
+	}
+
+	/// <summary>
+	/// The returning user of the server's seed signs in from the account screen and reaches my page.
+	/// </summary>
+	static GameRun SignIn(string dataPath)
+	{
+		GameRun game = Start(dataPath);
+		game.Run("tap");
+		game.Run("click YesButton");
+		return game;
+	}
+
+	[Fact]
+	public void TitleGoesOnToTheAccountScreenForANewUser()
+	{
+		using (GameRun game = Start(GameRun.NewDataPath()))
+		{
+			Assert.Equal("S100_Title", game.currentScene);
+			game.Run("tap");
+			Assert.Equal("S100_Title_Account", game.currentScene);
+		}
+	}
+
+	[Fact]
+	public void AssetLoadSavesTheServersListAndLoadsItsBundles()
+	{
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = Start(dataPath))
+		{
+			game.Run("tap");
+			// The new list is kept as the current one once every bundle of the user's set is loaded.
+			Assert.Equal(8, File.ReadAllLines(Path.Combine(dataPath, "downloadList.dl")).Length);
+			Assert.False(File.Exists(Path.Combine(dataPath, "downloadList_new.dl")));
+			Assert.Contains("Atlas_Character_001", File.ReadAllText(Path.Combine(dataPath, "downloadList.dl")));
+		}
+	}
+
+	[Fact]
+	public void AnEmptyNameIsRefused()
+	{
+		using (GameRun game = Start(GameRun.NewDataPath()))
+		{
+			game.Run("tap");
+			game.Run("click NoButton");
+			game.Run("click _agreement/AgreeButton");
+			game.Run("type _input ");
+			game.Run("click OkButton");
+			string show = game.Run("show");
+			Assert.Contains("S010_AlertDialog", show);
+			Assert.Contains("[label: S100_NickName_Text_StringNone]", show);
+			Assert.Contains("_setName", show);
+		}
+	}
+
+	[Fact]
+	public void SignInReachesMyPageWithTheHeaderFeedsEventsAndNotices()
+	{
+		using (GameRun game = SignIn(GameRun.NewDataPath()))
+		{
+			Assert.Equal("S102_MyPage", game.currentScene);
+			string show = game.Run("show");
+			Assert.Contains("_labelCurrentLevel [label: 1]", show);
+			Assert.Contains("_labelOrb [label: 5]", show);
+			Assert.Contains("_labelVM [label: 3000]", show);
+			Assert.Contains("_lbl_currentPt [label: 20", show);
+			Assert.Matches("_label_Feed \\[label: .*レイドボス出現.*ミリアがレアカードを手に入れました", show);
+			Assert.Contains("    banner_00001", show);
+			Assert.Contains("    banner_00002", show);
+			// Two friend requests and four presents wait.
+			Assert.Contains("icon_number_2", show);
+			Assert.Contains("icon_number_4", show);
+			game.Run("click _eventBanner");
+			Assert.Equal("S102_NewArrival", game.currentScene);
+			Assert.Contains("detailLabel [label: 期間中オーブの獲得量が2倍]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void TheNextDayTheLoginBonusStampsItsDayAndOpensItsDetail()
+	{
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = SignIn(dataPath))
+		{
+			Assert.Equal("S102_MyPage", game.currentScene);
+		}
+		// A day later: the server's state file says the bonus was last taken long ago.
+		string state = Path.Combine(dataPath, "GameServer.json");
+		File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), "\"loginBonusDate\":\"[^\"]*\"", "\"loginBonusDate\":\"2000-01-01\""));
+		using (GameRun game = Start(dataPath))
+		{
+			game.Run("click OkButton");
+			game.Run("tap");
+			Assert.Equal("S108_LoginBonus", game.currentScene);
+			string show = game.Run("show");
+			// Day 1 is stamped; day 2 of the sheet gives one item, shown in the detail dialog.
+			Assert.Equal(30, Regex.Matches(show, "_prefabIcons\\(Clone\\)").Count);
+			Assert.Contains("S108_BonusDetailDialog", show);
+			game.Run("click OkButton");
+			game.Run("click _okButton");
+			Assert.Equal("S107_Dominion_003_Daily", game.currentScene);
+		}
+	}
+
+	[Fact]
+	public void AStoredUserTheServerDoesNotKnowGetsTheLoginErrorThatQuits()
+	{
+		string dataPath = GameRun.NewDataPath();
+		File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"strings\":{\"TDuserId\":\"4242\"}}");
+		using (GameRun game = new GameRun(dataPath))
+		{
+			string show = game.Run("show");
+			Assert.Contains("S010_AlertDialog", show);
+			Assert.Contains("[label: 登入失敗。\n結束遊戲。]", show);
+			game.Run("click OkButton");
+			Assert.True((bool)game.Static("UnityEngine.UnityHost", "quitRequested"));
+		}
+	}
+
+	[Fact]
+	public void TheServerKnowsTheUserAgainInTheNextRun()
+	{
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = SignIn(dataPath))
+		{
+		}
+		using (GameRun game = Start(dataPath))
+		{
+			// A known user: the notice shows, then a tap leads to the root and my page.
+			game.Run("click OkButton");
+			game.Run("tap");
+			Assert.Equal("S102_MyPage", game.currentScene);
+		}
+	}
+}
