@@ -100,6 +100,27 @@ public sealed class GameRun : IDisposable
 	}
 
 	/// <summary>
+	/// A new run whose asset load has been visited once, so that its first-visit prologue does not play.
+	/// </summary>
+	public static GameRun Visited(string dataPath)
+	{
+		GameRun game = new GameRun(dataPath);
+		game.Type("UnityEngine.PlayerPrefs").GetMethod("SetString").Invoke(null, new object[] { "openSceneFlag", "2" });
+		return game;
+	}
+
+	/// <summary>
+	/// The returning user of the server's seed signs in from the account screen and reaches my page.
+	/// </summary>
+	public static GameRun SignedIn(string dataPath = null)
+	{
+		GameRun game = Visited(dataPath ?? NewDataPath());
+		game.Run("tap");
+		game.Run("click YesButton");
+		return game;
+	}
+
+	/// <summary>
 	/// A new empty folder for a run's saved data.
 	/// </summary>
 	public static string NewDataPath()

@@ -8,31 +8,10 @@ using Xunit;
 /// </summary>
 public class MyPageTests
 {
-	/// <summary>
-	/// A new run whose asset load has been visited once, so its prologue scenario (issue 6) does not play.
-	/// </summary>
-	static GameRun Start(string dataPath)
-	{
-		GameRun game = new GameRun(dataPath);
-		game.Type("UnityEngine.PlayerPrefs").GetMethod("SetString").Invoke(null, new object[] { "openSceneFlag", "2" });
-		return game;
-	}
-
-	/// <summary>
-	/// The returning user of the server's seed signs in from the account screen and reaches my page.
-	/// </summary>
-	static GameRun SignIn(string dataPath)
-	{
-		GameRun game = Start(dataPath);
-		game.Run("tap");
-		game.Run("click YesButton");
-		return game;
-	}
-
 	[Fact]
 	public void TitleGoesOnToTheAccountScreenForANewUser()
 	{
-		using (GameRun game = Start(GameRun.NewDataPath()))
+		using (GameRun game = GameRun.Visited(GameRun.NewDataPath()))
 		{
 			Assert.Equal("S100_Title", game.currentScene);
 			game.Run("tap");
@@ -44,7 +23,7 @@ public class MyPageTests
 	public void AssetLoadSavesTheServersListAndLoadsItsBundles()
 	{
 		string dataPath = GameRun.NewDataPath();
-		using (GameRun game = Start(dataPath))
+		using (GameRun game = GameRun.Visited(dataPath))
 		{
 			game.Run("tap");
 			// The new list is kept as the current one once every bundle of the user's set is loaded.
@@ -57,7 +36,7 @@ public class MyPageTests
 	[Fact]
 	public void AnEmptyNameIsRefused()
 	{
-		using (GameRun game = Start(GameRun.NewDataPath()))
+		using (GameRun game = GameRun.Visited(GameRun.NewDataPath()))
 		{
 			game.Run("tap");
 			game.Run("click NoButton");
@@ -74,7 +53,7 @@ public class MyPageTests
 	[Fact]
 	public void SignInReachesMyPageWithTheHeaderFeedsEventsAndNotices()
 	{
-		using (GameRun game = SignIn(GameRun.NewDataPath()))
+		using (GameRun game = GameRun.SignedIn(GameRun.NewDataPath()))
 		{
 			Assert.Equal("S102_MyPage", game.currentScene);
 			string show = game.Run("show");
@@ -88,9 +67,10 @@ public class MyPageTests
 			// Two friend requests and four presents wait.
 			Assert.Contains("icon_number_2", show);
 			Assert.Contains("icon_number_4", show);
+			// The banners take turns; a tap opens the news of the one shown.
 			game.Run("click _eventBanner");
 			Assert.Equal("S102_NewArrival", game.currentScene);
-			Assert.Contains("detailLabel [label: 期間中オーブの獲得量が2倍]", game.Run("show"));
+			Assert.Matches("\n  detailLabel \\[label: (期間中オーブの獲得量が2倍|強大なボスが出現中)\\]", game.Run("show"));
 		}
 	}
 
@@ -98,14 +78,14 @@ public class MyPageTests
 	public void TheNextDayTheLoginBonusStampsItsDayAndOpensItsDetail()
 	{
 		string dataPath = GameRun.NewDataPath();
-		using (GameRun game = SignIn(dataPath))
+		using (GameRun game = GameRun.SignedIn(dataPath))
 		{
 			Assert.Equal("S102_MyPage", game.currentScene);
 		}
 		// A day later: the server's state file says the bonus was last taken long ago.
 		string state = Path.Combine(dataPath, "GameServer.json");
 		File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), "\"loginBonusDate\":\"[^\"]*\"", "\"loginBonusDate\":\"2000-01-01\""));
-		using (GameRun game = Start(dataPath))
+		using (GameRun game = GameRun.Visited(dataPath))
 		{
 			game.Run("click OkButton");
 			game.Run("tap");
@@ -139,10 +119,10 @@ public class MyPageTests
 	public void TheServerKnowsTheUserAgainInTheNextRun()
 	{
 		string dataPath = GameRun.NewDataPath();
-		using (GameRun game = SignIn(dataPath))
+		using (GameRun game = GameRun.SignedIn(dataPath))
 		{
 		}
-		using (GameRun game = Start(dataPath))
+		using (GameRun game = GameRun.Visited(dataPath))
 		{
 			// A known user: the notice shows, then a tap leads to the root and my page.
 			game.Run("click OkButton");
