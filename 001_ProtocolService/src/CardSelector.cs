@@ -1124,7 +1124,7 @@ public class CardSelector : MonoBehaviour
 
     public void OnSelect(Dialog dialog)
     {
-        if (dialog == Dialog.YES)
+        if (dialog == Dialog.OK)
         {
             // After a successful pick the method returns early; DirectSelectCard has already
             // handled closing.

@@ -659,7 +659,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 			int divNum = 0;
             switch (key)
             {
-                case RewardType.Gold:
+                case RewardType.VM:
 					divCount = 10;
 					// For Gold, a count of 60 or more shows 10 groups of one and is added to
 					// checkMax for the warning dialog. For 11 to 59 the count is bucketed to its
@@ -682,9 +682,9 @@ public class RaidBattlePlayer : MonoBehaviour {
                     }
 					else count = 1;
                     break;
-				case RewardType.Stamina:
+				case RewardType.Item:
 				case RewardType.Skill:
-				case RewardType.MagicStone:
+				case RewardType.Orb:
 				case RewardType.Card:
 				default:
 					count = Mathf.Clamp(count, 0, 8);
@@ -740,10 +740,10 @@ public class RaidBattlePlayer : MonoBehaviour {
 				case RewardType.Skill:
                         droebj = TDGameObjectUtility.CreateObjectFromPrefab<RaidBattleDropItem>(_dropItemPrefab, _dropItemPrefab.transform.parent);
                         break;
-				case RewardType.Gold:
+				case RewardType.VM:
                         droebj = TDGameObjectUtility.CreateObjectFromPrefab<RaidBattleDropItem>(_dropSolPrefab, _dropItemPrefab.transform.parent);
                         break;
-				case RewardType.MagicStone:
+				case RewardType.Orb:
 					position = _dropItemPrefab.GetPositionByItemId(key);
                         droebj = TDGameObjectUtility.CreateObjectFromPrefab<RaidBattleDropItem>(_dropItemPrefab, _dropItemPrefab.transform.parent);
                         break;
@@ -751,7 +751,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 					position = _dropItemPrefab.GetPositionByItemId(key);
 					droebj = TDGameObjectUtility.CreateObjectFromPrefab<RaidBattleDropItem>(_dropItemPrefab, _dropItemPrefab.transform.parent);
 					break;
-				case RewardType.Stamina:
+				case RewardType.Item:
 					position = _dropItemPrefab.GetPositionByItemId(key);
 					droebj = TDGameObjectUtility.CreateObjectFromPrefab<RaidBattleDropItem>(_dropItemPrefab, _dropItemPrefab.transform.parent);
 					break;
@@ -784,10 +784,10 @@ public class RaidBattlePlayer : MonoBehaviour {
 			case RewardType.Skill:
 				position.y = _dropItemPrefab.gameObject.transform.localPosition.y;
 				break;
-			case RewardType.Gold:
+			case RewardType.VM:
 				position.y = _dropSolPrefab.gameObject.transform.localPosition.y;
 				break;
-			case RewardType.MagicStone:
+			case RewardType.Orb:
 				position.y = _dropItemPrefab.gameObject.transform.localPosition.y;
 				// Magic stone icons with a positive x are all moved to x 135.
 				if (position.x > 0) {
@@ -795,7 +795,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 				}
 				break;
 			case RewardType.Card:
-			case RewardType.Stamina:
+			case RewardType.Item:
 				position.y = _dropItemPrefab.gameObject.transform.localPosition.y;
 				break;
 			}

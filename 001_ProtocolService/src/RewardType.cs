@@ -17,7 +17,7 @@ public enum RewardType
 	/** ライブポイント */ LivePoint = 8,
 	/** 無料オーブ */   FreeOrb = 9,
 	/** Exp */          Exp = 99,
-	/** 別名 (RaidBattlePlayer, S501_RewardDialog) */ Gold = VM, MagicStone = Orb, Stamina = Item, FP = FriendPt, EP = EventPoint, LP = LivePoint,
+	/** 別名 (S501_RewardDialog) */ FP = FriendPt, EP = EventPoint, LP = LivePoint,
 	
 	
 	/**すべてを受け取る*/

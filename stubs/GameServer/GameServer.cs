@@ -183,9 +183,11 @@ public partial class GameServer
 		}
 		else if ((at = path.IndexOf("/download/", StringComparison.Ordinal)) >= 0)
 		{
-			// Asset bundles, movies, textures, lists: the file of that name under Data/download/, else blank.
+			// Asset bundles, movies, textures, lists: the file of that name under Data/download/, else blank;
+			// a bundle whose folder stands under Data/bundles/ is a zip of its files (texts, blank sounds), each by its name.
 			string file = Path.Combine(_dataDirectory, "download", Path.GetFileName(path));
-			byte[] bytes = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
+			string bundle = Path.Combine(_dataDirectory, "bundles", Path.GetFileNameWithoutExtension(path));
+			byte[] bytes = File.Exists(file) ? File.ReadAllBytes(file) : Directory.Exists(bundle) ? ZipBundle(bundle) : new byte[0];
 			Answer(context, 200, "application/octet-stream", bytes);
 		}
 		else if ((at = path.IndexOf("/login_sdk/", StringComparison.Ordinal)) >= 0)
@@ -196,6 +198,28 @@ public partial class GameServer
 		else
 		{
 			Answer(context, 404, "text/plain", Encoding.UTF8.GetBytes("404 Not Found"));
+		}
+	}
+
+	/// <summary>
+	/// A bundle of the folder's files: a zip with an entry for each, named after the file.
+	/// </summary>
+	private static byte[] ZipBundle(string folder)
+	{
+		using (MemoryStream stream = new MemoryStream())
+		{
+			using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Create))
+			{
+				foreach (string file in Directory.GetFiles(folder))
+				{
+					using (Stream entry = zip.CreateEntry(Path.GetFileName(file)).Open())
+					{
+						byte[] content = File.ReadAllBytes(file);
+						entry.Write(content, 0, content.Length);
+					}
+				}
+			}
+			return stream.ToArray();
 		}
 	}
 
@@ -336,11 +360,12 @@ public partial class GameServer
 		}
 		else if (page == "billing")
 		{
-			message = "uniwebview://Billing?result=" + ok + "&message=";
+			// A billing stand-in answers unpaid: any result but SUCCESS.
+			message = "uniwebview://Billing?result=" + (ok + 1) + "&message=";
 		}
 		else if (page == "Purchase")
 		{
-			message = "uniwebview://Purchase?result=" + ok + "&message=";
+			message = "uniwebview://Purchase?result=" + (ok + 1) + "&message=";
 		}
 		else
 		{

@@ -142,12 +142,57 @@ public partial class GameServer
 				r.friendReq = user.friendRequestsIn.Count;
 				r.ruru = user.userInfo.ruru;
 				r.loginBonus = TakeLoginBonus(user);
+				r.raid = new ProtocolStruct.Raid { numRaid = user.raidBosses.FindAll(o => o.hp > 0).Count };
 				break;
 			}
+			case "RaidGetInfo":
+			case "RaidBattle":
+			case "RaidGetBossLog":
+			case "RaidReliefRequest":
+			case "RaidGetRewards":
+				ServeRaid(call);
+				break;
+			case "GetShopInfo":
+			case "BuyProductsItems":
+				ServeShop(call);
+				break;
+			case "MixingCardGetExp":
+			case "MixingCard":
+			case "EvolutionCard":
+			case "LearnCardSkill":
+			case "TransformCard":
+			case "GetCardLibrary":
+				ServeCard(call);
+				break;
 			case "HeartBeat":
 			{
 				HeartBeat.Response r = (HeartBeat.Response)call.response;
 				r.actPt = user.userInfo.actPt;
+				break;
+			}
+			case "StartQuest":
+			{
+				// The area's stamina (its actPt in the area map) is taken from the user's; short of it, the start is refused.
+				StartQuestService.Response r = (StartQuestService.Response)call.response;
+				int cost = 0;
+				foreach (JToken area in JArray.Parse(ReadMapJson(AreaMap.FileName) ?? "[]"))
+				{
+					if ((int)area["stageId"] == call.Get<int>("stageId") && (int)area["areaId"] == call.Get<int>("areaId"))
+					{
+						cost = (int)area["actPt"];
+					}
+				}
+				if (user.userInfo.actPt < cost)
+				{
+					r.status = 1;
+				}
+				else
+				{
+					user.userInfo.actPt -= cost;
+				}
+				r.actPt = user.userInfo.actPt;
+				OtherPlayerInfo guest = FindPlayer(call.Get<long>("guestId"));
+				r.otherPlayerInfo = guest != null ? new[] { guest } : new OtherPlayerInfo[0];
 				break;
 			}
 			case "GetCards":
@@ -165,6 +210,59 @@ public partial class GameServer
 			case "ChangeAffiliation":
 				user.userInfo.affiliation = call.Get<int>("affiliation");
 				break;
+			case "DominionRankingList":
+			{
+				// The seed's ranking, the ranks the client asked for.
+				DominionRankingList.Response r = (DominionRankingList.Response)call.response;
+				DominionRankingList.Ranker[] ranks = r.ranks;
+				r.minRankNo = Math.Max(1, call.Get<int>("minRankNo"));
+				r.maxRankNo = Math.Min(call.Get<int>("maxRankNo"), ranks.Length);
+				r.maxRankCnt = ranks.Length;
+				r.ranks = Array.FindAll(ranks, o => o.rank >= r.minRankNo && o.rank <= r.maxRankNo);
+				break;
+			}
+			case "DominionEnemyList":
+				foreach (DominionEnemyList.Enemy enemy in ((DominionEnemyList.Response)call.response).enemies)
+				{
+					enemy.userInfo = FindPlayer(enemy.userInfo.userId) ?? enemy.userInfo;
+				}
+				break;
+			case "DominionAutoPlacement":
+			{
+				// The user's cards of that deck stand in the seed's cells in turn; the enemy's as the seed
+				// has them for that player.
+				DominionAutoPlacement.Response r = (DominionAutoPlacement.Response)call.response;
+				JToken seed = _serviceSeeds["DominionAutoPlacement"];
+				JArray cells = (JArray)seed["cells"];
+				r.deckid = call.Get<int>("deckId");
+				List<DominionAutoPlacement.UnitPosition> positions = new List<DominionAutoPlacement.UnitPosition>();
+				foreach (CardInfo card in user.cards.FindAll(o => o.deckId == r.deckid))
+				{
+					if (positions.Count < cells.Count)
+					{
+						JToken cell = cells[positions.Count];
+						positions.Add(new DominionAutoPlacement.UnitPosition { seqId = card.seqId, cardId = card.cardId, x = (int)cell[0], y = (int)cell[1], normalSkId = card.normalSkId });
+					}
+				}
+				r.unitPositions = positions.ToArray();
+				r.enemyPositions = (seed["enemies"][call.Get<long>("enemyUserId").ToString()] ?? new JArray()).ToObject<DominionAutoPlacement.UnitPosition[]>();
+				break;
+			}
+			case "DominionBattle":
+			{
+				// The seed's battle against that player; the user's next battle time stays as it is.
+				DominionBattle.Response r = (DominionBattle.Response)call.response;
+				string enemyId = call.Get<long>("enemyUserId").ToString();
+				JToken battle = _serviceSeeds["DominionBattle"]["battles"][enemyId];
+				if (battle != null)
+				{
+					JsonConvert.PopulateObject(battle.ToString(), r);
+				}
+				r.enemyPositions = (_serviceSeeds["DominionAutoPlacement"]["enemies"][enemyId] ?? new JArray()).ToObject<DominionBattle.EnemyUnitPosition[]>();
+				r.nextBtTime = user.userInfo.nextBtTime;
+				user.userInfo.battlePt = r.totalBp;
+				break;
+			}
 			case "UpdateTutorialStep":
 				user.userInfo.tutorialStep = call.Get<int>("tutorialStep");
 				break;
@@ -182,15 +280,19 @@ public partial class GameServer
 						card.role = 0;
 					}
 				}
+				// The client sends a slot for each role, empty ones null; the answer is the deck as kept.
+				List<DeckCard> kept = new List<DeckCard>();
 				foreach (DeckCard sent in call.Get<DeckCard[]>("cards") ?? new DeckCard[0])
 				{
-					CardInfo card = user.cards.Find(o => o.seqId == sent.seqId);
+					CardInfo card = sent != null ? user.cards.Find(o => o.seqId == sent.seqId) : null;
 					if (card != null)
 					{
 						card.deckId = deckId;
 						card.role = sent.role;
+						kept.Add(sent);
 					}
 				}
+				((CreateDeck.Response)call.response).cards = kept.ToArray();
 				break;
 			}
 			case "SellCard":

@@ -44,6 +44,11 @@ public partial class GameServer
 		/// </summary>
 		public List<MessageInfo> messages = new List<MessageInfo>();
 		public int optionSetting;
+		/// <summary>
+		/// The raid bosses the user fights (their HP falls by each attack) and each one's attack log by its seqId.
+		/// </summary>
+		public List<RaidBoss> raidBosses = new List<RaidBoss>();
+		public Dictionary<int, List<RaidLog>> raidLogs = new Dictionary<int, List<RaidLog>>();
 		public int loginBonusDays;
 		public string loginBonusDate = string.Empty;
 	}

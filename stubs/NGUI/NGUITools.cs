@@ -13,8 +13,9 @@ static public class NGUITools
 		Transform t = go.transform;
 		while (t != null)
 		{
-			T comp = t.GetComponent<T>();
-			if (comp != null) return comp;
+			// A search: the components there (a placeholder's answer of a new one would end it at once).
+			T[] comps = t.gameObject.GetComponents<T>();
+			if (comps.Length > 0) return comps[0];
 			t = t.parent;
 		}
 		return null;

@@ -1,6 +1,6 @@
 // The start: a console program that plays the Unity player's part. It starts the game-server stand-in
 // on 127.0.0.1, builds the boot level, runs frames and then reads one command a line from standard input:
-// wait [N], show, click NAME, tap [X Y], type NAME TEXT, quit.
+// wait [N], show, click NAME, tap [X Y], drag X1 Y1 X2 Y2, type NAME TEXT, quit.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,6 +82,8 @@ public static class Program
 			return Click(rest);
 		case "tap":
 			return Tap(rest);
+		case "drag":
+			return Drag(rest);
 		case "type":
 			return Type(rest);
 		default:
@@ -210,6 +212,21 @@ public static class Program
 		FingerGestures.SimulateTap(position);
 		UnityHost.Frame();
 		Input.SetMouseButton(0, false, position);
+		Wait(MaxWaitFrames);
+		return string.Empty;
+	}
+
+	/// <summary>
+	/// A finger put down at one screen point, moved to another and lifted, as FingerGestures reports it; then waits.
+	/// </summary>
+	static string Drag(string rest)
+	{
+		float[] xy = Array.ConvertAll(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), float.Parse);
+		if (xy.Length != 4)
+		{
+			return "usage: drag X1 Y1 X2 Y2\n";
+		}
+		FingerGestures.SimulateSwipe(new Vector2(xy[0], xy[1]), new Vector2(xy[2], xy[3]), 0.5f);
 		Wait(MaxWaitFrames);
 		return string.Empty;
 	}

@@ -223,6 +223,21 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// For the frame loop: whether an active Animation still plays a clip (its end is still to come).
+		/// </summary>
+		internal static bool anyPlaying
+		{
+			get
+			{
+				_animations.RemoveAll(a => a == null);
+				foreach (Animation a in _animations) {
+					if (a.enabled && a.gameObject != null && a.gameObject.activeInHierarchy && a.isPlaying) return true;
+				}
+				return false;
+			}
+		}
+
 		internal static void ResetStatics()
 		{
 			_animations.Clear();

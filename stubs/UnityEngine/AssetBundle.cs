@@ -1,9 +1,14 @@
 // Stand-in for Unity's AssetBundle: the downloaded bundles hold no real assets here, so loading gives blank
 // placeholders (a placeholder prefab for a GameObject or no type, a blank asset of the asked type otherwise).
 // A bundle file that the server serves with a body is taken as a bundle of one text file (a scenario script):
-// that text is its main asset, a TextAsset.
+// that text is its main asset, a TextAsset. A body that is a zip archive holds the bundle's assets as its
+// entries (no main asset), each by its file name: its extension gives the asset's type (a sound file a blank
+// AudioClip, any other a TextAsset of its text and bytes), and loading the name without the extension gives it.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -13,14 +18,47 @@ namespace UnityEngine
 
 		readonly TextAsset _mainText;
 
-		internal AssetBundle(string name, string text = null)
+		readonly Dictionary<string, byte[]> _entries = new Dictionary<string, byte[]>();
+
+		readonly Dictionary<string, Type> _entryTypes = new Dictionary<string, Type>();
+
+		static readonly HashSet<string> Sounds = new HashSet<string> { ".ogg", ".wav", ".mp3", ".aif", ".aiff" };
+
+		internal AssetBundle(string name, byte[] bytes = null)
 		{
 			this.name = name;
-			if (text != null) {
-				_mainText = new TextAsset();
-				_mainText.text = text;
-				_mainText.name = name;
+			if (bytes == null || bytes.Length == 0) {
+				return;
 			}
+			if (bytes.Length > 4 && bytes[0] == 'P' && bytes[1] == 'K' && bytes[2] == 3 && bytes[3] == 4) {
+				try {
+					using (ZipArchive zip = new ZipArchive(new MemoryStream(bytes), ZipArchiveMode.Read)) {
+						foreach (ZipArchiveEntry entry in zip.Entries) {
+							using (Stream stream = entry.Open())
+							using (MemoryStream copy = new MemoryStream()) {
+								stream.CopyTo(copy);
+								_entries[entry.FullName] = copy.ToArray();
+								_entries[Path.ChangeExtension(entry.FullName, null)] = _entries[entry.FullName];
+								_entryTypes[Path.ChangeExtension(entry.FullName, null)] = Sounds.Contains(Path.GetExtension(entry.FullName).ToLowerInvariant())
+									? typeof(AudioClip) : typeof(TextAsset);
+							}
+						}
+					}
+					return;
+				} catch (InvalidDataException) {
+					_entries.Clear();
+				}
+			}
+			_mainText = NewText(name, bytes);
+		}
+
+		static TextAsset NewText(string name, byte[] bytes)
+		{
+			TextAsset asset = new TextAsset();
+			asset.text = new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
+			asset.bytes = bytes;
+			asset.name = name;
+			return asset;
 		}
 
 		/// A blank bundle carries no main asset (callers fall back to Load(name)); a bundle of text, that text.
@@ -40,7 +78,14 @@ namespace UnityEngine
 			string key = (type == null ? string.Empty : type.FullName) + "|" + name;
 			Object asset;
 			if (!_loaded.TryGetValue(key, out asset) || asset == null) {
-				asset = Placeholders.Load(name, type);
+				byte[] entry;
+				Type entryType;
+				if (!_entries.TryGetValue(name, out entry) || !_entryTypes.TryGetValue(Path.ChangeExtension(name, null), out entryType)
+					|| (type != null && type != typeof(Object) && type != entryType)) {
+					asset = Placeholders.Load(name, type);
+				} else {
+					asset = entryType == typeof(TextAsset) ? NewText(name, entry) : Placeholders.NewAsset(entryType, name);
+				}
 				_loaded[key] = asset;
 			}
 			return asset;

@@ -31,15 +31,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// For the Player: presses or releases a mouse button at a screen position, from the
-		/// current frame on.
+		/// For the Player, between frames: presses or releases a mouse button at a screen position,
+		/// from the next frame on (the frame that sees the change).
 		/// </summary>
 		public static void SetMouseButton(int button, bool pressed, Vector3 position)
 		{
 			_mousePosition = position;
 			if (!IsValid(button) || _pressed[button] == pressed) return;
 			_pressed[button] = pressed;
-			_changedFrame[button] = Time.frameCount;
+			_changedFrame[button] = Time.frameCount + 1;
 		}
 
 		internal static void ResetStatics()

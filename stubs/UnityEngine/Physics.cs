@@ -1,4 +1,5 @@
-// Stand-in for Unity's physics queries: there is no physics world. Physics.Raycast hits nothing;
+// Stand-in for Unity's physics queries: there is no physics world. Physics.Raycast tests the ray against
+// each active collider of the scene (Collider.Raycast) on the layers asked for and gives the nearest hit;
 // LayerMask knows Unity's built-in layer names and gives each other name its own user layer.
 using System.Collections.Generic;
 
@@ -6,16 +7,36 @@ namespace UnityEngine
 {
 	public sealed class Physics
 	{
+		// Unity's default mask: every layer but "Ignore Raycast".
+		const int DefaultRaycastLayers = ~(1 << 2);
+
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			bool found = false;
+			float nearest = distance;
+			foreach (GameObject go in GameObject.sceneObjects.ToArray()) {
+				if (go == null || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) {
+					continue;
+				}
+				foreach (Collider collider in go.GetComponents<Collider>()) {
+					RaycastHit hit;
+					if (collider.Raycast(ray, out hit, nearest)) {
+						float along = Vector3.Distance(ray.origin, hit.point);
+						if (!found || along < nearest) {
+							nearest = along;
+							hitInfo = hit;
+							found = true;
+						}
+					}
+				}
+			}
+			return found;
 		}
 	}
 

@@ -6,9 +6,12 @@ namespace UnityEngine
 		public TextAsset()
 		{
 			text = string.Empty;
+			bytes = new byte[0];
 		}
 
 		public string text { get; internal set; }
+
+		public byte[] bytes { get; internal set; }
 
 		// As in Unity, a TextAsset's string is its text.
 		public override string ToString()

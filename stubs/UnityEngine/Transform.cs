@@ -133,6 +133,14 @@ namespace UnityEngine
 				if (part.Length == 0) {
 					continue;
 				}
+				// ".." steps up to the parent, as Unity's Find does.
+				if (part == "..") {
+					t = t._parent;
+					if (t == null) {
+						return null;
+					}
+					continue;
+				}
 				Transform next = null;
 				foreach (Transform c in t._children) {
 					if (!c._destroyed && c._gameObject.name == part) {

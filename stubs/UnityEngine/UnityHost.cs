@@ -52,10 +52,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// True when nothing is pending: no coroutine, no request in flight, no Invoke, no level load.
+		/// True when nothing is pending: no coroutine, no request in flight, no Invoke, no level load, no clip playing.
+		/// The clips are looked at first: a clip that ends there sends its events, which may start a coroutine.
 		public static bool isIdle
 		{
-			get { return !Coroutine.anyRunning && !WWW.anyInFlight && !Invoker.pending && _levelLoads.Count == 0; }
+			get { return !Animation.anyPlaying && !Coroutine.anyRunning && !WWW.anyInFlight && !Invoker.pending && _levelLoads.Count == 0; }
 		}
 
 		/// The scene's root objects, in creation order.

@@ -218,7 +218,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// A bundle of blank placeholder assets, when the download succeeded (a body of text is its main text asset).
+		/// A bundle of blank placeholder assets, when the download succeeded (a body of text is its main text asset,
+		/// a zip archive holds its assets by name).
 		public AssetBundle assetBundle
 		{
 			get
@@ -227,7 +228,7 @@ namespace UnityEngine
 					return null;
 				}
 				if (_assetBundle == null) {
-					_assetBundle = new AssetBundle(_url, bytes.Length > 0 ? text : null);
+					_assetBundle = new AssetBundle(_url, bytes);
 				}
 				return _assetBundle;
 			}

@@ -1,0 +1,84 @@
+// The game-server stand-in's shop services. The products are the seed of services.json (GetShopInfo), each
+// showing the count of it the user holds (the user's items). A product bought is paid with its price in the
+// currency of its buyType (1 coins, 2 orbs, 3 friend points, 6 ruru), as the client shows it, and one more of it
+// is held; a price the user cannot pay answers status 1.
+using System;
+using System.Collections.Generic;
+using ProtocolService;
+using ProtocolStruct;
+
+public partial class GameServer
+{
+	private void ServeShop(Call call)
+	{
+		User user = call.user;
+		switch (call.name)
+		{
+			case "GetShopInfo":
+				((GetShopInfoService.Response)call.response).productItems = ProductsOf(user);
+				break;
+			case "BuyProductsItems":
+			{
+				BuyProductsItemsService.Response r = (BuyProductsItemsService.Response)call.response;
+				ProtocolStruct.ProductItems product = Array.Find(ProductsOf(user), o => o.itemId == call.Get<int>("itemId") && o.category == call.Get<int>("category"));
+				if (product == null || !Pay(user.userInfo, product.buyType, product.buyPrice))
+				{
+					r.status = 1;
+				}
+				else
+				{
+					ItemInfo owned = user.items.Find(o => o.itemId == product.itemId);
+					if (owned == null)
+					{
+						owned = new ItemInfo { itemId = product.itemId };
+						user.items.Add(owned);
+					}
+					owned.itemCnt++;
+				}
+				r.productItems = ProductsOf(user);
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The seed's products, each with the count the user holds.
+	/// </summary>
+	private ProtocolStruct.ProductItems[] ProductsOf(User user)
+	{
+		ProtocolStruct.ProductItems[] products = _serviceSeeds["GetShopInfo"]["productItems"].ToObject<ProtocolStruct.ProductItems[]>();
+		foreach (ProtocolStruct.ProductItems product in products)
+		{
+			ItemInfo owned = user.items.Find(o => o.itemId == product.itemId);
+			product.possessNum = owned != null ? owned.itemCnt : 0;
+		}
+		return products;
+	}
+
+	/// <summary>
+	/// Takes the price from the balance of that currency; false, taking nothing, when it is short.
+	/// </summary>
+	private static bool Pay(UserInfo info, int buyType, int price)
+	{
+		switch (buyType)
+		{
+			case 1:
+				if (info.vm < price) return false;
+				info.vm -= price;
+				return true;
+			case 2:
+				if (info.orbCnt < price) return false;
+				info.orbCnt -= price;
+				return true;
+			case 3:
+				if (info.friendPt < price) return false;
+				info.friendPt -= price;
+				return true;
+			case 6:
+				if (info.ruru < price) return false;
+				info.ruru -= price;
+				return true;
+		}
+		return false;
+	}
+}

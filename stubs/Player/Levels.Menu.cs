@@ -1,0 +1,97 @@
+// The Player's levels, continued: the scene data of the menu (S120) and its side screens: items (S122),
+// option (S126), help (S127), incentive and event code (S130, S131), country (S132) and name (S133).
+using UnityEngine;
+
+public static partial class Levels
+{
+	/// <summary>
+	/// The buttons' panel slides in and out; each entry button reports its tap to the menu and shows its key.
+	/// </summary>
+	static void MenuScene(GameObject go)
+	{
+		Set(go.GetComponent<UIRoot_S120_Menu>(), "_animations", new[] { go.transform.Find("_buttonsTable").gameObject.AddComponent<Animation>() });
+		Button(go, "BackButton", "OnReturn");
+		GameObject button = go.transform.Find("_buttonPrefab").gameObject;
+		S120_Button menuButton = button.AddComponent<S120_Button>();
+		button.AddComponent<UIButtonMessage>().functionName = "OnTap";
+		menuButton.localize.gameObject.AddComponent<UILabel>();
+	}
+
+	/// <summary>
+	/// The item list's rows and its back button.
+	/// </summary>
+	static void ItemScene(GameObject go)
+	{
+		S122_ItemSector sector = go.GetComponent<S122_ItemList>().itemSelector;
+		TableContainer(go, sector.container, typeof(S122_TableItemWidget), 10);
+		Button(go, "itemSelector/BackButton", "OnReturn", sector.gameObject);
+	}
+
+	/// <summary>
+	/// The sliders tell the option screen when they are moved.
+	/// </summary>
+	static void OptionScene(GameObject go)
+	{
+		foreach (string slider in new[] { "_sound_slider", "_bgm_slider", "_voice_slider" })
+		{
+			go.transform.Find(slider).GetComponent<UISlider>().eventReceiver = go;
+		}
+	}
+
+	/// <summary>
+	/// Each panel holds its list (or text) and header; the rows report their taps to the help screen.
+	/// </summary>
+	static void HelpScene(GameObject go)
+	{
+		S127_Help help = go.GetComponent<S127_Help>();
+		help.MainCategoryTable.transform.parent = help.MainCategoryRoot.transform;
+		help.SubCategoryTable.transform.parent = help.SubCategoryRoot.transform;
+		help.SubHeader.transform.parent = help.SubCategoryRoot.transform;
+		help.Description.transform.parent = help.DescriptionRoot.transform;
+		help.DescriptionHeader.transform.parent = help.DescriptionRoot.transform;
+		help.FAQTable.transform.parent = help.FAQRoot.transform;
+		help.FAQFooter.transform.parent = help.FAQRoot.transform;
+		Set(help, "_animations", new[] { go.transform.Find("Window").GetComponent<Animation>() });
+		help.MainCategoryPrefab.AddComponent<S127_HelpListItem>();
+		help.MainCategoryPrefab.AddComponent<UIButtonMessage>().functionName = "OnTapItem";
+		help.SubCategoryPrefab.AddComponent<S127_HelpListItem>();
+		help.SubCategoryPrefab.AddComponent<UIButtonMessage>().functionName = "OnTapItem";
+		help.FAQPrefab.AddComponent<S127_FAQListItem>();
+		help.FAQPrefab.AddComponent<UIButtonMessage>().functionName = "OnTapItem";
+		Button(go, "BackButton", "OnTapBack");
+		Button(go, "FAQButton", "OnTapSupport");
+	}
+
+	/// <summary>
+	/// The code dialog's buttons send to the dialog.
+	/// </summary>
+	static void CodeDialog(GameObject go, Component dialog)
+	{
+		Button(go, "dialog/OkButton", "OnOK", dialog.gameObject);
+		Button(go, "dialog/CancelButton", "OnNG", dialog.gameObject);
+	}
+
+	/// <summary>
+	/// As on the account screen: the carousel stands turned by 15 degrees; its arrows turn it.
+	/// </summary>
+	static void CountryScene(GameObject go)
+	{
+		GameObject panel = go.transform.Find("_selectAffilliation").gameObject;
+		panel.transform.Find("_charactersRoot").localEulerAngles = new Vector3(0, 15, 0);
+		Button(go, "_selectAffilliation/_btnSelect", "OnTapSelectAffilliation");
+		Button(go, "_selectAffilliation/_btnChangeL", "OnTapChangeLeftAffilliation", panel);
+		Button(go, "_selectAffilliation/_btnChangeR", "OnTapChangeRightAffilliation", panel);
+		Button(go, "_selectAffilliation/_btnBack", "OnTapBack");
+	}
+
+	/// <summary>
+	/// The name is typed into the input whose label the screen reads.
+	/// </summary>
+	static void ChangeNameScene(GameObject go)
+	{
+		UILabel label = go.transform.Find("_inputLabel").GetComponent<UILabel>();
+		label.gameObject.AddComponent<UIInput>().label = label;
+		Button(go, "_changeButton", "OnClickSetName");
+		Button(go, "_returnButton", "OnClickReturn");
+	}
+}
