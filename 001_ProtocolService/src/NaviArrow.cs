@@ -18,7 +18,8 @@ public class NaviArrow : MonoBehaviour
 
 	[SerializeField] private Transform _arrow;
 
-	public Transform chaseTarget;
+	// Set by the tutorial's code, never by the scene.
+	[System.NonSerialized] public Transform chaseTarget;
 	public float far = DefaultFar;
 	public float rotZ = 0f;
 	public Vector3 offset = Vector3.zero;

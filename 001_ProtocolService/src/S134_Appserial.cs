@@ -144,10 +144,6 @@ public class S134_Appserial : MonoBehaviour
 		currentInfo.serialStatus = protocol.request.serialStatus;
 		string url = getURL(currentInfo);
 		BootApplication(url);
-		
-		// Clearing here means a store dialog opened by BootApplication finds currentInfo null when
-		// it closes.
-		currentInfo = null;
 	}
 	
 	/// <summary>

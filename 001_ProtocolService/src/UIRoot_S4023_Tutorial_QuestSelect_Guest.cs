@@ -136,9 +136,9 @@ public class UIRoot_S4023_Tutorial_QuestSelect_Guest : MonoBehaviour
 	{
 		_guestDetailPanel.gameObject.SetActiveRecursively(false);
 
-		// Only YES forwards the guest and closes this scene. Any other result clears the pending
+		// Only OK forwards the guest and closes this scene. Any other result clears the pending
 		// guest and leaves the list open.
-		if( result == Dialog.YES ) {
+		if( result == Dialog.OK ) {
 			_owner.SendMessage("SelectGuest", _guestDetail.guestData);
 			TDSceneManager.instance.RemoveScene(TDSceneId.S4023_Tutorial_QuestSelect_Guest);
 		}

@@ -106,6 +106,8 @@ public partial class GameServer
 				RegistryUser.Response r = (RegistryUser.Response)call.response;
 				user = call.user = NewUser(call.Get<string>("nickname"), call.Get<int>("affiliation"));
 				user.accessToken = call.Get<string>("accessToken");
+				// A registered user's cards are the first free draw's, all in the deck (seed: registration.json).
+				user.cards = JsonConvert.DeserializeObject<User>(ReadData("registration.json")).cards;
 				r.userInfo = user.userInfo;
 				r.cards = user.cards.ToArray();
 				r.items = user.items.ToArray();
@@ -143,8 +145,15 @@ public partial class GameServer
 				r.ruru = user.userInfo.ruru;
 				r.loginBonus = TakeLoginBonus(user);
 				r.raid = new ProtocolStruct.Raid { numRaid = user.raidBosses.FindAll(o => o.hp > 0).Count };
+				r.appserials = user.appserials.ToArray();
 				break;
 			}
+			case "UseSerialCode":
+			case "InviteEntry":
+			case "RegistAppserial":
+			case "UseAppserial":
+				ServeMenu(call);
+				break;
 			case "RaidGetInfo":
 			case "RaidBattle":
 			case "RaidGetBossLog":
@@ -155,6 +164,24 @@ public partial class GameServer
 			case "GetShopInfo":
 			case "BuyProductsItems":
 				ServeShop(call);
+				break;
+			case "PlayPayGacya":
+			case "PlayFriendshipGacya":
+			case "PlayEventGacya":
+			case "PlayStepupGacha":
+			case "PaymentStart":
+				ServeGacha(call);
+				break;
+			case "GetCollaboInfo":
+				ServeCollabo(call);
+				break;
+			case "GetQuestStageInfo":
+			case "GetGameStageInfo":
+			case "GetEndlessQuestInfo":
+			case "GetEndlessRanking":
+			case "StartEndlessQuest":
+			case "FinishEndlessQuest":
+				ServeQuest(call);
 				break;
 			case "MixingCardGetExp":
 			case "MixingCard":
@@ -189,10 +216,60 @@ public partial class GameServer
 				else
 				{
 					user.userInfo.actPt -= cost;
+					ServeQuest(call);
 				}
 				r.actPt = user.userInfo.actPt;
 				OtherPlayerInfo guest = FindPlayer(call.Get<long>("guestId"));
 				r.otherPlayerInfo = guest != null ? new[] { guest } : new OtherPlayerInfo[0];
+				break;
+			}
+			case "ContinueQuest":
+			{
+				// A continue spends one of the user's orbs; without one, it is refused.
+				ContinueQuestService.Response r = (ContinueQuestService.Response)call.response;
+				if (user.userInfo.orbCnt < 1)
+				{
+					r.status = 1;
+				}
+				else
+				{
+					user.userInfo.orbCnt--;
+				}
+				r.orb = user.userInfo.orbCnt;
+				break;
+			}
+			case "FinishQuest":
+			{
+				// What the battle dropped, as the client counted it, goes to the user: coins, points and cards.
+				FinishQuestService.Response r = (FinishQuestService.Response)call.response;
+				r.getVM = call.Get<int>("vm");
+				r.getFP = call.Get<int>("fp");
+				r.getEvPt = call.Get<int>("ep");
+				r.getLivePt = call.Get<int>("lp");
+				user.userInfo.vm += r.getVM;
+				user.userInfo.friendPt += r.getFP;
+				user.userInfo.livePt += r.getLivePt;
+				List<CardInfo> cards = new List<CardInfo>();
+				foreach (int cardId in call.Get<int[]>("cards") ?? new int[0])
+				{
+					CardInfo card = new CardInfo();
+					foreach (CardInfo owned in user.cards)
+					{
+						card.seqId = Math.Max(card.seqId, owned.seqId);
+					}
+					card.seqId++;
+					card.cardId = cardId;
+					card.level = 1;
+					card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
+					card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
+					card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
+					card.createDate = Now();
+					user.cards.Add(card);
+					cards.Add(card);
+				}
+				r.cards = cards.ToArray();
+				r.userInfo = user.userInfo;
+				ServeQuest(call);
 				break;
 			}
 			case "GetCards":

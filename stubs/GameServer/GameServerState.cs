@@ -51,6 +51,21 @@ public partial class GameServer
 		public Dictionary<int, List<RaidLog>> raidLogs = new Dictionary<int, List<RaidLog>>();
 		public int loginBonusDays;
 		public string loginBonusDate = string.Empty;
+		/// <summary>
+		/// The app campaigns (appserials) and the serial and status the client registered for each.
+		/// </summary>
+		public List<AppserialInfo> appserials = new List<AppserialInfo>();
+		/// <summary>
+		/// The areas the user has cleared, each with its best rank, and the area of the quest started last (GameServerQuest.cs).
+		/// </summary>
+		public List<QuestClear> quests = new List<QuestClear>();
+		public int questStageId;
+		public int questAreaId;
+		/// <summary>
+		/// The user's progress in each endless quest, by its questId.
+		/// </summary>
+		public Dictionary<int, EndlessUserInfo> endless = new Dictionary<int, EndlessUserInfo>();
+		public int endlessQuestId;
 	}
 
 	private class Account

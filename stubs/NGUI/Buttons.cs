@@ -121,8 +121,9 @@ public class UIButtonMessage : MonoBehaviour
 	/// <summary>
 	/// Object that gets the message (this object when empty).
 	/// </summary>
-	// Not serialized here: with no scene data, an empty reference means what NGUI makes of it, not a blank placeholder.
-	[System.NonSerialized] public GameObject target;
+	// No blank placeholder: with no scene data, an empty reference means what NGUI makes of it. Serialized as in
+	// NGUI, so that a prefab's button keeps its target (inside the copy) when the prefab is instantiated.
+	[UnityEngine.NoPlaceholder] public GameObject target;
 	public string functionName;
 	public Trigger trigger = Trigger.OnClick;
 

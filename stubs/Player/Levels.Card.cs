@@ -29,6 +29,7 @@ public static partial class Levels
 		Button(go, "cardMainWindow/BaseSelectButton", "OnTapBaseSelectButton");
 		Button(go, "cardMainWindow/MaterialSelectButton", "OnTapMaterialSelectButton");
 		Button(go, "cardMainWindow/synthesisButton", "OnSynthesis");
+		synthesis.synthesisButton.gameObject.AddComponent<BoxCollider>();
 		// The animation plays its own clip (whose end event it adds) and turns the main window off while it plays.
 		S104_animation_Composition composition = synthesis.composition;
 		ReplaceField(composition, "anim", composition.gameObject.AddComponent<Animation>());
@@ -63,11 +64,17 @@ public static partial class Levels
 		GameObject main = Field<Component>(classChange, "cardMainWindow").gameObject;
 		Group(classChange, "cardMainWindow", "_mainBaseButton", "_subBaseButton", "_mainMaterialButton", "_subMaterialButton",
 			"_baseBackground", "_materialBackground", "_classchangeButton", "_baseCard", "_materialCard", "vmLabel", "cardLabel");
-		Button(go, "_mainBaseButton", "OnTapBase");
-		Button(go, "_subBaseButton", "OnTapBase");
-		Button(go, "_mainMaterialButton", "OnTapMaterial");
-		Button(go, "_subMaterialButton", "OnTapMaterial");
-		Button(go, "_classchangeButton", "OnClasschange");
+		Button(go, "cardMainWindow/_mainBaseButton", "OnTapBase");
+		Button(go, "cardMainWindow/_subBaseButton", "OnTapBase");
+		Button(go, "cardMainWindow/_mainMaterialButton", "OnTapMaterial");
+		Button(go, "cardMainWindow/_subMaterialButton", "OnTapMaterial");
+		Button(go, "cardMainWindow/_classchangeButton", "OnClasschange");
+		// The buttons take a tap on their collider, which they turn off while disabled.
+		foreach (UIButton button in new[] { Field<UIButton>(classChange, "_mainBaseButton"), Field<UIButton>(classChange, "_subBaseButton"),
+			Field<UIButton>(classChange, "_mainMaterialButton"), Field<UIButton>(classChange, "_subMaterialButton"), Field<UIButton>(classChange, "_classchangeButton") })
+		{
+			button.gameObject.AddComponent<BoxCollider>();
+		}
 		GameObject result = Make("ClassChangeResult", go.transform, typeof(S104_CardClassChangeResult));
 		foreach (Component detail in new Component[] { result.GetComponent<S104_CardClassChangeResult>().beforeDetail, result.GetComponent<S104_CardClassChangeResult>().afterDetail })
 		{
@@ -83,6 +90,117 @@ public static partial class Levels
 		Button(evolve.gameObject, "skipObject", "OnSkip", evolve.gameObject);
 		Hidden(evolve.gameObject);
 		Hidden(result);
+	}
+
+	/// <summary>
+	/// Learning a skill: the item side (its item selector, a table of the user's items, and the chosen item) and the
+	/// card side (its card selector and the target card) stand on one object; the learn button opens the
+	/// confirmation, whose yes learns; the result (before and after) closes back to the main window.
+	/// </summary>
+	static void LearnSkillScene(GameObject go)
+	{
+		S104_CardLearnSkillItem item = go.GetComponent<S104_CardLearnSkillItem>();
+		S104_CardLearnSkillCard card = go.GetComponent<S104_CardLearnSkillCard>();
+		CardSelector(card);
+		ReplaceField(card, "_itemSettings", item);
+		S104_ItemSelector selector = Field<S104_ItemSelector>(item, "itemSelector");
+		selector.gameObject.AddComponent<Animation>();
+		// A row reports its tap to the item selector above it (its owner is left empty); its skill icon has its stars.
+		S104_ItemSkillListContent row = TableContainer(go, selector.container, typeof(S104_ItemSkillListContent), 10).GetComponent<S104_ItemSkillListContent>();
+		row.gameObject.AddComponent<UIButtonMessage>().functionName = "OnTap";
+		SetObject(row, "owner", null);
+		Stars(row.skillIcon, go.name + "/Row");
+		Stars(Field<S104_ItemSkillListContent>(item, "_skillItem").skillIcon);
+		Button(selector.gameObject, "ReturnButton", "OnReturn", selector.gameObject);
+		// The item and card sides share the main window; the chosen item's row stands in it.
+		Transform main = Field<Component>(item, "itemMainWindow").transform;
+		ReplaceField(card, "cardMainWindow", Field<Animation>(item, "itemMainWindow"));
+		foreach (string field in new[] { "_targetButton", "_selectButton", "_skillItem", "_deselectButton", "_itemCountLabel" })
+		{
+			Field<Component>(item, field).transform.parent = main;
+		}
+		Field<Component>(item, "_deselectButton").name = "_deselectSkillButton";
+		foreach (string field in new[] { "_targetButton", "_targetCard", "_learnSkillButton", "_deselectButton", "_cardCountLabel" })
+		{
+			Field<Component>(card, field).transform.parent = main;
+		}
+		Field<Component>(card, "_targetButton").name = "_targetCardButton";
+		Field<Component>(card, "_deselectButton").name = "_deselectCardButton";
+		Button(go, "itemMainWindow/_selectButton", "OnSelect");
+		Button(go, "itemMainWindow/_targetButton", "OnTapTargetItem");
+		Button(go, "itemMainWindow/_deselectSkillButton", "OnDeselectSkill");
+		Button(go, "itemMainWindow/_targetCardButton", "OnTapTargetCard");
+		Button(go, "itemMainWindow/_deselectCardButton", "OnDeselectCard");
+		Button(go, "itemMainWindow/_learnSkillButton", "OnShowConfirmLearning");
+		Button(go, "returnButton", "OnTap", Field<Component>(item, "returnButton").gameObject);
+		Field<UIButton>(card, "_learnSkillButton").gameObject.AddComponent<BoxCollider>();
+		// The confirmation holds its text and buttons; the result its before and after and its close button.
+		Transform confirm = Field<Component>(item, "confirmDialog").transform;
+		Field<Component>(card, "_confirmText").transform.parent = confirm;
+		Button(go, "confirmDialog/YesButton", "OnLearnSkill");
+		Button(go, "confirmDialog/NoButton", "OnHideConfirmLearning");
+		Transform result = Field<Component>(card, "_resultWindow").transform;
+		S104_CardLearnSkillResult resultView = Make("LearnSkillResult", result, typeof(S104_CardLearnSkillResult)).GetComponent<S104_CardLearnSkillResult>();
+		foreach (Component detail in new Component[] { resultView.beforeDetail, resultView.afterDetail })
+		{
+			Remake(detail, "costNumber", typeof(BitmapNumber));
+			Remake(detail, "card", typeof(UICard));
+			Drop(Field<Card>(detail, "card"), "unit");
+		}
+		// A card's unit is set by the code that shows one; the scene holds none.
+		Drop(Field<Card>(card, "_targetCard"), "unit");
+		Button(go, "_resultWindow/CloseButton", "HideReseult");
+		Hidden(confirm.gameObject);
+		Hidden(result.gameObject);
+		Hidden(selector.gameObject);
+	}
+
+	/// <summary>
+	/// The card list: the card selector alone; in a card's detail a tap on a skill opens that skill's detail, a tap on
+	/// it closes it.
+	/// </summary>
+	static void CardListScene(GameObject go)
+	{
+		CardDetail detail = CardSelector(go.GetComponent<S104_CardListHaving>())._detail;
+		Drop(detail.card, "unit");
+		Button(detail.gameObject, "normalSkillLabel", "OnTapNormalSkill", detail.gameObject);
+		Button(detail.gameObject, "leaderSkillLabel", "OnTapLeaderSkill", detail.gameObject);
+		Button(detail.gameObject, "_cardSkillDetail", "OnCloseSkillDetail", detail.gameObject);
+		// The skill detail's parts lie deeper than placeholders are made: its label's font and its icon's sprites.
+		CardSkillDetail skill = detail._cardSkillDetail;
+		skill.label.font = Make("mFont", skill.label.transform, typeof(UIFont)).GetComponent<UIFont>();
+		Set(skill.skillIcon, "_attackIcon", Make("_attackIcon", skill.skillIcon.transform, typeof(UISprite)).GetComponent<UISprite>());
+		Set(skill.skillIcon, "_attributeIcon", Make("_attributeIcon", skill.skillIcon.transform, typeof(UISprite)).GetComponent<UISprite>());
+		Stars(skill.skillIcon);
+	}
+
+	/// <summary>
+	/// A skill icon's five grade stars (of a prefab's icon: prefabs of that name too).
+	/// </summary>
+	static void Stars(SkillDetailIcon icon, string prefab = null)
+	{
+		Set(icon, "_gradeStarIcons", Array.ConvertAll(new[] { 1, 2, 3, 4, 5 }, i =>
+		{
+			if (prefab == null)
+			{
+				return Make("Star" + i, icon.transform, typeof(UISprite)).GetComponent<UISprite>();
+			}
+			GameObject star = Prefab(prefab + "/Star" + i, typeof(UISprite));
+			star.transform.parent = icon.transform;
+			return star.GetComponent<UISprite>();
+		}));
+	}
+
+	/// <summary>
+	/// Transform: like selling, the chosen cards' ruru (and the user's) shows in the selector's header; the transform button opens the
+	/// confirmation.
+	/// </summary>
+	static void TransformScene(GameObject go)
+	{
+		CardSelector(go.GetComponent<S104_CardTransform>());
+		Button(go, "_sellButton", "OnTransform");
+		Button(go, "SellConfirm/OkButton", "OnSellOK");
+		Button(go, "SellConfirm/NoButton", "OnSellNG");
 	}
 
 	/// <summary>

@@ -1,6 +1,7 @@
 // The Player's levels, continued: the scene data of the friend screens (S106 requests, S124 friends), the
 // present box (S109), the beginner's missions (S501) and the collaboration screens (S204).
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Levels
@@ -173,6 +174,40 @@ public static partial class Levels
 			Button(d.gameObject, "okButton", "OnOk");
 			Outside(go, d.gameObject);
 		}
+	}
+
+	/// <summary>
+	/// S204_Collabo, the collaboration's page: its viewer builds the server's script from prefabs, the input
+	/// button's tap opens the serial code's screen; the return button sends to the scene.
+	/// </summary>
+	static void CollaboScene(GameObject go)
+	{
+		Component viewer = Field<Component>(go.GetComponent<Collabo>(), "_xmlViewer");
+		// The input button's prefab is the button itself, telling its script of a tap.
+		if (!_prefabs.ContainsKey("S204_Collabo/_buttonInputPrefab"))
+		{
+			GameObject input = Prefab("S204_Collabo/_buttonInputPrefab", typeof(UIButton), typeof(TDXMLViewerButtonInput));
+			ReplaceField(input.GetComponent<TDXMLViewerButtonInput>(), "button", input.GetComponent<UIButton>());
+			input.AddComponent<UIButtonMessage>().functionName = "OnTapButton";
+		}
+		foreach (FieldInfo info in viewer.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (info.Name.EndsWith("Prefab") && typeof(Component).IsAssignableFrom(info.FieldType))
+			{
+				ReplaceField(viewer, info.Name, Prefab("S204_Collabo/" + info.Name, info.FieldType).GetComponent(info.FieldType.Name));
+			}
+		}
+		Button(go, "ReturnButton", "OnTapReturn");
+	}
+
+	/// <summary>
+	/// S204_SerialCode: the serial code's dialog, whose OK and cancel buttons send to it.
+	/// </summary>
+	static void SerialCodeScene(GameObject go)
+	{
+		GameObject dialog = go.GetComponent<SerialCode>().dialog.gameObject;
+		Button(dialog, "okButton", "OnOK");
+		Button(dialog, "ngButton", "OnNG");
 	}
 }
 

@@ -1,5 +1,6 @@
 // The Player's levels, continued: the scene data of the menu (S120) and its side screens: items (S122),
-// option (S126), help (S127), incentive and event code (S130, S131), country (S132) and name (S133).
+// option (S126), help (S127), incentive and event code (S130, S131), country (S132), name (S133) and the app
+// campaigns (S134).
 using UnityEngine;
 
 public static partial class Levels
@@ -93,5 +94,18 @@ public static partial class Levels
 		label.gameObject.AddComponent<UIInput>().label = label;
 		Button(go, "_changeButton", "OnClickSetName");
 		Button(go, "_returnButton", "OnClickReturn");
+	}
+
+	/// <summary>
+	/// The campaigns' list: each row (named after its banner) has its two buttons, which report to the row.
+	/// </summary>
+	static void AppserialScene(GameObject go)
+	{
+		TDUITableContainer container = go.GetComponent<S134_Appserial>().container;
+		GameObject row = TableContainer(go, container, typeof(S134_AppserialItemWidget), 5);
+		UnityEngine.Object.DestroyImmediate(container.itemPrefab.GetComponent<TDUITableItem>());
+		container.itemPrefab.AddComponent<S134_AppserialItem>();
+		Button(row, "_leftButton", "OnTapLeftButton");
+		Button(row, "_rightButton", "OnTapRightButton");
 	}
 }

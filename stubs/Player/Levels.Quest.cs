@@ -1,8 +1,7 @@
 // The quest battle (S201_Quest) as its scene data holds it: the quest and its phases on the scene's object, the
 // battle's UI (UIRoot_S201_Quest, an NGUI root seen by the UI camera, the hand of cards at the screen's foot) and
 // its stage (UIRoot_S201_Area, with the ground that the quest camera's touches hit); and the boot's parts that the
-// battle uses: the card prefab that the hand is dealt from and the quest camera.
-using System;
+// battle uses: the card prefab that the hand is dealt from, the unit prefab and the quest camera.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -29,6 +28,12 @@ public static partial class Levels
 		Share(go, (S201_LeaderSkillEffect)typeof(P003_Playing).GetField("leaderEffect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(playing));
 		Share(go, playing.leaderSkillEffectEnemy);
 
+		// The buttons of the friend and continue windows answer to their windows.
+		Button(go, "_friendWindow/_yesButton", "OnClickYes", go.transform.Find("_friendWindow").gameObject);
+		Button(go, "_friendWindow/_noButton", "OnClickNo", go.transform.Find("_friendWindow").gameObject);
+		Button(go, "_continueWindow/_continueButton", "OnClickContinue", go.transform.Find("_continueWindow").gameObject);
+		Button(go, "_continueWindow/_retireButton", "OnClickRetire", go.transform.Find("_continueWindow").gameObject);
+
 		// The UI is an NGUI root of the screen's height in front of the UI camera; the hand lies at the screen's foot.
 		Transform ui = go.transform.Find("UIRoot");
 		ui.localScale = Vector3.one * (2f / Screen.height);
@@ -46,11 +51,12 @@ public static partial class Levels
 			ground.size = new Vector3(Grid.GridWidth * Grid.GridScale, 1f, Grid.GridDepth * Grid.GridScale);
 			ground.center = new Vector3(0f, -0.5f, Grid.GridMinY / 2f);
 		});
-		GameObject select = (GameObject)stage.GetComponent<UIRoot_S201_Area>().GetType().GetField("_select", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(stage.GetComponent<UIRoot_S201_Area>());
+		UIRoot_S201_Area area = stage.GetComponent<UIRoot_S201_Area>();
+		GameObject select = (GameObject)typeof(UIRoot_S201_Area).GetField("_select", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
 		select.AddComponent<OnGridObject>();
 		select.SetActive(false);
 		// The blocked cells are sprites made from the block prefab.
-		S201_GridBlock block = (S201_GridBlock)typeof(UIRoot_S201_Area).GetField("_block", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(stage.GetComponent<UIRoot_S201_Area>());
+		S201_GridBlock block = (S201_GridBlock)typeof(UIRoot_S201_Area).GetField("_block", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
 		Replace(block, "_prefabBlock", Prefab("S201_Quest/Block", typeof(UISprite)));
 	}
 
@@ -60,14 +66,8 @@ public static partial class Levels
 	/// </summary>
 	static void CardPrefab(TDCardManager manager)
 	{
-		// Made once: a later boot (a test's next run) finds the prefab made.
-		bool made = _prefabs.ContainsKey("TDCardManager/Card");
 		GameObject prefab = Prefab("TDCardManager/Card", typeof(BoxCollider), typeof(CommonTouch), typeof(Card));
 		Replace(manager, "_cardPrefab", prefab.GetComponent<Card>());
-		if (made)
-		{
-			return;
-		}
 		prefab.GetComponent<BoxCollider>().size = new Vector3(Card.mSize.x, Card.mSize.y, 1f);
 		Card card = prefab.GetComponent<Card>();
 		Replace(card, "_touch", prefab.GetComponent<CommonTouch>());
@@ -75,11 +75,14 @@ public static partial class Levels
 		Replace(prefab.GetComponent<CommonTouch>(), "_targetCollider", null);
 		Drop(card, "unit");
 		Replace(card, "_reciever", null);
-		foreach (string[] message in new[] { new[] { "OnDrag", "OnDragCard" }, new[] { "OnDrop", "OnDropCard" } })
+		foreach (KeyValuePair<CommonTouchTrigger, string> message in new Dictionary<CommonTouchTrigger, string>
+		{
+			{ CommonTouchTrigger.OnDrag, "OnDragCard" }, { CommonTouchTrigger.OnDrop, "OnDropCard" },
+		})
 		{
 			CommonTouchMessage touchMessage = prefab.AddComponent<CommonTouchMessage>();
-			touchMessage.trigger = (CommonTouchTrigger)Enum.Parse(typeof(CommonTouchTrigger), message[0]);
-			touchMessage.methodName = message[1];
+			touchMessage.trigger = message.Key;
+			touchMessage.methodName = message.Value;
 			Replace(touchMessage, "_target", prefab);
 		}
 	}
@@ -89,13 +92,8 @@ public static partial class Levels
 	/// </summary>
 	static void UnitPrefab(TDUnitManager manager)
 	{
-		bool made = _prefabs.ContainsKey("TDUnitManager/SMUnit");
 		GameObject prefab = Prefab("TDUnitManager/SMUnit", typeof(SMUnit));
 		Replace(manager, "_smUnitPrefab", prefab.GetComponent<SMUnit>());
-		if (made)
-		{
-			return;
-		}
 		List<GameObject> icons = new List<GameObject>();
 		foreach (string icon in new[] { "AtkUp", "AtkDown", "SpeedUp", "SpeedDown", "MoveUp", "MoveDown" })
 		{
@@ -113,5 +111,32 @@ public static partial class Levels
 		camera.orthographicSize = 370f;
 		camera.transform.position = new Vector3(0f, 1000f, Grid.GridMinY / 2f);
 		camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+	}
+
+	/// <summary>
+	/// The endless quest's tabs in the stage select (its _endlessRoot): the quest tab's next reward and start button whole
+	/// (the start asks the stage select for the endless quest), the ranking's and the rewards' tables; a button for each
+	/// tab sends to the root.
+	/// </summary>
+	static void EndlessRoot(GameObject go)
+	{
+		S103_EndlessRoot root = Field<S103_EndlessRoot>(go.GetComponent<UIRoot_S103_QuestStage_001_SelectStage>(), "_endlessRoot");
+		Remake(root.questTab, "nextReward", typeof(RewardIcons));
+		Remake(root.questTab, "levelNumber", typeof(S103_EndlessNumber));
+		Remake(root.questTab, "rankingNumber", typeof(S103_EndlessNumber));
+		Remake(root.questTab, "playQuest", typeof(UIButton));
+		Field<UIButton>(root.questTab, "playQuest").gameObject.AddComponent<UIButtonMessage>();
+		Button(root.questTab.gameObject, "playQuest", "OnSelectEndlessQuest", go);
+		foreach (Component tab in new Component[] { root.rankingTab, root.rewardTab })
+		{
+			Remake(tab, "container", typeof(TDUITableContainer));
+		}
+		GameObject rank = TableContainer(root.rankingTab.gameObject, Field<TDUITableContainer>(root.rankingTab, "container"), typeof(S103_EndlessRankingTableItemWidget), 10);
+		// The ranker's leader card shows no texture until it is loaded.
+		Replace(Field<UITexture>(rank.GetComponent<S103_EndlessRankingTableItemWidget>(), "_leaderCard"), "mTexture", null);
+		TableContainer(root.rewardTab.gameObject, Field<TDUITableContainer>(root.rewardTab, "container"), typeof(S103_EndlessRewardTableItemWidget), 10);
+		Button(root.gameObject, "QuestTabButton", "OnSelectQuestTab");
+		Button(root.gameObject, "RankingTabButton", "OnSelectRankingTab");
+		Button(root.gameObject, "RewardTabButton", "OnSelectRewardTab");
 	}
 }

@@ -103,8 +103,18 @@ public static partial class Levels
 		part.AddComponent<ShopHiddenAtStart>();
 	}
 
+	/// <summary>
+	/// The same for a part whose own scripts must not start while it is hidden (they read what the scene sets
+	/// before it shows): the scene object hides it as it is shown, before the part's scripts are enabled.
+	/// </summary>
+	static void ShopHidden(GameObject scene, GameObject part)
+	{
+		scene.AddComponent<ShopHiddenAtStart>().part = part;
+	}
+
 	class ShopHiddenAtStart : MonoBehaviour
 	{
+		[System.NonSerialized] public GameObject part;
 		bool _shown;
 
 		void OnEnable()
@@ -112,7 +122,7 @@ public static partial class Levels
 			if (!_shown)
 			{
 				_shown = true;
-				gameObject.SetActive(false);
+				(part ?? gameObject).SetActive(false);
 			}
 		}
 	}

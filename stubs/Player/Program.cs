@@ -163,7 +163,30 @@ public static class Program
 		{
 			Find(root.transform, string.Empty, name, ref found);
 		}
-		return found;
+		return found ?? FindByLabel(name);
+	}
+
+	/// <summary>
+	/// Where no name fits: the button whose label shows that text, as a user picks one of many copies of a
+	/// button: the nearest object with a collider above the label (NGUI's touch target), else the label's own.
+	/// </summary>
+	static GameObject FindByLabel(string text)
+	{
+		UILabel label = UnityHost.rootObjects.ToList()
+			.SelectMany(root => root.GetComponentsInChildren<UILabel>())
+			.LastOrDefault(each => each.gameObject.activeInHierarchy && each.text == text);
+		if (label == null)
+		{
+			return null;
+		}
+		for (Transform each = label.transform; each != null; each = each.parent)
+		{
+			if (each.gameObject.GetComponents<Collider>().Length > 0)
+			{
+				return each.gameObject;
+			}
+		}
+		return label.gameObject;
 	}
 
 	static void Find(Transform transform, string path, string name, ref GameObject found)

@@ -1,7 +1,10 @@
 // Stand-in for Unity's Android bridge (AndroidJavaClass, AndroidJavaObject, AndroidJavaRunnable):
 // there is no Java side; nothing is called and every answer is the default value (a Java object
-// answer is a blank object, so calls on it are answered the same way), but for the push registration,
-// which the activity answers by a message.
+// answer is a blank object, so calls on it are answered the same way), but for the push registration
+// and the word check, which the activity answers by a message: the push registration with an empty id
+// (no push service here), the word check a frame later with "true" (no NG-word list here, so no NG word
+// is found), a serial's issue a frame later with a new serial. Booting another app answers false (no
+// app is installed here); the other serial calls (refSerial, useSerial) are not answered.
 using System;
 
 namespace UnityEngine
@@ -36,6 +39,30 @@ namespace UnityEngine
 
 		public void CallStatic(string methodName, params object[] args)
 		{
+			if (methodName == "wordCheck" && args.Length > 1) {
+				// wordCheck(word, name): the activity answers OnReceiveWordCheck to the named object.
+				GameObject target = GameObject.Find(args[1] as string);
+				MonoBehaviour script = target != null ? target.GetComponent<MonoBehaviour>() : null;
+				if (script != null) {
+					script.StartCoroutine(SendLater(target, "OnReceiveWordCheck", "true"));
+				}
+			}
+			if (methodName == "issueSerial" && args.Length > 1) {
+				// issueSerial(campKey, name): the activity issues a new serial and answers OnReceiveIssueSerial
+				// ("success:<serial>") to the named object.
+				GameObject target = GameObject.Find(args[1] as string);
+				MonoBehaviour script = target != null ? target.GetComponent<MonoBehaviour>() : null;
+				if (script != null) {
+					script.StartCoroutine(SendLater(target, "OnReceiveIssueSerial", "success:" + Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant()));
+				}
+			}
+		}
+
+		/// A message from the Java side reaches the named object on the main thread, in a later frame.
+		static System.Collections.IEnumerator SendLater(GameObject target, string methodName, string value)
+		{
+			yield return null;
+			target.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args)

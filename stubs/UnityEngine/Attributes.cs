@@ -14,6 +14,15 @@ namespace UnityEngine
 	{
 	}
 
+	/// <summary>
+	/// The stand-ins' own marker (no Unity attribute): a serialized reference that gets no blank placeholder
+	/// when it is empty, because the plug-in gives an empty one its own meaning; Instantiate copies it as usual.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field)]
+	internal sealed class NoPlaceholder : System.Attribute
+	{
+	}
+
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : System.Attribute
 	{

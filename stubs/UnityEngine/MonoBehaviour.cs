@@ -194,7 +194,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<Type, ScriptMethods> _cache = new Dictionary<Type, ScriptMethods>();
 
-		internal MethodInfo awake, onEnable, start, update, lateUpdate, onDisable, onDestroy;
+		internal MethodInfo awake, onEnable, start, update, lateUpdate, onGUI, onDisable, onDestroy;
 
 		internal static ScriptMethods Get(Type type)
 		{
@@ -206,6 +206,7 @@ namespace UnityEngine
 				m.start = Find(type, "Start");
 				m.update = Find(type, "Update");
 				m.lateUpdate = Find(type, "LateUpdate");
+				m.onGUI = Find(type, "OnGUI");
 				m.onDisable = Find(type, "OnDisable");
 				m.onDestroy = Find(type, "OnDestroy");
 				_cache[type] = m;

@@ -183,6 +183,9 @@ namespace UnityEngine
 					}
 					continue;
 				}
+				if (f.IsDefined(typeof(NoPlaceholder), false)) {
+					continue;
+				}
 				object made = Make(ft, f.Name, owner, nesting);
 				if (made != null) {
 					f.SetValue(target, made);

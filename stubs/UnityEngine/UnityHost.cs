@@ -75,7 +75,7 @@ namespace UnityEngine
 		}
 
 		/// One frame: requests in flight complete, time advances, queued level loads run, then Start, Update,
-		/// coroutines, Invokes, LateUpdate, end-of-frame coroutines and the due destroys.
+		/// coroutines, Invokes, LateUpdate, OnGUI, end-of-frame coroutines and the due destroys.
 		public static void Frame()
 		{
 			WWW.CompleteInFlight();
@@ -96,6 +96,12 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in _behaviours.ToArray()) {
 				if (!mb._destroyed && mb._enableCalled && mb._started) {
 					SafeInvoke(mb.methods.lateUpdate, mb, null);
+				}
+			}
+			// OnGUI once a frame (the frame's events: a held mouse button is Event.current's mouse event).
+			foreach (MonoBehaviour mb in _behaviours.ToArray()) {
+				if (!mb._destroyed && mb._enableCalled && mb._started) {
+					SafeInvoke(mb.methods.onGUI, mb, null);
 				}
 			}
 			Coroutine.RunEndOfFrame();

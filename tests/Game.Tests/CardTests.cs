@@ -119,4 +119,144 @@ public class CardTests
 			Assert.DoesNotContain("00011", show);
 		}
 	}
+
+	[Fact]
+	public void SynthesisRaisesTheBaseCardAndUsesUpTheMaterials()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click SynthesisButton");
+			// The base (風の弓使い, level 3, 40 exp) is picked in its detail; two level-1 materials at a tap each.
+			game.Run("click BaseSelectButton");
+			game.Run("click 00000/" + Tile);
+			game.Run("click okButton");
+			game.Run("click MaterialSelectButton");
+			game.Run("click 00004/" + Tile);
+			game.Run("click 00008/" + Tile);
+			game.Run("click CardSelector/ReturnButton");
+			Assert.Contains("expLabel [label: 120]", game.Run("show"));
+			game.Run("click cardMainWindow/synthesisButton");
+			string show = game.Run("show");
+			Assert.Contains("levelLabel [label: [FF8800]4[FFFFFF]]", show);
+			Assert.Contains("expLabel [label: [FF8800]60[FFFFFF]]", show);
+			Assert.Equal(12, ((ICollection)GameRun.Member(UserData(game), "cardData")).Count);
+			Assert.Equal(2800, GameRun.Member(UserData(game), "vm"));
+		}
+	}
+
+	static GameRun ClassChange()
+	{
+		GameRun game = CardMenu();
+		game.Run("click ClassButton");
+		// The first visit's talk goes on at a tap each.
+		for (int i = 0; i < 4; i++)
+		{
+			game.Run("tap");
+		}
+		return game;
+	}
+
+	[Fact]
+	public void ClassChangeEvolvesTheBaseCardWithItsTwin()
+	{
+		using (GameRun game = ClassChange())
+		{
+			// 氷の魔導士 of the deck, evolved with its twin outside the deck.
+			game.Run("click _mainBaseButton");
+			game.Run("click 00000/" + Tile);
+			game.Run("click okButton");
+			game.Run("click _mainMaterialButton");
+			game.Run("click 00001/" + Tile);
+			game.Run("click okButton");
+			game.Run("click _classchangeButton");
+			string show = game.Run("show");
+			Assert.Contains("nameLabel [label: 氷の大魔導士]", show);
+			Assert.Contains("cardCountlabel [label: 13/100張]", show);
+		}
+	}
+
+	[Fact]
+	public void ACardOfTheDeckIsNoEvolutionMaterialAndACardWithoutEvolutionNoBase()
+	{
+		using (GameRun game = ClassChange())
+		{
+			game.Run("click _mainBaseButton");
+			// Only the two 氷の魔導士 can evolve.
+			Assert.Contains("no such object", game.Run("click 00002/" + Tile));
+			game.Run("click 00001/" + Tile);
+			game.Run("click okButton");
+			game.Run("click _mainMaterialButton");
+			game.Run("click 00000/" + Tile);
+			game.Run("click okButton");
+			game.Run("click _classchangeButton");
+			Assert.DoesNotContain("氷の大魔導士", game.Run("show"));
+			Assert.Equal(14, ((ICollection)GameRun.Member(UserData(game), "cardData")).Count);
+		}
+	}
+
+	[Fact]
+	public void ASkillBookTeachesTheChosenCardItsSkill()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click SkillButton");
+			// The first visit's talk goes on at a tap each.
+			for (int i = 0; i < 4; i++)
+			{
+				game.Run("tap");
+			}
+			// The item list shows the skill books; a row is chosen (連射の書, five of them).
+			game.Run("click _selectButton");
+			game.Run("wait 3");
+			game.Run("click Row(Clone)");
+			Assert.Contains("label [label: 連射の書]", game.Run("show"));
+			// 炎の剣士 (斬撃) is the target card; the confirmation warns that the skill is replaced.
+			game.Run("click _targetCardButton");
+			game.Run("click 00000/" + Tile);
+			game.Run("click okButton");
+			game.Run("click _learnSkillButton");
+			Assert.Contains("※當前技能將會消失", game.Run("show"));
+			game.Run("click confirmDialog/YesButton");
+			string show = game.Run("show");
+			Assert.Contains("normalSkillLabel [label: 斬撃]", show);
+			Assert.Contains("normalSkillLabel [label: 連射]", show);
+			Assert.Equal(4, GameRun.Member(((IList)GameRun.Member(UserData(game), "itemData"))[2], "itemCnt"));
+		}
+	}
+
+	[Fact]
+	public void TransformedCardsGiveTheirRuruAndGo()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click TransformButton");
+			// 大地の騎士 (40) and 雷の槍兵 (10), outside the deck.
+			game.Run("click 00000/" + Tile);
+			game.Run("click 00001/" + Tile);
+			Assert.Contains("label [label: +50]", game.Run("show"));
+			game.Run("click _sellButton");
+			Assert.Contains("[FF0000]含有稀有卡片[FFFFFF]", game.Run("show"));
+			game.Run("click SellConfirm/OkButton");
+			Assert.Contains("所持露露之涙:0->50", game.Run("show"));
+			Assert.Equal(50, GameRun.Member(UserData(game), "ruru"));
+			Assert.Equal(12, ((ICollection)GameRun.Member(UserData(game), "cardData")).Count);
+		}
+	}
+
+	[Fact]
+	public void TheCardListShowsACardsDetailAndItsSkill()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click ListButton");
+			// Every card is listed (the deck's too); a tap opens the card's detail, a tap on its skill the skill's.
+			game.Run("click 00002/" + Tile);
+			game.Run("click normalSkillLabel");
+			string show = game.Run("show");
+			Assert.Contains("cardNameLabel [label: 炎の剣士]", show);
+			Assert.Contains("levelLabel [label: 1/30]", show);
+			Assert.Contains("0_lbl [label: 斬撃で攻撃する]", show);
+			Assert.Contains("label [label: 14/100張]", show);
+		}
+	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Xunit;
 
 /// <summary>
@@ -8,14 +9,23 @@ using Xunit;
 public class FriendTests
 {
 	/// <summary>
-	/// Opens a screen as the menu's button does (the scene manager's change).
+	/// The friend list from my page: the menu, then its friend entry (the entries are clones of one button,
+	/// told apart by their labels).
 	/// </summary>
-	static void Open(GameRun game, string scene)
+	static void FriendList(GameRun game)
 	{
-		Type manager = game.Type("TDSceneManager");
-		object instance = game.Static("TDSceneManager", "instance");
-		manager.GetMethod("ChangeScene").Invoke(instance, new object[] { Enum.Parse(game.Type("TDSceneId"), scene), null });
+		game.Run("click MenuButton");
+		object menu = game.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "S120_Menu" });
+		MethodInfo buttons = menu.GetType().GetMethod("GetComponentsInChildren", Type.EmptyTypes).MakeGenericMethod(game.Type("S120_Button"));
+		foreach (object button in (Array)buttons.Invoke(menu, null))
+		{
+			if ((string)GameRun.Member(GameRun.Member(button, "localize"), "key") == "S120_Button_Text_Friend")
+			{
+				game.Type("UICamera").GetMethod("SimulateClick").Invoke(null, new[] { GameRun.Member(button, "gameObject") });
+			}
+		}
 		game.Run("wait");
+		Assert.Equal("S124_Friend", game.currentScene);
 	}
 
 	[Fact]
@@ -46,7 +56,7 @@ public class FriendTests
 	{
 		using (GameRun game = GameRun.SignedIn())
 		{
-			Open(game, "S124_Friend");
+			FriendList(game);
 			string show = game.Run("show");
 			Assert.Contains("friendNum [label: 2/20]", show);
 			Assert.Contains("nickname [label: アルト]", show);
@@ -60,18 +70,49 @@ public class FriendTests
 	}
 
 	[Fact]
-	public void AnUnknownOrEmptyFriendCodeIsRefused()
+	public void AnEmptyCodeIsRefusedAndAFoundUserIsSentARequest()
 	{
 		using (GameRun game = GameRun.SignedIn())
 		{
-			Open(game, "S124_Friend");
+			FriendList(game);
 			game.Run("click searchButton");
 			game.Run("click yesButton");
 			Assert.Contains("未輸入ID", game.Run("show"));
 			game.Run("click OkButton");
-			game.Run("type input 2000004");
+			game.Run("type input 2000006");
 			game.Run("click yesButton");
-			Assert.Contains("ルカ發送好友申請嗎？", game.Run("show"));
+			Assert.Contains("カイ發送好友申請嗎？", game.Run("show"));
+			// The request goes out; its answer shows.
+			game.Run("click yesButton");
+			Assert.Contains("messageLabel [label: カイ的好友申請]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void TheCommentPassesTheWordCheckAndIsKeptByTheServer()
+	{
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = GameRun.SignedIn(dataPath))
+		{
+			FriendList(game);
+			game.Run("click commentButton");
+			game.Run("type input よろしくお願いします");
+			// The device's word check answers a frame later; then the comment goes to the server.
+			game.Run("click yesButton");
+			Assert.Contains("自我簡介編輯]", game.Run("show"));
+		}
+		using (GameRun game = GameRun.Visited(dataPath))
+		{
+			// The title's notice comes first on a later start.
+			game.Run("tap");
+			for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
+			{
+				game.Run("click OkButton");
+				game.Run("tap");
+			}
+			FriendList(game);
+			game.Run("click commentButton");
+			Assert.Contains("label [label: よろしくお願いします]", game.Run("show"));
 		}
 	}
 
@@ -97,6 +138,44 @@ public class FriendTests
 			show = game.Run("show");
 			Assert.Contains("_labelVM [label: 4000]", show);
 			Assert.DoesNotContain("icon_number_4", show);
+		}
+	}
+
+	[Fact]
+	public void TheMissionButtonFetchesTheBeginnersMissions()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			game.Run("click _viewIcon/10");
+			Assert.Equal("S501_ShoshinsyaMission", game.currentScene);
+			game.Run("click MissionButton");
+			object missions = game.Static("TDDataManager", "instance").GetType().GetProperty("missionData").GetValue(game.Static("TDDataManager", "instance"));
+			Assert.Equal("はじめてのミッション", GameRun.Member(missions, "seetName"));
+			Assert.Equal(3, ((System.Collections.ICollection)GameRun.Member(missions, "missionPanel")).Count);
+		}
+	}
+
+	[Fact]
+	public void TheCollaborationShowsItsScriptAndTakesASerialCode()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			game.Run("click _viewIcon/9");
+			Assert.Equal("S204_Collabo", game.currentScene);
+			string show = game.Run("show");
+			Assert.Contains("label [label: コラボキャンペーン開催中！]", show);
+			Assert.Contains("label [label: あなたのシリアルコード：TDC-2014-0501]", show);
+			game.Run("click inputButton");
+			Assert.Equal("S204_SerialCode", game.currentScene);
+			game.Run("type input WRONG");
+			game.Run("click okButton");
+			Assert.Contains("StatusCode : 0001]", game.Run("show"));
+			game.Run("click OkButton");
+			game.Run("type input COLLABO2014");
+			game.Run("click okButton");
+			Assert.Contains("主頁的禮物箱中收取。]", game.Run("show"));
+			game.Run("click OkButton");
+			Assert.Equal("S204_Collabo", game.currentScene);
 		}
 	}
 }

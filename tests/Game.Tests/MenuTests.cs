@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Xunit;
 
 /// <summary>
@@ -8,23 +7,6 @@ using Xunit;
 /// </summary>
 public class MenuTests
 {
-	/// <summary>
-	/// A tap on the menu's entry of that key: the entries are clones of one button, told apart by their labels.
-	/// </summary>
-	static void Entry(GameRun game, string key)
-	{
-		object menu = game.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "S120_Menu" });
-		MethodInfo buttons = menu.GetType().GetMethod("GetComponentsInChildren", Type.EmptyTypes).MakeGenericMethod(game.Type("S120_Button"));
-		foreach (object button in (Array)buttons.Invoke(menu, null))
-		{
-			if ((string)GameRun.Member(GameRun.Member(button, "localize"), "key") == "S120_Button_Text_" + key)
-			{
-				game.Type("UICamera").GetMethod("SimulateClick").Invoke(null, new[] { GameRun.Member(button, "gameObject") });
-			}
-		}
-		game.Run("wait");
-	}
-
 	static GameRun AtTheMenu()
 	{
 		GameRun game = GameRun.SignedIn();
@@ -46,7 +28,7 @@ public class MenuTests
 			foreach (string[] entry in new[] { new[] { "Item", "S122_Item", "itemSelector/BackButton" }, new[] { "Option", "S126_Option", "BackButton" },
 				new[] { "Help", "S127_Help", "BackButton" }, new[] { "Credit", "S128_Credit", "BackButton" }, new[] { "ChangeCountry", "S132_ChangeCountry", "_btnBack" } })
 			{
-				Entry(game, entry[0]);
+				game.Run("click S120_Button_Text_" + entry[0]);
 				Assert.Equal(entry[1], game.currentScene);
 				game.Run("click " + entry[2]);
 				Assert.Equal("S120_Menu", game.currentScene);
@@ -58,13 +40,16 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheItemScreenCountsTheUsersItems()
+	public void TheItemScreenListsTheUsersItemsWithTheirCounts()
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			Entry(game, "Item");
-			// The seed user holds 3 + 1 + 5 items.
-			Assert.Contains("itemCountLabel [label: 9個]", game.Run("show"));
+			game.Run("click S120_Button_Text_Item");
+			string show = game.Run("show");
+			// The seed user holds 3 + 1 + 5 items, each a row with its name and count.
+			Assert.Contains("itemCountLabel [label: 9個]", show);
+			Assert.Contains("itemname [label: 斬撃の書]\n              mFont\n            num [label: 3]", show.Replace("\r", ""));
+			Assert.Contains("itemname [label: 連射の書]\n              mFont\n            num [label: 5]", show.Replace("\r", ""));
 		}
 	}
 
@@ -73,7 +58,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			Entry(game, "Option");
+			game.Run("click S120_Button_Text_Option");
 			// A drag moves the slider (the Player has no drag): the option screen hears of it.
 			object slider = GameRun.Member(GameRun.Member(game.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "_bgm_slider" }), "transform"), "gameObject");
 			object component = slider.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(game.Type("UISlider")).Invoke(slider, null);
@@ -89,7 +74,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			Entry(game, "Help");
+			game.Run("click S120_Button_Text_Help");
 			string show = game.Run("show");
 			Assert.Contains("_ui_name [label: 遊び方]", show);
 			Assert.Contains("_ui_name [label: カード]", show);
@@ -114,10 +99,134 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			Entry(game, "Movie");
+			game.Run("click S120_Button_Text_Movie");
 			Assert.Equal("S120_Menu", game.currentScene);
 			// The movie was downloaded and kept before it played.
 			Assert.True((bool)game.Type("TDFileUtility").GetMethod("HasCashFile").Invoke(null, new object[] { "movie_001.mp4" }));
+		}
+	}
+
+	static object UserData(GameRun game)
+	{
+		return GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
+	}
+
+	[Fact]
+	public void AnEventCodeAndAnInviteIdAreSentAndTheirAnswersShown()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			game.Run("click S120_Button_Text_EventCode");
+			game.Run("type input SPRING2014");
+			game.Run("click dialog/OkButton");
+			Assert.Contains("_titleLabel [label: 活動碼]", game.Run("show"));
+			game.Run("click OkButton");
+			Assert.Equal("S120_Menu", game.currentScene);
+			// Another user's invite id (a user's id).
+			game.Run("click S120_Button_Text_Incentive");
+			game.Run("type input 2000001");
+			game.Run("click dialog/OkButton");
+			Assert.Contains("_titleLabel [label: 招待特典]", game.Run("show"));
+			game.Run("click OkButton");
+			Assert.Equal("S120_Menu", game.currentScene);
+		}
+	}
+
+	[Fact]
+	public void AnEmptyOrUnknownCodeIsRefusedWithTheStatusDialog()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			game.Run("click S120_Button_Text_EventCode");
+			game.Run("click dialog/OkButton");
+			Assert.Contains("StatusCode : 0001", game.Run("show"));
+			game.Run("click OkButton");
+			Assert.Equal("S131_EventCode", game.currentScene);
+			game.Run("click dialog/CancelButton");
+			// One's own invite id is no invitation.
+			game.Run("click S120_Button_Text_Incentive");
+			game.Run("type input " + GameRun.Member(UserData(game), "inviteId"));
+			game.Run("click dialog/OkButton");
+			Assert.Contains("StatusCode : 0001", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void ANewNameIsKeptAndShownOnMyPage()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			game.Run("click S120_Button_Text_ChangeName");
+			game.Run("type _inputLabel Neo");
+			game.Run("click _changeButton");
+			game.Run("click YesButton");
+			Assert.Equal("S120_Menu", game.currentScene);
+			game.Run("click BackButton");
+			Assert.Contains("_label_Name [label: KeyWord_Grade_0001 Neo]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void AnEmptyNameIsRefusedBeforeItIsSent()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			game.Run("click S120_Button_Text_ChangeName");
+			game.Run("click _changeButton");
+			Assert.Contains("_messageLabel [label: S100_NickName_Text_StringNone]", game.Run("show"));
+			Assert.Equal("テスター", GameRun.Member(UserData(game), "nickname"));
+		}
+	}
+
+	[Fact]
+	public void ANewCountryIsKeptAndItsAssetsLoadedBeforeTheMenuReturns()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			game.Run("click S120_Button_Text_ChangeCountry");
+			// From Randim (1), one to the right: Murakumo (4).
+			game.Run("click _btnChangeR");
+			game.Run("click _btnSelect");
+			game.Run("click YesButton");
+			Assert.Equal("S120_Menu", game.currentScene);
+			// My page asks the server again: it kept the country.
+			game.Run("click BackButton");
+			Assert.Equal(4, (int)GameRun.Member(UserData(game), "affiliation"));
+		}
+	}
+
+	[Fact]
+	public void ASerialIsIssuedForACampaignAndKeptByTheServer()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			game.Run("click S120_Button_Text_Appserial");
+			Assert.Contains("_detailText [label: 連動アプリを起動するとオーブをプレゼント]", game.Run("show"));
+			// The plug-in issues a serial, which is registered; the partner app is not installed: the store is offered.
+			game.Run("click 00001_reward/Row(Clone)/_rightButton");
+			Assert.Contains("_titleLabel [label: 連動APP未下載]", game.Run("show"));
+			game.Run("click YesButton");
+			game.Run("click BackButton");
+			game.Run("click BackButton");
+			object campaign = ((System.Collections.IList)GameRun.Member(game.Static("TDDataManager", "instance"), "appserialData"))[0];
+			Assert.Equal(4, (int)GameRun.Member(campaign, "serialStatus"));
+			Assert.NotEmpty((string)GameRun.Member(campaign, "appSerial"));
+		}
+	}
+
+	[Fact]
+	public void TheNotificationSwitchIsSentAndKept()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			game.Run("click S120_Button_Text_Push");
+			game.Run("click YesButton");
+			Assert.Contains("[ff0000][接受推播通知][ffffff]已設定", game.Run("show"));
+			game.Run("click OkButton");
+			game.Run("click S120_Button_Text_Push");
+			game.Run("click NoButton");
+			Assert.Contains("[ff0000][不接受推播通知][ffffff]已設定", game.Run("show"));
+			Assert.Equal("false", game.Type("UnityEngine.PlayerPrefs").GetMethod("GetString", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { "IsReceiveRemote", "" }));
 		}
 	}
 }

@@ -8,16 +8,52 @@ using Xunit;
 public class QuestTests
 {
 	/// <summary>
-	/// From my page to the battle's start: the stage list, the stage's areas, the area's detail and a guest.
+	/// From my page to the battle's start: the stage list, the stage's areas, the area's detail and a guest. The areas
+	/// list from the last: 000003 is area 1-1.
 	/// </summary>
-	static void StartArea(GameRun game)
+	static void StartArea(GameRun game, string area = "000003")
 	{
 		game.Run("click QuestButton");
 		game.Run("click stage_1");
-		game.Run("click 000003");
+		game.Run("click " + area);
 		game.Run("click _okButton");
 		game.Run("click Guest1");
 		game.Run("click OkButton");
+	}
+
+	/// <summary>
+	/// From my page into the battle: past the condition window (a tap), the hand's first card dragged onto the grid's
+	/// cell (2, line) summons its unit, which starts the battle.
+	/// </summary>
+	static void StartBattle(GameRun game, int line, string area = "000003")
+	{
+		StartArea(game, area);
+		game.Run("tap");
+		// The playing phase starts on the frame after the dealing.
+		game.Run("wait");
+		game.Run("drag 262 70 220 " + (147 + line * 86));
+	}
+
+	/// <summary>
+	/// A returning user whose base has only 30 of life (the user's hp), at my page.
+	/// </summary>
+	static GameRun WeakUser()
+	{
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = GameRun.SignedIn(dataPath))
+		{
+		}
+		string state = Path.Combine(dataPath, "GameServer.json");
+		File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), "\"hp\":1000,", "\"hp\":30,"));
+		GameRun weak = GameRun.Visited(dataPath);
+		weak.Run("click OkButton");
+		weak.Run("tap");
+		return weak;
+	}
+
+	static object UserData(GameRun game)
+	{
+		return GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
 	}
 
 	[Fact]
@@ -30,7 +66,7 @@ public class QuestTests
 			// The story stages, with the areas cleared of each.
 			string show = game.Run("show");
 			Assert.Contains("stage_1", show);
-			Assert.Contains("_clearCount [label: 3/3]", show);
+			Assert.Contains("_clearCount [label: 2/3]", show);
 			Assert.Contains("_clearCount [label: 0/3]", show);
 			game.Run("click stage_1");
 			show = game.Run("show");
@@ -71,6 +107,123 @@ public class QuestTests
 			Assert.Contains("S010_AlertDialog", show);
 			Assert.Contains("StatusCode : 0001", show);
 			Assert.DoesNotContain("\nS201_Quest\n", show);
+		}
+	}
+
+	[Fact]
+	public void ACardDraggedOntoTheGridFightsTheWavesToAWinWhoseDropsGoToTheUser()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			StartBattle(game, 2);
+			string show = game.Run("show");
+			Assert.Contains("Unit00001", show);
+			// The area script's three enemies come in two waves; the unit stops the one on its line, the others reach
+			// the base: none is left, which wins the area (enemy annihilation).
+			game.Run("wait 1000");
+			show = game.Run("show");
+			Assert.Contains("_winCondEnemyCountLabel [label: 0]", show);
+			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", show);
+			Assert.Contains("_lifeLabel [label: 821/1000]", show);
+			// A tap after the win sends FinishQuest: the coins the fallen enemy dropped go to the user and show as the
+			// result window's reward.
+			game.Run("tap");
+			Assert.True((int)GameRun.Member(UserData(game), "vm") > 3000);
+			Assert.Contains("dropItemContentPrefab(Clone)", game.Run("show"));
+			// The result closes on a tap; the guest's friend request is declined and the area list is back.
+			game.Run("tap");
+			game.Run("click _noButton");
+			show = game.Run("show");
+			Assert.DoesNotContain("\nS201_Quest\n", show);
+			Assert.Contains("UIRoot_S103_QuestStage_002_SelectArea", show);
+		}
+	}
+
+	[Fact]
+	public void TheBasesLifeRunningOutLosesAndARetireFinishesTheQuestWithoutDrops()
+	{
+		using (GameRun game = WeakUser())
+		{
+			// The unit stands on the first line, where no enemy comes: the first enemy reaches the base.
+			StartBattle(game, 0);
+			game.Run("wait 1000");
+			string show = game.Run("show");
+			Assert.Contains("_lifeLabel [label: 0/30]", show);
+			Assert.Contains("_orbLabel [label: 所持寶珠數：5個]", show);
+			game.Run("click _retireButton");
+			Assert.DoesNotContain("\nS201_Quest\n", game.Run("show"));
+			Assert.Equal(3000, GameRun.Member(UserData(game), "vm"));
+		}
+	}
+
+	[Fact]
+	public void AContinueAfterALossSpendsAnOrbAndTheBattleGoesOn()
+	{
+		using (GameRun game = WeakUser())
+		{
+			StartBattle(game, 0);
+			game.Run("wait 1000");
+			game.Run("click _continueButton");
+			Assert.Equal(4, GameRun.Member(UserData(game), "orbCnt"));
+			// The base is whole again and the battle goes on, until the next enemy reaches it: the window asks again.
+			game.Run("wait 1000");
+			Assert.Contains("_orbLabel [label: 所持寶珠數：4個]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void ClearingTheLastAreaOfAStageShowsTheStageClearWithItsReward()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// The user has cleared areas 1-1 and 1-2: a win in 1-3 (the list's first) clears the stage.
+			StartBattle(game, 2, "000001");
+			game.Run("wait 1000");
+			game.Run("tap");
+			game.Run("tap");
+			game.Run("click _noButton");
+			string show = game.Run("show");
+			Assert.Contains("\nS103_QuestStage_004_StageClear\n", show);
+			Assert.Contains("rewardCount [label: x 3]", show);
+			// Back to the stages, which count every area of stage 1 cleared.
+			game.Run("click ReturnButton");
+			Assert.Contains("_clearCount [label: 3/3]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void TheEndlessQuestsTabsShowItsQuestRankingAndRewardsAndARunEndsBackAtTheQuestTab()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			game.Run("click QuestButton");
+			game.Run("click _endlessQuest");
+			string show = game.Run("show");
+			Assert.Contains("title [label: 無限の回廊]", show);
+			Assert.Contains("useStamina [label: 消費體力:5]", show);
+			game.Run("click RankingTabButton");
+			Assert.Contains("_userNickname [label: アルト]", game.Run("show"));
+			game.Run("click RewardTabButton");
+			Assert.Contains("_condLabel [label: レベル10到達]", game.Run("show"));
+			// The quest tab's start, a guest, and StartEndlessQuest took the quest's stamina for its script's battle.
+			game.Run("click QuestTabButton");
+			game.Run("click playQuest");
+			game.Run("click Guest1");
+			game.Run("click OkButton");
+			Assert.Equal(15, GameRun.Member(UserData(game), "actPt"));
+			Assert.Equal("EndlessScript_000001", GameRun.Member(game.Static("TDQuestManager", "instance"), "scriptName"));
+			game.Run("tap");
+			game.Run("wait");
+			game.Run("drag 262 70 220 319");
+			game.Run("wait 1000");
+			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", game.Run("show"));
+			// FinishEndlessQuest, the result, and the endless tab is back.
+			game.Run("tap");
+			game.Run("tap");
+			game.Run("click _noButton");
+			show = game.Run("show");
+			Assert.DoesNotContain("\nS201_Quest\n", show);
+			Assert.Contains("title [label: 無限の回廊]", show);
 		}
 	}
 }

@@ -64,6 +64,31 @@ public class RaidTests
 	}
 
 	[Fact]
+	public void TheBattlePlaysToTheRewardWindowWhereTheRewardsAreTaken()
+	{
+		using (GameRun game = AtRaids())
+		{
+			game.Run("click 00001/RaidBossTableItemWidget(Clone)");
+			game.Run("click 002_command");
+			// The battle played (past the navigator's loading line) and its result shows the score.
+			object player = GameRun.Member(game.Type("UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(System.Type) }).Invoke(null, new object[] { game.Type("Raid") }), "raidBattlePlayer");
+			Assert.Equal("氷の巨人", GameRun.Member(GameRun.Member(player, "_bossNameLabel"), "text"));
+			Assert.Contains("textLabel [label: 100→150pt.]", game.Run("show"));
+			game.Run("click rewardButton");
+			string show = game.Run("show");
+			Assert.Contains("label [label: 参加報酬]", show);
+			Assert.Contains("_valueLabel [label: 金幣×100]", show);
+			Assert.Contains("label [label: 討伐報酬]", show);
+			Assert.Contains("_valueLabel [label: 寶珠×1]", show);
+			// Taken: the window goes, the slain boss shows.
+			game.Run("click rewardButton");
+			show = game.Run("show");
+			Assert.DoesNotContain("raidRewardWindow", show);
+			Assert.Contains("life [label: 0/8000]", show);
+		}
+	}
+
+	[Fact]
 	public void TheBossLogShowsTheAttacks()
 	{
 		using (GameRun game = AtRaids())
@@ -123,6 +148,9 @@ public class RaidTests
 			Assert.Equal("RAID_POINT_HEAL", GameRun.Member(dialog, "type").ToString());
 			Assert.True((bool)GameRun.Member(dialog, "isShortage"));
 			Assert.Equal("RaidBattleService", GameRun.Member(dialog, "data").GetType().Name);
+			string dialogShow = game.Run("show");
+			Assert.Contains("title [label: 討伐點數回復]", dialogShow);
+			Assert.Contains("buttomMessage [label: 所持寶珠數:5→4]", dialogShow);
 		}
 	}
 }

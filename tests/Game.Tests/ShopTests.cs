@@ -54,4 +54,61 @@ public class ShopTests
 			Assert.Contains("2 [label: 30個 500元]", show);
 		}
 	}
+
+	[Fact]
+	public void AnOrbPackChosenAsksTheServerForACheckIdAndLeavesTheOrbsToTheStore()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			game.Run("click ShopButton");
+			game.Run("click Category2");
+			game.Run("click 00001/ProductItemsWidget(Clone)");
+			game.Run("click _orbButton");
+			// The pack (PaymentStart) is handed to the store with the server's check id, kept for a recovery;
+			// the store (PurchasePlugin) records the request only: no orbs are added.
+			game.Run("click 2");
+			object plugin = game.Static("PurchasePlugin", "instance");
+			Assert.Equal("1", plugin.GetType().GetMethod("GetReqId").Invoke(plugin, null));
+			object user = GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
+			Assert.Equal(5, GameRun.Member(user, "orbCnt"));
+		}
+	}
+
+	[Fact]
+	public void ADrawConfirmedInTheGachaCostsItsPriceAndGivesTheCard()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// The gacha menu (GetGacyaPrice) shows each draw with its price; the premium draw costs 5 orbs.
+			game.Run("click GachaButton");
+			Assert.Equal("S105_Gacha", game.currentScene);
+			string show = game.Run("show");
+			Assert.Contains("_onceValue [label: ×5]", show);
+			Assert.Contains("cardCountLabel [label: 14/100]", show);
+			// Its button slides in the confirm panel with the balance before and after.
+			game.Run("click Button");
+			show = game.Run("show");
+			Assert.Contains("title [label: 召喚確認]", show);
+			Assert.Contains("onceAfterLabel [label: 寶珠：5→0]", show);
+			// Drawn (PlayPayGacya): the orbs are spent and the card stands in the user's cards.
+			game.Run("click enterButton");
+			show = game.Run("show");
+			Assert.Contains("orbLabel [label: 0]", show);
+			Assert.Contains("cardCountLabel [label: 15/100]", show);
+			// The result's card list (S105_GachaCardResult) shows the drawn card in its detail.
+			Assert.Contains("nameLabel [label: 見習い槍兵]", show);
+			// Its return button slides the list out and the menu back, rebuilt; with no orbs left a second
+			// draw is refused: no enter button, the orb purchase button instead.
+			game.Run("click CardSelector/ReturnButton");
+			Assert.Contains("GachaMenuButton(Clone)", game.Run("show"));
+			game.Run("click Button");
+			show = game.Run("show");
+			Assert.Contains("message [label: \n寶珠不足。]", show);
+			Assert.DoesNotContain("enterButton", show);
+			// The orb purchase button opens the orb list (S105_Shop_Orb).
+			game.Run("click orbPurchaseButton");
+			Assert.Equal("S105_Shop_Orb", game.currentScene);
+			Assert.Contains("2 [label: 30個 500円]", game.Run("show"));
+		}
+	}
 }

@@ -1,0 +1,170 @@
+// The Player's levels of the tutorial (S40xx, issue 13): the tutorial's root (its header, footer buttons,
+// guide character and pointing arrow) and the tutorial's screens.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Levels
+{
+	/// <summary>
+	/// The tutorial root's scripts: the root's script, its background, header (TutorialRootHeader), footer with a
+	/// button for each screen that the guidance opens, and the main guide character, as S101_Root holds them.
+	/// </summary>
+	static string[] TutorialRootScripts
+	{
+		get
+		{
+			return new[]
+			{
+				"UIRoot_S4010_Tutorial_Root", "Background/TDRootBackground",
+				"01_Header/TweenPosition", "01_Header/TutorialRootHeader", "01_Header/Stamina/MonitoringStamina", "02_Footer/TweenPosition", "02_Footer/TDRootFooter",
+				"Navi/MultipleAssetLoader", "Navi/CommonTouch", "Navi/BoxCollider", "Navi/TweenPosition", "Navi/NaviCharacter _isMain=true",
+				"02_Footer/QuestButton/TutorialFooterButton _sceneId=S4020_Tutorial_QuestSelect",
+				"02_Footer/CardButton/TutorialFooterButton _sceneId=S4040_Tutorial_CardMenu",
+				"02_Footer/BattleButton/TutorialFooterButton _sceneId=S4050_Tutorial_DominionMenu",
+			};
+		}
+	}
+
+	/// <summary>
+	/// The tutorial root stays while the tutorial's screens change under it (a static scene); a footer button takes
+	/// taps on its collider (off while the guidance has not asked for it) and tells its TutorialFooterButton.
+	/// </summary>
+	static void TutorialRootScene(GameObject go)
+	{
+		Set(go.GetComponent<TDSceneRoot>(), "_uiType", TDUIType.Static);
+		UIRoot_S4010_Tutorial_Root root = go.GetComponent<UIRoot_S4010_Tutorial_Root>();
+		List<TutorialFooterButton> buttons = new List<TutorialFooterButton>();
+		foreach (string name in new[] { "QuestButton", "CardButton", "BattleButton" })
+		{
+			Transform button = go.transform.Find("02_Footer/" + name);
+			TutorialFooterButton footerButton = button.GetComponent<TutorialFooterButton>();
+			button.gameObject.AddComponent<BoxCollider>();
+			button.gameObject.AddComponent<UIButton>();
+			button.gameObject.AddComponent<UIButtonMessage>().functionName = "OnTap";
+			buttons.Add(footerButton);
+		}
+		Set(root, "_buttons", buttons.ToArray());
+	}
+
+	/// <summary>
+	/// S4001, the first gacha: the gacha button and the deck's advice button send to the scene (the advice button to the
+	/// deck too, which makes the deck); the deck's ten slots; the result's return button hides it; the shop's gacha
+	/// dialogs, which the tutorial never opens, stand beside the scene.
+	/// </summary>
+	static void TutorialGacyaScene(GameObject go)
+	{
+		UIRoot_S4001_Tutorial_Gacya gacya = go.GetComponent<UIRoot_S4001_Tutorial_Gacya>();
+		gacya.gacyaButton.gameObject.AddComponent<BoxCollider>();
+		Button(go, gacya.gacyaButton.name, "OnEnter");
+		// The advice button is one object: its button and its collider, sending to the scene and to the deck.
+		GameObject advice = gacya._adviceButton;
+		UnityEngine.Object.DestroyImmediate(gacya._adviceButton2.gameObject);
+		gacya._adviceButton2 = advice.AddComponent<UIButton>();
+		advice.AddComponent<BoxCollider>();
+		Button(go, advice.name, "OnAdvicedDeck");
+		TutorialGacyaDeck deck = Field<TutorialGacyaDeck>(gacya, "_deck");
+		UIButtonMessage toDeck = advice.AddComponent<UIButtonMessage>();
+		toDeck.target = deck.gameObject;
+		toDeck.functionName = "OnAdvicedDeck";
+		// The deck's table is the numbered deck (S104_UIDeckTable): ten slots in role order.
+		S104_UIDeckTable table = Field<S104_UIDeckTable>(gacya, "_uideck");
+		UnityEngine.Object.DestroyImmediate(deck.deckTable.gameObject);
+		deck.deckTable = table;
+		CardSelector(deck);
+		for (int role = 1; role <= 10; role++)
+		{
+			Make(string.Format("Slot{0:D2}", role), table.transform, o =>
+			{
+				o.AddComponent<BoxCollider>();
+				S104_UITableCardItem slot = o.AddComponent<S104_UITableCardItem>();
+				UnityEngine.Object.DestroyImmediate(slot.settings);
+				slot.settings = deck.gameObject;
+			});
+		}
+		TutorialGacyaResult result = Field<TutorialGacyaResult>(gacya, "_gacyaResult");
+		result.gameObject.AddComponent<Animation>();
+		Button(result.gameObject, "ReturnButton", "OnReturn", result.gameObject);
+		foreach (string dialog in new[] { "_gachaConfirm", "_S105gachaResult", "_gachaPresentDetail", "_gachaPresentResult" })
+		{
+			Outside(go, Field<Component>(gacya, dialog).gameObject);
+		}
+	}
+
+	/// <summary>
+	/// S4020, the tutorial's quest select: its stage and area selectors are the sub-scenes (S4021, S4022), set once
+	/// they start.
+	/// </summary>
+	static void TutorialQuestSelectScene(GameObject go)
+	{
+		UIRoot_S4020_Tutorial_QuestSelect select = go.GetComponent<UIRoot_S4020_Tutorial_QuestSelect>();
+		Drop(select, "stageSelecter");
+		Drop(select, "areaSelecter");
+	}
+
+	/// <summary>
+	/// S4021, the stage list: its grid in the draggable panel; a stage item reports its tap (to the scene's UIRoot).
+	/// </summary>
+	static void TutorialStageScene(GameObject go)
+	{
+		go.transform.Find("_uiGrid").parent = go.transform.Find("_draggablePanel");
+		ListItem(go.transform.Find("_listItemPrefab").gameObject, typeof(S4022_StagePanel));
+	}
+
+	/// <summary>
+	/// S4022, the area list: an area item (with its four reward icons whole) reports its tap; the back button has its collider.
+	/// </summary>
+	static void TutorialAreaScene(GameObject go)
+	{
+		go.transform.Find("_uiGrid").parent = go.transform.Find("_draggablePanel");
+		GameObject item = go.transform.Find("_listItemPrefab").gameObject;
+		ListItem(item, typeof(S4023_AreaPanel));
+		foreach (string reward in new[] { "_reward1", "_reward2", "_reward3", "_reward4" })
+		{
+			Remake(item.GetComponent<S4023_AreaPanel>(), reward, typeof(RewardIcons));
+		}
+		go.transform.Find("_buttonBack").gameObject.AddComponent<BoxCollider>();
+		Button(go, "_buttonBack", "OnTapBack");
+	}
+
+	/// <summary>
+	/// S4023, the guest: three guest panels (the first one used); the guest's detail, hidden until a guest is tapped, with
+	/// its OK and back buttons; the back button has its collider.
+	/// </summary>
+	static void TutorialGuestScene(GameObject go)
+	{
+		List<S103_GuestPanel> guests = new List<S103_GuestPanel>();
+		for (int i = 1; i <= 3; i++)
+		{
+			guests.Add(Make("Guest" + i, go.transform, o =>
+			{
+				ListItem(o, typeof(S103_GuestPanel));
+				o.AddComponent<BoxCollider>();
+			}).GetComponent<S103_GuestPanel>());
+		}
+		Set(go.GetComponent<UIRoot_S4023_Tutorial_QuestSelect_Guest>(), "_guestList", guests);
+		GameObject detail = go.transform.Find("_guestDetailPanel").gameObject;
+		Hidden(detail);
+		Button(go, "_guestDetailPanel/OkButton", "OnOk", detail);
+		Button(go, "_guestDetailPanel/BackButton", "OnBack", detail);
+		foreach (string button in new[] { "OkButton", "BackButton" })
+		{
+			GameObject part = detail.transform.Find(button).gameObject;
+			part.AddComponent<BoxCollider>();
+			ReplaceField(go.GetComponent<UIRoot_S4023_Tutorial_QuestSelect_Guest>(), button == "OkButton" ? "_buttonDetailOk" : "_buttonDetailBack", part.AddComponent<UIButton>());
+		}
+		go.transform.Find("_buttonBack").gameObject.AddComponent<BoxCollider>();
+		Button(go, "_buttonBack", "OnTapBack");
+	}
+
+	/// <summary>
+	/// S4024, the area's detail: its OK button answers yes, its other button no (each with its collider).
+	/// </summary>
+	static void TutorialDetailScene(GameObject go)
+	{
+		go.transform.Find("_okButton").gameObject.AddComponent<BoxCollider>();
+		go.transform.Find("_noButton").gameObject.AddComponent<BoxCollider>();
+		DialogButton(go, "_okButton", Dialog.YES);
+		DialogButton(go, "_noButton", Dialog.No);
+	}
+}
