@@ -167,4 +167,48 @@ public static partial class Levels
 		DialogButton(go, "_okButton", Dialog.YES);
 		DialogButton(go, "_noButton", Dialog.No);
 	}
+	/// <summary>
+	/// S4030, the tutorial battle, as the quest battle (QuestScene): the scene's phases, guidance and leader skill effect
+	/// shared by its scripts; the windows' buttons; the UI at the screen's foot before the UI camera; the ground under the
+	/// grid, the selection marker and the blocked and advised cells' prefabs.
+	/// </summary>
+	static void TutorialBattleScene(GameObject go)
+	{
+		UIRoot_S4030_Tutorial_QuestBattle quest = go.GetComponent<UIRoot_S4030_Tutorial_QuestBattle>();
+		Replace(quest, "_stageRoot", go.transform.Find("Stage").gameObject);
+		Share(go, quest);
+		Share(go, go.GetComponent<Tutorial_QuestBattle_P001_LoadAsset>());
+		Share(go, go.GetComponent<Tutorial_QuestBattle_P002_PreStart>());
+		Tutorial_QuestBattle_P003_Playing playing = go.GetComponent<Tutorial_QuestBattle_P003_Playing>();
+		Share(go, playing);
+		Share(go, go.transform.Find("Guidance").GetComponent<Tutorial_QuestBattle_TutorialController>());
+		Share(go, Field<S201_LeaderSkillEffect>(playing, "leaderEffect"));
+
+		// The continue window reports to the quest battle's phase, which this scene has not.
+		Drop(go.transform.Find("_continueWindow").GetComponent<S201_ContinueWindow>(), "_reciever");
+		Button(go, "_friendWindow/_yesButton", "OnClickYes", go.transform.Find("_friendWindow").gameObject);
+		Button(go, "_friendWindow/_noButton", "OnClickNo", go.transform.Find("_friendWindow").gameObject);
+		Button(go, "_continueWindow/_continueButton", "OnClickContinue", go.transform.Find("_continueWindow").gameObject);
+		Button(go, "_continueWindow/_retireButton", "OnClickRetire", go.transform.Find("_continueWindow").gameObject);
+
+		Transform ui = go.transform.Find("UIRoot");
+		ui.localScale = Vector3.one * (2f / Screen.height);
+		ui.localPosition = new Vector3(0f, 0f, 5f);
+		ui.GetComponent<Tutorial_QuestBattle_UIRoot_Quest>().cardContainer.transform.localPosition = new Vector3(0f, -250f, 0f);
+
+		Transform stage = go.transform.Find("Stage");
+		Make("Ground", stage, o =>
+		{
+			o.layer = GroundLayer;
+			BoxCollider ground = o.AddComponent<BoxCollider>();
+			ground.size = new Vector3(Grid.GridWidth * Grid.GridScale, 1f, Grid.GridDepth * Grid.GridScale);
+			ground.center = new Vector3(0f, -0.5f, Grid.GridMinY / 2f);
+		});
+		Tutorial_QuestBattle_Area area = stage.GetComponent<Tutorial_QuestBattle_Area>();
+		GameObject select = Field<GameObject>(area, "_select");
+		select.AddComponent<OnGridObject>();
+		select.SetActive(false);
+		Replace(Field<Tutorial_QuestBattle_GridBlock>(area, "_block"), "_prefabBlock", Prefab("S4030_Tutorial_QuestBattle/Block", typeof(UISprite)));
+		Replace(Field<Tutorial_QuestBattle_GridNotice>(area, "_notice"), "_prefabNotice", Prefab("S4030_Tutorial_QuestBattle/Notice", typeof(UISprite)));
+	}
 }

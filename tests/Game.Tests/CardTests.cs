@@ -259,4 +259,27 @@ public class CardTests
 			Assert.Contains("label [label: 14/100張]", show);
 		}
 	}
+
+	[Fact]
+	public void TheCatalogShowsGottenAndSeenCardsAndTheSeenCardsDetailHidesItsStatus()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click CatalogButton");
+			game.Run("wait 5");
+			// Met (the eight kinds owned and card 9 seen) and owned, of the fifteen cards.
+			Assert.Contains("_currentCount [label: 9/15\n8/15]", game.Run("show"));
+			// Filtered to the seen cards, the one left shows its mask; its detail shows its name, not its status.
+			game.Run("click FilterButton");
+			game.Run("click _checkGotten");
+			game.Run("click _filtersRoot/CloseButton");
+			game.Run("wait 5");
+			game.Run("click Row(Clone)");
+			game.Run("wait 5");
+			string show = game.Run("show");
+			Assert.Contains("nameLabel [label: 氷の大魔導士]", show);
+			Assert.Contains("atkLabel [label: ？？？？？]", show);
+			Assert.DoesNotContain("unknownMark", show);
+		}
+	}
 }
