@@ -94,20 +94,7 @@ public partial class GameServer
 		List<CardInfo> cards = new List<CardInfo>();
 		for (int i = 0; i < count && cardMap.Count > 0; i++)
 		{
-			CardInfo card = new CardInfo();
-			foreach (CardInfo owned in user.cards)
-			{
-				card.seqId = Math.Max(card.seqId, owned.seqId);
-			}
-			card.seqId++;
-			card.cardId = (int)cardMap[user.cards.Count % cardMap.Count]["cardId"];
-			card.level = 1;
-			card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
-			card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
-			card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
-			card.createDate = Now();
-			user.cards.Add(card);
-			cards.Add(card);
+			cards.Add(GiveCard(user, (int)cardMap[user.cards.Count % cardMap.Count]["cardId"]));
 		}
 		drawn = cards.ToArray();
 		return 0;

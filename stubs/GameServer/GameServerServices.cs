@@ -252,20 +252,7 @@ public partial class GameServer
 				List<CardInfo> cards = new List<CardInfo>();
 				foreach (int cardId in call.Get<int[]>("cards") ?? new int[0])
 				{
-					CardInfo card = new CardInfo();
-					foreach (CardInfo owned in user.cards)
-					{
-						card.seqId = Math.Max(card.seqId, owned.seqId);
-					}
-					card.seqId++;
-					card.cardId = cardId;
-					card.level = 1;
-					card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
-					card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
-					card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
-					card.createDate = Now();
-					user.cards.Add(card);
-					cards.Add(card);
+					cards.Add(GiveCard(user, cardId));
 				}
 				r.cards = cards.ToArray();
 				r.userInfo = user.userInfo;
@@ -583,20 +570,7 @@ public partial class GameServer
 				case RewardType.Card:
 					for (int i = 0; i < Math.Max(1, present.itemNum); i++)
 					{
-						CardInfo card = new CardInfo();
-						foreach (CardInfo owned in user.cards)
-						{
-							card.seqId = Math.Max(card.seqId, owned.seqId);
-						}
-						card.seqId++;
-						card.cardId = present.itemId;
-						card.level = 1;
-						card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
-						card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
-						card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
-						card.createDate = Now();
-						user.cards.Add(card);
-						cards.Add(card);
+						cards.Add(GiveCard(user, present.itemId));
 					}
 					break;
 				default:

@@ -318,6 +318,27 @@ public partial class GameServer
 	}
 
 	/// <summary>
+	/// A new level-1 card of that id for the user, with its card map's stats, as a draw, a present or a quest gives it.
+	/// </summary>
+	private CardInfo GiveCard(User user, int cardId)
+	{
+		CardInfo card = new CardInfo();
+		foreach (CardInfo owned in user.cards)
+		{
+			card.seqId = Math.Max(card.seqId, owned.seqId);
+		}
+		card.seqId++;
+		card.cardId = cardId;
+		card.level = 1;
+		card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
+		card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
+		card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
+		card.createDate = Now();
+		user.cards.Add(card);
+		return card;
+	}
+
+	/// <summary>
 	/// A field of a master-data row, e.g. MapValue("card", "cardId", 3, "sellVm").
 	/// </summary>
 	private JToken MapValue(string map, string key, int id, string field)
