@@ -16,11 +16,6 @@ public class CardTests
 		return game;
 	}
 
-	static object UserData(GameRun game)
-	{
-		return GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
-	}
-
 	[Fact]
 	public void CardMenuShowsTheDeckCostCoinsAndCards()
 	{
@@ -72,7 +67,7 @@ public class CardTests
 	{
 		using (GameRun game = CardMenu())
 		{
-			UserData(game).GetType().GetProperty("deckCost").SetValue(UserData(game), 19);
+			game.userData.GetType().GetProperty("deckCost").SetValue(game.userData, 19);
 			game.Run("click BuildButton");
 			// 水の精霊 (cost 8, the eleventh tile) for 氷の魔導士 (6) makes 20.
 			game.Run("click Slot02");
@@ -103,8 +98,8 @@ public class CardTests
 			Assert.Contains("_beforeAfterLabel [label: 卡片張數：14 → 12]", game.Run("show"));
 			game.Run("click SellConfirm/OkButton");
 			Assert.Contains("所持金幣:3000->3500", game.Run("show"));
-			Assert.Equal(3500, GameRun.Member(UserData(game), "vm"));
-			Assert.Equal(12, ((ICollection)GameRun.Member(UserData(game), "cardData")).Count);
+			Assert.Equal(3500, GameRun.Member(game.userData, "vm"));
+			Assert.Equal(12, ((ICollection)GameRun.Member(game.userData, "cardData")).Count);
 		}
 	}
 
@@ -139,8 +134,8 @@ public class CardTests
 			string show = game.Run("show");
 			Assert.Contains("levelLabel [label: [FF8800]4[FFFFFF]]", show);
 			Assert.Contains("expLabel [label: [FF8800]60[FFFFFF]]", show);
-			Assert.Equal(12, ((ICollection)GameRun.Member(UserData(game), "cardData")).Count);
-			Assert.Equal(2800, GameRun.Member(UserData(game), "vm"));
+			Assert.Equal(12, ((ICollection)GameRun.Member(game.userData, "cardData")).Count);
+			Assert.Equal(2800, GameRun.Member(game.userData, "vm"));
 		}
 	}
 
@@ -190,7 +185,7 @@ public class CardTests
 			game.Run("click okButton");
 			game.Run("click _classchangeButton");
 			Assert.DoesNotContain("氷の大魔導士", game.Run("show"));
-			Assert.Equal(14, ((ICollection)GameRun.Member(UserData(game), "cardData")).Count);
+			Assert.Equal(14, ((ICollection)GameRun.Member(game.userData, "cardData")).Count);
 		}
 	}
 
@@ -220,7 +215,7 @@ public class CardTests
 			string show = game.Run("show");
 			Assert.Contains("normalSkillLabel [label: 斬撃]", show);
 			Assert.Contains("normalSkillLabel [label: 連射]", show);
-			Assert.Equal(4, GameRun.Member(((IList)GameRun.Member(UserData(game), "itemData"))[2], "itemCnt"));
+			Assert.Equal(4, GameRun.Member(((IList)GameRun.Member(game.userData, "itemData"))[2], "itemCnt"));
 		}
 	}
 
@@ -238,8 +233,8 @@ public class CardTests
 			Assert.Contains("[FF0000]含有稀有卡片[FFFFFF]", game.Run("show"));
 			game.Run("click SellConfirm/OkButton");
 			Assert.Contains("所持露露之涙:0->50", game.Run("show"));
-			Assert.Equal(50, GameRun.Member(UserData(game), "ruru"));
-			Assert.Equal(12, ((ICollection)GameRun.Member(UserData(game), "cardData")).Count);
+			Assert.Equal(50, GameRun.Member(game.userData, "ruru"));
+			Assert.Equal(12, ((ICollection)GameRun.Member(game.userData, "cardData")).Count);
 		}
 	}
 

@@ -55,6 +55,14 @@ public sealed class GameRun : IDisposable
 	}
 
 	/// <summary>
+	/// The user's data as the game keeps it (TDDataManager.instance.userData).
+	/// </summary>
+	public object userData
+	{
+		get { return Member(Static("TDDataManager", "instance"), "userData"); }
+	}
+
+	/// <summary>
 	/// Reads (or with a value, sets) a static field or property of a type of this run.
 	/// </summary>
 	public object Static(string typeName, string member, object value = null)

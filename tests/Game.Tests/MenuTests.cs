@@ -106,11 +106,6 @@ public class MenuTests
 		}
 	}
 
-	static object UserData(GameRun game)
-	{
-		return GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
-	}
-
 	[Fact]
 	public void AnEventCodeAndAnInviteIdAreSentAndTheirAnswersShown()
 	{
@@ -145,7 +140,7 @@ public class MenuTests
 			game.Run("click dialog/CancelButton");
 			// One's own invite id is no invitation.
 			game.Run("click S120_Button_Text_Incentive");
-			game.Run("type input " + GameRun.Member(UserData(game), "inviteId"));
+			game.Run("type input " + GameRun.Member(game.userData, "inviteId"));
 			game.Run("click dialog/OkButton");
 			Assert.Contains("StatusCode : 0001", game.Run("show"));
 		}
@@ -174,7 +169,7 @@ public class MenuTests
 			game.Run("click S120_Button_Text_ChangeName");
 			game.Run("click _changeButton");
 			Assert.Contains("_messageLabel [label: S100_NickName_Text_StringNone]", game.Run("show"));
-			Assert.Equal("テスター", GameRun.Member(UserData(game), "nickname"));
+			Assert.Equal("テスター", GameRun.Member(game.userData, "nickname"));
 		}
 	}
 
@@ -191,7 +186,7 @@ public class MenuTests
 			Assert.Equal("S120_Menu", game.currentScene);
 			// My page asks the server again: it kept the country.
 			game.Run("click BackButton");
-			Assert.Equal(4, (int)GameRun.Member(UserData(game), "affiliation"));
+			Assert.Equal(4, (int)GameRun.Member(game.userData, "affiliation"));
 		}
 	}
 

@@ -51,11 +51,6 @@ public class QuestTests
 		return weak;
 	}
 
-	static object UserData(GameRun game)
-	{
-		return GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
-	}
-
 	[Fact]
 	public void QuestSelectLeadsFromTheStagesThroughAreaAndGuestToTheBattle()
 	{
@@ -83,7 +78,7 @@ public class QuestTests
 			game.Run("click OkButton");
 			// StartQuest took the area's stamina, and the battle scene is on.
 			Assert.Contains("\nS201_Quest\n", game.Run("show"));
-			object userData = GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
+			object userData = game.userData;
 			Assert.Equal(16, GameRun.Member(userData, "actPt"));
 			Assert.Equal("AreaScript_001_001", GameRun.Member(game.Static("TDQuestManager", "instance"), "scriptName"));
 		}
@@ -128,7 +123,7 @@ public class QuestTests
 			// A tap after the win sends FinishQuest: the coins the fallen enemy dropped go to the user and show as the
 			// result window's reward.
 			game.Run("tap");
-			Assert.True((int)GameRun.Member(UserData(game), "vm") > 3000);
+			Assert.True((int)GameRun.Member(game.userData, "vm") > 3000);
 			Assert.Contains("dropItemContentPrefab(Clone)", game.Run("show"));
 			// The result closes on a tap; the guest's friend request is declined and the area list is back.
 			game.Run("tap");
@@ -152,7 +147,7 @@ public class QuestTests
 			Assert.Contains("_orbLabel [label: 所持寶珠數：5個]", show);
 			game.Run("click _retireButton");
 			Assert.DoesNotContain("\nS201_Quest\n", game.Run("show"));
-			Assert.Equal(3000, GameRun.Member(UserData(game), "vm"));
+			Assert.Equal(3000, GameRun.Member(game.userData, "vm"));
 		}
 	}
 
@@ -164,7 +159,7 @@ public class QuestTests
 			StartBattle(game, 0);
 			game.Run("wait 1000");
 			game.Run("click _continueButton");
-			Assert.Equal(4, GameRun.Member(UserData(game), "orbCnt"));
+			Assert.Equal(4, GameRun.Member(game.userData, "orbCnt"));
 			// The base is whole again and the battle goes on, until the next enemy reaches it: the window asks again.
 			game.Run("wait 1000");
 			Assert.Contains("_orbLabel [label: 所持寶珠數：4個]", game.Run("show"));
@@ -210,7 +205,7 @@ public class QuestTests
 			game.Run("click playQuest");
 			game.Run("click Guest1");
 			game.Run("click OkButton");
-			Assert.Equal(15, GameRun.Member(UserData(game), "actPt"));
+			Assert.Equal(15, GameRun.Member(game.userData, "actPt"));
 			Assert.Equal("EndlessScript_000001", GameRun.Member(game.Static("TDQuestManager", "instance"), "scriptName"));
 			game.Run("tap");
 			game.Run("wait");

@@ -57,7 +57,7 @@ public class RaidTests
 			Assert.Equal(0L, GameRun.Member(GameRun.Member(status, "raidDirection"), "hp"));
 			Assert.Equal(1, GameRun.Member(data, "killCount"));
 			// The entry reward (100 VM) and the kill reward (an orb) are taken.
-			object user = GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
+			object user = game.userData;
 			Assert.Equal(3100, GameRun.Member(user, "vm"));
 			Assert.Equal(6, GameRun.Member(user, "orbCnt"));
 		}

@@ -69,7 +69,7 @@ public class ShopTests
 			game.Run("click 2");
 			object plugin = game.Static("PurchasePlugin", "instance");
 			Assert.Equal("1", plugin.GetType().GetMethod("GetReqId").Invoke(plugin, null));
-			object user = GameRun.Member(game.Static("TDDataManager", "instance"), "userData");
+			object user = game.userData;
 			Assert.Equal(5, GameRun.Member(user, "orbCnt"));
 		}
 	}
