@@ -44,9 +44,10 @@ public static class FingerGestures
 
 	/// <summary>
 	/// Host hook for the Player: one finger put down at start, moved to end and lifted, taking
-	/// duration seconds. Raises OnFingerDown, OnFingerMoveBegin, OnFingerMove, OnFingerMoveEnd,
-	/// OnFingerUp, then OnFingerSwipe with the main direction of the move (screen y grows upwards) and
-	/// its speed in pixels per second.
+	/// duration seconds. Raises OnFingerDown and OnFingerMoveBegin, then runs the frames of duration
+	/// with one OnFingerMove a frame along the way (as a finger moving over the screen is reported),
+	/// then OnFingerMoveEnd, OnFingerUp, and OnFingerSwipe with the main direction of the move (screen
+	/// y grows upwards) and its speed in pixels per second.
 	/// </summary>
 	public static void SimulateSwipe(Vector2 start, Vector2 end, float duration)
 	{
@@ -64,7 +65,12 @@ public static class FingerGestures
 
 		if (OnFingerDown != null) OnFingerDown(FingerIndex, start);
 		if (OnFingerMoveBegin != null) OnFingerMoveBegin(FingerIndex, start);
-		if (OnFingerMove != null) OnFingerMove(FingerIndex, end);
+		int frames = Mathf.Max(1, Mathf.RoundToInt(duration / Time.step));
+		for (int i = 1; i <= frames; i++)
+		{
+			UnityHost.Frame();
+			if (OnFingerMove != null) OnFingerMove(FingerIndex, start + move * ((float)i / frames));
+		}
 		if (OnFingerMoveEnd != null) OnFingerMoveEnd(FingerIndex, end);
 		if (OnFingerUp != null) OnFingerUp(FingerIndex, end, duration);
 		if (OnFingerSwipe != null) OnFingerSwipe(FingerIndex, start, direction, velocity);

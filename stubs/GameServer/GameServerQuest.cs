@@ -3,11 +3,13 @@
 // best clear rank the client sent for it. StartQuest keeps the area started; a FinishQuest that reports a clear
 // keeps its rank for that area (the user's seed: user.json "quests"). The clear that first clears every area of
 // a stage answers that stage's rewards (the seed: services.json, FinishQuest "stageClearRewards" by stage id); an item
-// reward goes to the user's items, as the client counts it.
+// reward goes to the user's items, as the client counts it. Every clear gives the stage's experience ("clearExp"), which
+// raises the user's level by the user level map.
 // The endless quests are the seed's (services.json, GetEndlessQuestInfo), each with the user's progress (kept, else
 // the seed's endlessUserInfo); StartEndlessQuest takes the quest's stamina and answers the seed's script, end and
 // limit rules; FinishEndlessQuest keeps the furthest point (reach) the client sent. The ranking is the seed's.
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using ProtocolService;
 using ProtocolStruct;
@@ -63,6 +65,10 @@ public partial class GameServer
 					break;
 				}
 				int stageId = user.questStageId;
+				// A clear gives the stage's experience (the seed: services.json, FinishQuest "clearExp" by stage id); level is the
+				// number of levels it raised the user by, which the result's level up shows.
+				r.getExp = (int?)_serviceSeeds["FinishQuest"]?["clearExp"]?[stageId.ToString()] ?? 0;
+				r.level = GiveExp(user, r.getExp);
 				QuestClear clear = user.quests.Find(o => o.stageId == stageId && o.areaId == user.questAreaId);
 				if (clear != null)
 				{
@@ -188,6 +194,32 @@ public partial class GameServer
 			}
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// Adds experience to the user, who rises a level each time it reaches the level's end (its nextExp), taking the next
+	/// level's row of the user level map (cost, life, stamina, mana, friends) and a full stamina. Gives the levels risen.
+	/// </summary>
+	private int GiveExp(User user, int exp)
+	{
+		UserInfo info = user.userInfo;
+		info.exp += exp;
+		JArray levels = JArray.Parse(ReadMapJson(UserLevelMap.FileName) ?? "[]");
+		int risen = 0;
+		JToken next;
+		while (info.exp >= info.nextExp && (next = levels.FirstOrDefault(o => (int)o["level"] == info.level + 1)) != null)
+		{
+			info.level++;
+			info.nextExp = (int)next["nextExp"];
+			info.deckCost = (int)next["maxCost"];
+			info.hp = (int)next["maxHp"];
+			info.mp = (int)next["maxMp"];
+			info.maxActPt = (int)next["maxActPt"];
+			info.maxFriends = (int)next["maxFriends"];
+			info.actPt = info.maxActPt;
+			risen++;
+		}
+		return risen;
 	}
 
 	/// <summary>

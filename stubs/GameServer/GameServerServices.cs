@@ -163,6 +163,8 @@ public partial class GameServer
 				break;
 			case "GetShopInfo":
 			case "BuyProductsItems":
+			case "GetPossessedItems":
+			case "UsePossessedItems":
 				ServeShop(call);
 				break;
 			case "PlayPayGacya":

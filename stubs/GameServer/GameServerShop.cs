@@ -1,7 +1,10 @@
 // The game-server stand-in's shop services. The products are the seed of services.json (GetShopInfo), each
 // showing the count of it the user holds (the user's items). A product bought is paid with its price in the
 // currency of its buyType (1 coins, 2 orbs, 3 friend points, 6 ruru), as the client shows it, and one more of it
-// is held; a price the user cannot pay answers status 1.
+// is held; a price the user cannot pay answers status 1. The exchange's items (GetPossessedItems) are the seed's
+// items that the user holds; one used (UsePossessedItems) is held once less, one not held answers status 1.
+// The presents of the shop's level (GetShopInfo's shopPresents) are answered the first time only, and put in the
+// user's present box then.
 using System;
 using System.Collections.Generic;
 using ProtocolService;
@@ -15,8 +18,23 @@ public partial class GameServer
 		switch (call.name)
 		{
 			case "GetShopInfo":
-				((GetShopInfoService.Response)call.response).productItems = ProductsOf(user);
+			{
+				GetShopInfoService.Response r = (GetShopInfoService.Response)call.response;
+				r.productItems = ProductsOf(user);
+				// The presents of the shop's level are answered once, as they are put in the present box.
+				if (r.shopInfo == null || user.shopPresentsLevel >= r.shopInfo.level)
+				{
+					r.shopPresents = new ProtocolStruct.shopPresents[0];
+					break;
+				}
+				user.shopPresentsLevel = r.shopInfo.level;
+				foreach (ProtocolStruct.shopPresents present in r.shopPresents)
+				{
+					user.presents.Add(new PresentInfo { presentId = _nextPresentId, id = _nextPresentId++, userName = "ショップ", itemType = present.type,
+						itemId = present.value, itemNum = present.count, date = Now(), reason = "ショップLv." + r.shopInfo.level });
+				}
 				break;
+			}
 			case "BuyProductsItems":
 			{
 				BuyProductsItemsService.Response r = (BuyProductsItemsService.Response)call.response;
@@ -38,7 +56,43 @@ public partial class GameServer
 				r.productItems = ProductsOf(user);
 				break;
 			}
+			case "GetPossessedItems":
+				((GetPossessedItemsService.Response)call.response).possessedItems = PossessedOf(user);
+				break;
+			case "UsePossessedItems":
+			{
+				UsePossessedItemsService.Response r = (UsePossessedItemsService.Response)call.response;
+				ItemInfo owned = user.items.Find(o => o.itemId == call.Get<int>("itemId"));
+				if (owned == null || owned.itemCnt <= 0)
+				{
+					r.status = 1;
+				}
+				else
+				{
+					owned.itemCnt--;
+				}
+				r.possessedItems = PossessedOf(user);
+				break;
+			}
 		}
+	}
+
+	/// <summary>
+	/// The seed's exchangeable items (GetPossessedItems) that the user holds, each with the count held.
+	/// </summary>
+	private ProtocolStruct.PossessedItems[] PossessedOf(User user)
+	{
+		List<ProtocolStruct.PossessedItems> held = new List<ProtocolStruct.PossessedItems>();
+		foreach (ProtocolStruct.PossessedItems item in _serviceSeeds["GetPossessedItems"]["possessedItems"].ToObject<ProtocolStruct.PossessedItems[]>())
+		{
+			ItemInfo owned = user.items.Find(o => o.itemId == item.itemId);
+			if (owned != null && owned.itemCnt > 0)
+			{
+				item.possessNum = owned.itemCnt;
+				held.Add(item);
+			}
+		}
+		return held.ToArray();
 	}
 
 	/// <summary>

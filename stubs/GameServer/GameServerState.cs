@@ -66,6 +66,10 @@ public partial class GameServer
 		/// </summary>
 		public Dictionary<int, EndlessUserInfo> endless = new Dictionary<int, EndlessUserInfo>();
 		public int endlessQuestId;
+		/// <summary>
+		/// The shop level whose presents the user has been given (GameServerShop.cs).
+		/// </summary>
+		public int shopPresentsLevel;
 	}
 
 	private class Account

@@ -1,5 +1,6 @@
 // The card screens' scene data (issue 8): synthesis and its animation and result, class change and its
-// animation and result, learning a skill, transform, the card list and the card library.
+// animation and result, learning a skill, transform, the card list, the card selector's drop-down lists and the card
+// library.
 using System;
 using UnityEngine;
 
@@ -201,6 +202,35 @@ public static partial class Levels
 		Button(go, "_sellButton", "OnTransform");
 		Button(go, "SellConfirm/OkButton", "OnSellOK");
 		Button(go, "SellConfirm/NoButton", "OnSellNG");
+	}
+
+	/// <summary>
+	/// A drop-down list of the card selector, closed: its drop part (the draggable panel holding the grid of contents,
+	/// the button over the screen that closes it, the scroll bar) shows only while a tap on the top content has opened it.
+	/// </summary>
+	static void DropDown(DropDownList list)
+	{
+		list.isShowList = false;
+		Group(list, "dropObjects", "dragPanel", "deselectButton", "scroller");
+		list.grid.transform.parent = list.dragPanel.transform;
+		list.deselectButton.gameObject.AddComponent<BoxCollider>();
+		Button(list.gameObject, "dropObjects/deselectButton", "DeselectContent", list.gameObject);
+	}
+
+	/// <summary>
+	/// The drop-down contents' prefabs (a tap on one's collider sends OnSelectContent to it) and the apply button,
+	/// which the selector enables when a choice changes.
+	/// </summary>
+	static void DropDownContents(CardSelector selector)
+	{
+		foreach (Type type in new[] { typeof(DDL_AtkTypeContent), typeof(DDL_FilterContent), typeof(DDL_SortContent) })
+		{
+			GameObject content = Prefab(selector.transform.parent.name + "/" + type.Name, type, typeof(UIButtonMessage), typeof(BoxCollider));
+			content.GetComponent<UIButtonMessage>().functionName = "OnSelectContent";
+			SetObject(selector, type.Name, content);
+		}
+		selector.applyButton.gameObject.AddComponent<BoxCollider>();
+		Button(selector.gameObject, "applyButton", "OnApplyFilterAndSort", selector.gameObject);
 	}
 
 	/// <summary>

@@ -22,9 +22,10 @@ public static partial class Levels
 		Drop(detail.card, "unit");
 		Group(library, "_detailRoot", "_detail");
 		Button(go, "_detailRoot/CloseButton", "OnCloseDetail");
-		// The sort panel: its rows send their sort to the scene (the code sets the owner; the prefab holds none).
+		// The sort panel: its rows (a tap on one's collider) send their sort to the scene (the code sets the owner; the
+		// prefab holds none).
 		Group(library, "_sortRoot", "_sortTable");
-		GameObject sortRow = Prefab(go.name + "/SortRow", typeof(S123_SortListContent), typeof(UIButtonMessage));
+		GameObject sortRow = Prefab(go.name + "/SortRow", typeof(S123_SortListContent), typeof(UIButtonMessage), typeof(BoxCollider));
 		sortRow.GetComponent<UIButtonMessage>().functionName = "OnTap";
 		SetObject(sortRow.GetComponent<S123_SortListContent>(), "owner", null);
 		SetObject(library, "_sortPrefab", sortRow);

@@ -28,11 +28,13 @@ public static partial class Levels
 		Share(go, (S201_LeaderSkillEffect)typeof(P003_Playing).GetField("leaderEffect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(playing));
 		Share(go, playing.leaderSkillEffectEnemy);
 
-		// The buttons of the friend and continue windows answer to their windows.
+		// The buttons of the friend, continue and level up windows answer to their windows.
 		Button(go, "_friendWindow/_yesButton", "OnClickYes", go.transform.Find("_friendWindow").gameObject);
 		Button(go, "_friendWindow/_noButton", "OnClickNo", go.transform.Find("_friendWindow").gameObject);
 		Button(go, "_continueWindow/_continueButton", "OnClickContinue", go.transform.Find("_continueWindow").gameObject);
 		Button(go, "_continueWindow/_retireButton", "OnClickRetire", go.transform.Find("_continueWindow").gameObject);
+		// The level up window closes on a tap on it.
+		Button(go, "_levelupWindow/_closeButton", "OnTapClose", go.transform.Find("_levelupWindow").gameObject);
 
 		// The UI is an NGUI root of the screen's height in front of the UI camera; the hand lies at the screen's foot.
 		Transform ui = go.transform.Find("UIRoot");

@@ -1,7 +1,10 @@
 // Stand-in for SmoothMoves' BoneAnimation: plays clips by name, keeps the mesh colour and raises user
-// triggers; draws nothing. No clip data exists here, so every clip is blank: it plays until the
-// component's next Update, then ends, and as it ends raises one user trigger named after the clip (the
-// trigger frame the missing animation would hold), so callers waiting on a clip's trigger go on.
+// triggers; draws nothing. No clip data exists here, so every clip is blank. The units' art sets its
+// stance clips (Idle, Walk) to loop: such a clip plays until another clip is played or it is stopped,
+// and raises no trigger; a clip queued behind it starts when its pass (one Update here) ends. Any other
+// clip plays once: until the component's next Update, then ends, and as it ends raises one user trigger
+// named after the clip (the trigger frame the missing animation would hold), so callers waiting on a
+// clip's trigger go on.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,6 +16,9 @@ namespace SmoothMoves
 	{
 		// The name of the default clip, which Play() with no name plays; blank data names none.
 		private const string DefaultClipName = "";
+
+		// The clips that the units' art loops.
+		private static readonly HashSet<string> LoopClipNames = new HashSet<string> { "Idle", "Walk" };
 
 		public BoneAnimationData animationData;
 		public bool playAutomatically = true;
@@ -41,7 +47,15 @@ namespace SmoothMoves
 
 		void Update()
 		{
-			if (_isPlaying)
+			if (_isPlaying && LoopClipNames.Contains(_clipName))
+			{
+				// A looping clip goes on; only a clip queued behind it ends its pass.
+				if (_queue.Count > 0)
+				{
+					_isPlaying = false;
+				}
+			}
+			else if (_isPlaying)
 			{
 				// A blank clip has no frames: it ends on its first update.
 				string name = _clipName;

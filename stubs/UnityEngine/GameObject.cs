@@ -288,11 +288,13 @@ namespace UnityEngine
 			return (T)(object)GetComponentInChildren(typeof(T));
 		}
 
-		/// Depth first, only on active objects (as Unity 4); a placeholder answers with a new one on itself.
+		/// Depth first, only on objects active themselves (as Unity 3.5, which the code is written for: a clone made
+		/// under a hidden parent is active itself and found, see UIRoot_S123_CardLibrary.Start); a placeholder answers
+		/// with a new one on itself.
 		internal Component GetComponentInChildren(Type type)
 		{
 			foreach (GameObject go in Subtree(this)) {
-				if (!go.activeInHierarchy) {
+				if (!go._activeSelf || go._beingDestroyed || go._isAsset || go._destroyed) {
 					continue;
 				}
 				Component c = go.FindComponent(type);

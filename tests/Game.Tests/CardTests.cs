@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -139,6 +141,39 @@ public class CardTests
 		}
 	}
 
+	[Fact]
+	public void NeitherTheDecksCardsNorTheBaseAreSynthesisMaterial()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click SynthesisButton");
+			// The base is 光の僧侶 of no deck, the last of the fourteen tiles.
+			game.Run("click BaseSelectButton");
+			game.Run("click 00013/" + Tile);
+			game.Run("click okButton");
+			game.Run("click MaterialSelectButton");
+			// Ten materials: the fourteen but the deck's three and the base.
+			string show = game.Run("show");
+			Assert.Contains("00009", show);
+			Assert.DoesNotContain("00010", show);
+		}
+	}
+
+	[Fact]
+	public void TheSortDropDownReordersTheCardList()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click ListButton");
+			// A tap on the shown sort opens the list, a tap on a sort picks it, the apply button sorts by it.
+			game.Run("click sortList/DDL_SortContent(Clone)(Clone)");
+			game.Run("click 稀有度最高順序");
+			game.Run("click applyButton");
+			game.Run("click 00000/" + Tile);
+			Assert.Contains("cardNameLabel [label: 水の精霊]", game.Run("show"));
+		}
+	}
+
 	static GameRun ClassChange()
 	{
 		GameRun game = CardMenu();
@@ -252,6 +287,25 @@ public class CardTests
 			Assert.Contains("levelLabel [label: 1/30]", show);
 			Assert.Contains("0_lbl [label: 斬撃で攻撃する]", show);
 			Assert.Contains("label [label: 14/100張]", show);
+		}
+	}
+
+	[Fact]
+	public void AChosenSortReordersTheLibrary()
+	{
+		using (GameRun game = CardMenu())
+		{
+			game.Run("click CatalogButton");
+			game.Run("wait 5");
+			// The sort panel has a row a sort; by rarity the rarest come first, by card id within a rarity.
+			game.Run("click SortButton");
+			game.Run("click 稀有度最高順序");
+			game.Run("click _sortRoot/CloseButton");
+			Assert.Contains("_currentSortLabel [label: 稀有度\n最高順序]", game.Run("show"));
+			object library = game.Type("UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(Type) })
+				.Invoke(null, new object[] { game.Type("UIRoot_S123_CardLibrary") });
+			object[] rows = (object[])GameRun.Member(GameRun.Member(library, "_container"), "contentDatas");
+			Assert.Equal(new[] { 4, 8, 3, 7, 9 }, rows.Take(5).Select(row => (int)GameRun.Member(GameRun.Member(row, "map"), "cardId")));
 		}
 	}
 

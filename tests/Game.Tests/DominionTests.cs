@@ -151,9 +151,8 @@ public class DominionTests
 			string show = game.Run("show");
 			// The three cards of deck 1 stand on the grid; the hand is empty.
 			Assert.Equal(3, Regex.Matches(show, "\n    AllyUnit_0\\d_u0000\\d\n").Count);
+			// The war is fought, watched, line by line to its end; then its result shows.
 			game.Run("click _button_Start");
-			// The war is fought line by line until the user skips the rest.
-			game.Run("click _skipButton");
 			Assert.Equal("S202_DominionBattleResult", game.currentScene);
 			show = game.Run("show");
 			Assert.Contains("_label_getBP_Now [label: 200]", show);
@@ -179,6 +178,43 @@ public class DominionTests
 			game.Run("click _button_Back");
 			game.Run("click YesButton");
 			Assert.Equal("S107_Dominion_001_Menu", game.currentScene);
+		}
+	}
+
+	/// <summary>
+	/// A line's status as the formation shows it: attack/HP.
+	/// </summary>
+	static string LineStatus(string show, int line)
+	{
+		Match status = Regex.Match(show, "line_" + line + "\n\\s+_label_Atk \\[label: (\\d+)\\]\n(.*\n)*?\\s+_label_HP \\[label: (\\d+)\\]");
+		return status.Groups[1].Value + "/" + status.Groups[3].Value;
+	}
+
+	[Fact]
+	public void CardsDraggedOntoTheGridRateTheirLinesAndEachSideCountsTheLinesItEmpties()
+	{
+		using (GameRun game = AtFormation())
+		{
+			// The hand's three cards lie at the screen's foot (x 240, 360, 480); the ally grid's cells are 64 wide
+			// from x 224 (its front column at x 384) and 80 high, line 1 at y 480 and line 5 at y 160.
+			game.Run("drag 480 70 384 320");
+			string show = game.Run("show");
+			Assert.Equal("150/570", LineStatus(show, 3));
+			game.Run("drag 360 70 384 240");
+			// A line's status sums its cards, each rated for its column: the third card stands a column back.
+			game.Run("drag 240 70 320 320");
+			show = game.Run("show");
+			Assert.Equal("290/1090", LineStatus(show, 3));
+			Assert.Equal("120/410", LineStatus(show, 4));
+			object player = game.Type("UnityEngine.Object").GetMethod("FindObjectOfType").Invoke(null, new object[] { game.Type("DominionBattlePlayer") });
+			object allyCounter = GameRun.Member(GameRun.Member(player, "allySummoner"), "winCounter");
+			object enemyCounter = GameRun.Member(GameRun.Member(player, "enemySummoner"), "winCounter");
+			game.Run("click _button_Start");
+			Assert.Equal("S202_DominionBattleResult", game.currentScene);
+			// The enemy stands on lines 3 and 4, both of which the server's answer gives the user: the user's side
+			// fights each until it empties it, and counts it.
+			Assert.Equal(2, GameRun.Member(allyCounter, "_count"));
+			Assert.Equal(0, GameRun.Member(enemyCounter, "_count"));
 		}
 	}
 

@@ -39,16 +39,24 @@ public class QuestTests
 	/// </summary>
 	static GameRun WeakUser()
 	{
+		return EditedUser("\"hp\":1000,", "\"hp\":30,");
+	}
+
+	/// <summary>
+	/// A returning user, at my page, whose data the server keeps has one part replaced.
+	/// </summary>
+	static GameRun EditedUser(string pattern, string replacement)
+	{
 		string dataPath = GameRun.NewDataPath();
 		using (GameRun game = GameRun.SignedIn(dataPath))
 		{
 		}
 		string state = Path.Combine(dataPath, "GameServer.json");
-		File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), "\"hp\":1000,", "\"hp\":30,"));
-		GameRun weak = GameRun.Visited(dataPath);
-		weak.Run("click OkButton");
-		weak.Run("tap");
-		return weak;
+		File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), pattern, replacement));
+		GameRun edited = GameRun.Visited(dataPath);
+		edited.Run("click OkButton");
+		edited.Run("tap");
+		return edited;
 	}
 
 	[Fact]
@@ -163,6 +171,48 @@ public class QuestTests
 			// The base is whole again and the battle goes on, until the next enemy reaches it: the window asks again.
 			game.Run("wait 1000");
 			Assert.Contains("_orbLabel [label: 所持寶珠數：4個]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void AWinGivesTheStagesExperienceWhichRaisesAUserAtALevelsEdgeALevel()
+	{
+		// The user has 80 of the 100 experience that ends level 1.
+		using (GameRun game = EditedUser("\"level\":1,\"exp\":0,", "\"level\":1,\"exp\":80,"))
+		{
+			StartBattle(game, 2);
+			game.Run("wait 1000");
+			// FinishQuest gives stage 1's 40 of experience: the result shows it before the coins, a tap each.
+			game.Run("tap");
+			Assert.Equal(2, Regex.Matches(game.Run("show"), @"dropItemContentPrefab\(Clone\)").Count);
+			game.Run("tap");
+			game.Run("tap");
+			// 120 passes level 1's end: the level up window shows level 2 from the level table.
+			string show = game.Run("show");
+			Assert.Contains("LV2提升", show);
+			Assert.Contains("編成COST:30→[FF0000]35", show);
+			Assert.Equal(2, GameRun.Member(game.userData, "level"));
+			Assert.Equal(120, GameRun.Member(game.userData, "exp"));
+			game.Run("click _closeButton");
+			game.Run("click _noButton");
+			Assert.Contains("UIRoot_S103_QuestStage_002_SelectArea", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void TheTimeLimitPassingLosesTheBattleThoughTheBaseStands()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// Area 1-2 (the list's second) ends in a loss after 60 seconds (3000 frames); its second enemy comes later.
+			StartBattle(game, 0, "000002");
+			game.Run("wait 2900");
+			Assert.Contains("_orbLabel [label: ]", game.Run("show"));
+			game.Run("wait 200");
+			// The continue window asks, though the first enemy left the base most of its life.
+			string show = game.Run("show");
+			Assert.Contains("_orbLabel [label: 所持寶珠數：5個]", show);
+			Assert.Contains("_lifeLabel [label: 920/1000]", show);
 		}
 	}
 

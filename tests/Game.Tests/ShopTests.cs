@@ -111,4 +111,49 @@ public class ShopTests
 			Assert.Contains("2 [label: 30個 500円]", game.Run("show"));
 		}
 	}
+
+	[Fact]
+	public void AnItemUsedInTheExchangeIsHeldOnceLess()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// My page's item icon opens the exchange (GetPossessedItems): the items held, each with its count.
+			game.Run("click _viewIcon/11");
+			Assert.Equal("S105_PossessedItems", game.currentScene);
+			Assert.Contains("_value [label: × 3]", game.Run("show"));
+			// One chosen opens the use dialog with the count before and after; used (UsePossessedItems), the result
+			// dialog says so and the list shows one less.
+			game.Run("click 00000/PossessedItemsWidget(Clone)");
+			Assert.Contains("_confirmMessageLabel [label: 確認使用？\n所持數:3→2]", game.Run("show"));
+			game.Run("click _useButton");
+			string show = game.Run("show");
+			Assert.Contains("_topMessageLabel [label: 已使用道具。]", show);
+			Assert.Contains("_value [label: × 2]", show);
+			game.Run("click ReturnButton");
+			Assert.Equal("S102_MyPage", game.currentScene);
+		}
+	}
+
+	[Fact]
+	public void TheShopLevelsPresentsShowInTheirWindowAndAreReceivedFromThePresentBox()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// The shop opens with its level's presents in their window; the reward button takes them.
+			game.Run("click ShopButton");
+			string show = game.Run("show");
+			Assert.Contains("titleName [label: 商店LV提升！]", show);
+			Assert.Contains("_valueLabel [label: 金幣×500]", show);
+			game.Run("click rewardButton");
+			Assert.DoesNotContain("gachaPresentPanel", game.Run("show"));
+			// They wait in the present box, where one is received.
+			game.Run("click _firstShopDialog");
+			game.Run("click ReturnButton");
+			game.Run("click _viewIcon/2");
+			Assert.Contains("message [label: ショップLv.2]", game.Run("show"));
+			game.Run("click 00004/Row(Clone)");
+			game.Run("click yesButton");
+			Assert.Contains("middleMessage [label: 數量：500]", game.Run("show"));
+		}
+	}
 }
