@@ -151,6 +151,8 @@ public static partial class Levels
 		container.itemWidgetPrefab = Prefab(go.name + "/Row", typeof(S109_TableItemWidget), typeof(UIButtonMessage));
 		container.itemWidgetPrefab.GetComponent<UIButtonMessage>().functionName = "OnSelect";
 		container.itemWidgetPrefab.name = "Row";
+		// A row's skill icon (an item's or a skill's present) has its grade stars.
+		Stars(container.itemWidgetPrefab.GetComponent<S109_TableItemWidget>().skillIcon, go.name + "/Row");
 		container.itemPrefab = Prefab(go.name + "/Item", typeof(TDUITableItem));
 		container.poolNum = 5;
 		list.grid.maxPerLine = 1;

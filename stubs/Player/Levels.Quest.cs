@@ -35,6 +35,10 @@ public static partial class Levels
 		Button(go, "_continueWindow/_retireButton", "OnClickRetire", go.transform.Find("_continueWindow").gameObject);
 		// The level up window closes on a tap on it.
 		Button(go, "_levelupWindow/_closeButton", "OnTapClose", go.transform.Find("_levelupWindow").gameObject);
+		// The result's card detail has its cost digits and card tile whole (as the card screens' details).
+		S104_CardDetail detail = Field<S104_CardDetail>(Field<S201_ResultWindow>(playing, "_resultWindow"), "cardDetail");
+		Remake(detail, "costNumber", typeof(BitmapNumber));
+		Remake(detail, "card", typeof(UICard));
 
 		// The UI is an NGUI root of the screen's height in front of the UI camera; the hand lies at the screen's foot.
 		Transform ui = go.transform.Find("UIRoot");
