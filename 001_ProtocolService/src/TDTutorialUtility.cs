@@ -138,20 +138,27 @@ public class TDTutorialUtility
       TDDataManager.instance.userData.cardData = _baseCardData;
       TDDataManager.instance.userData.exp = GetExp(1, 0f);
       break;
-    // Steps T03 to T09 change no stats here.
+    // Steps T03 to T09 rewrite the local step back to T01_Gacya but change no other stats here.
     case TDTutorialStep.T03_QuestBattle_02:
+      TDDataManager.instance.userData.tutorialStep = TDTutorialStep.T01_Gacya;
       break;
     case TDTutorialStep.T04_QuestBattle_03:
+      TDDataManager.instance.userData.tutorialStep = TDTutorialStep.T01_Gacya;
       break;
     case TDTutorialStep.T05_QuestBattle_04:
+      TDDataManager.instance.userData.tutorialStep = TDTutorialStep.T01_Gacya;
       break;
     case TDTutorialStep.T06_CardSynthesis:
+      TDDataManager.instance.userData.tutorialStep = TDTutorialStep.T01_Gacya;
       break;
     case TDTutorialStep.T07_QuestBattle_05:
+      TDDataManager.instance.userData.tutorialStep = TDTutorialStep.T01_Gacya;
       break;
     case TDTutorialStep.T08_DominionBattle:
+      TDDataManager.instance.userData.tutorialStep = TDTutorialStep.T01_Gacya;
       break;
     case TDTutorialStep.T09_DominionBattleResult:
+      TDDataManager.instance.userData.tutorialStep = TDTutorialStep.T01_Gacya;
       break;
     case TDTutorialStep.None:
     case TDTutorialStep.T01_Gacya:

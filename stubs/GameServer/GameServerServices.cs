@@ -106,7 +106,8 @@ public partial class GameServer
 				RegistryUser.Response r = (RegistryUser.Response)call.response;
 				user = call.user = NewUser(call.Get<string>("nickname"), call.Get<int>("affiliation"));
 				user.accessToken = call.Get<string>("accessToken");
-				// A registered user's cards are the first free draw's, all in the deck (seed: registration.json).
+				// A registered user's cards are the first free draw's, all in the deck, and the five that the first tutorial
+				// battle hands out (seqIds 11 to 15, outside the deck) (seed: registration.json).
 				user.cards = JsonConvert.DeserializeObject<User>(ReadData("registration.json")).cards;
 				r.userInfo = user.userInfo;
 				r.cards = user.cards.ToArray();

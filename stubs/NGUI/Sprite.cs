@@ -86,7 +86,32 @@ public class UITexture : UIWidget
 			Material mat = material;
 			return (mat != null) ? mat.mainTexture : null;
 		}
-		set { if (mTexture != value) { mTexture = value; mChanged = true; } }
+		set
+		{
+			if (mTexture != value) { mTexture = value; mChanged = true; }
+			if (mDynamicMat != null) mDynamicMat.mainTexture = value;
+		}
+	}
+
+	Material mDynamicMat;
+
+	/// <summary>
+	/// The material given, else, as NGUI 2.x makes one for a texture, a material of its own that holds the texture.
+	/// </summary>
+	public override Material material
+	{
+		get
+		{
+			if (base.material == null && mTexture != null)
+			{
+				mDynamicMat = new Material();
+				mDynamicMat.shader = Shader.Find("Unlit/Texture");
+				mDynamicMat.mainTexture = mTexture;
+				base.material = mDynamicMat;
+			}
+			return base.material;
+		}
+		set { base.material = value; }
 	}
 
 	/// <summary>

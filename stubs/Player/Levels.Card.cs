@@ -40,7 +40,8 @@ public static partial class Levels
 		foreach (GameObject card in new[] { composition.card1, composition.card2, composition.card3, composition.card4, composition.card5,
 			composition.card6, composition.card7, composition.card8, composition.card9, composition.card10 })
 		{
-			Make("front", Make("CompositionCard01_RotZ", Make("CompositionCard01_RotY", card.transform, o => { }).transform, o => { }).transform, o => { });
+			// The card's face is a quad whose renderer's material shows the loaded card.
+			Make("front", Make("CompositionCard01_RotZ", Make("CompositionCard01_RotY", card.transform, o => { }).transform, o => { }).transform, typeof(MeshRenderer));
 		}
 		Button(composition.gameObject, "skipObject", "OnSkip", composition.gameObject);
 		Button(go, "_synthesisResult/CloseButton", "OnCloseResult");
@@ -167,12 +168,6 @@ public static partial class Levels
 		Button(detail.gameObject, "normalSkillLabel", "OnTapNormalSkill", detail.gameObject);
 		Button(detail.gameObject, "leaderSkillLabel", "OnTapLeaderSkill", detail.gameObject);
 		Button(detail.gameObject, "_cardSkillDetail", "OnCloseSkillDetail", detail.gameObject);
-		// The skill detail's parts lie deeper than placeholders are made: its label's font and its icon's sprites.
-		CardSkillDetail skill = detail._cardSkillDetail;
-		skill.label.font = Make("mFont", skill.label.transform, typeof(UIFont)).GetComponent<UIFont>();
-		Set(skill.skillIcon, "_attackIcon", Make("_attackIcon", skill.skillIcon.transform, typeof(UISprite)).GetComponent<UISprite>());
-		Set(skill.skillIcon, "_attributeIcon", Make("_attributeIcon", skill.skillIcon.transform, typeof(UISprite)).GetComponent<UISprite>());
-		Stars(skill.skillIcon);
 	}
 
 	/// <summary>

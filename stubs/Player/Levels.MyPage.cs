@@ -5,8 +5,7 @@ public static partial class Levels
 {
 	/// <summary>
 	/// My page's dialogs, closed until shown: the purchase dialog and the one it hands on to (each hands on to
-	/// the other), both showing the page's dialog mask, their buttons sending to them; the friend dialog (the
-	/// page holds no friend list).
+	/// the other), their buttons sending to them; the friend dialog (the page holds no friend list).
 	/// </summary>
 	static void MyPageDialogs(GameObject go)
 	{
@@ -17,7 +16,6 @@ public static partial class Levels
 		SetPart(purchaseSub, "nextDialog", purchase);
 		foreach (S105_PurchaseDialog dialog in new[] { purchase, purchaseSub })
 		{
-			SetObject(dialog, "mask", Field<GameObject>(page, "_dialogMask"));
 			Button(dialog.gameObject, "yesButton", "OnYes");
 			Button(dialog.gameObject, "noButton", "OnNo");
 			Button(dialog.gameObject, "okButton", "OnOk");

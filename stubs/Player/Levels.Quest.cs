@@ -36,9 +36,18 @@ public static partial class Levels
 		// The level up window closes on a tap on it.
 		Button(go, "_levelupWindow/_closeButton", "OnTapClose", go.transform.Find("_levelupWindow").gameObject);
 		// The result's card detail has its cost digits and card tile whole (as the card screens' details).
-		S104_CardDetail detail = Field<S104_CardDetail>(Field<S201_ResultWindow>(playing, "_resultWindow"), "cardDetail");
+		S201_ResultWindow result = Field<S201_ResultWindow>(playing, "_resultWindow");
+		S104_CardDetail detail = Field<S104_CardDetail>(result, "cardDetail");
 		Remake(detail, "costNumber", typeof(BitmapNumber));
 		Remake(detail, "card", typeof(UICard));
+		// The result's reward icon is a prefab: its skill icon has its five stars, its card no unit.
+		RewardIcons icons = Prefab("S201_Quest/dropItemContentPrefab", typeof(RewardIcons)).GetComponent<RewardIcons>();
+		Stars(icons.skillIcon, "S201_Quest/dropItemContentPrefab");
+		if (icons.card != null)
+		{
+			Drop(icons.card, "unit");
+		}
+		Replace(result, "dropItemContentPrefab", icons.gameObject);
 
 		// The UI is an NGUI root of the screen's height in front of the UI camera; the hand lies at the screen's foot.
 		Transform ui = go.transform.Find("UIRoot");
@@ -94,7 +103,8 @@ public static partial class Levels
 	}
 
 	/// <summary>
-	/// The battle's unit (a SmoothMoves unit, its bone animation loaded into it): its six status icons in order.
+	/// The battle's unit (a SmoothMoves unit, its bone animation loaded into it): its six status icons in order; a tap on
+	/// it.
 	/// </summary>
 	static void UnitPrefab(TDUnitManager manager)
 	{
@@ -103,9 +113,26 @@ public static partial class Levels
 		List<GameObject> icons = new List<GameObject>();
 		foreach (string icon in new[] { "AtkUp", "AtkDown", "SpeedUp", "SpeedDown", "MoveUp", "MoveDown" })
 		{
-			icons.Add(Make(icon, prefab.transform, typeof(UISprite)));
+			// Parts of the prefab, as the prefab holds them (a scene object cannot stand in a prefab).
+			GameObject statusIcon = Prefab("TDUnitManager/SMUnit/" + icon, typeof(UISprite));
+			statusIcon.transform.parent = prefab.transform;
+			icons.Add(statusIcon);
 		}
 		Set(prefab.GetComponent<SMUnit>(), "_statusIcon", icons);
+		// Its touch takes taps on its own box (a cell's size), seen by the quest camera, and passes them on as the
+		// unit's tap, which uses its skill.
+		SMUnit unit = prefab.GetComponent<SMUnit>();
+		UnityEngine.Object.DestroyImmediate(Field<CommonTouch>(unit, "_touch").gameObject);
+		BoxCollider box = prefab.AddComponent<BoxCollider>();
+		box.size = Vector3.one * Grid.GridScale;
+		CommonTouch touch = prefab.AddComponent<CommonTouch>();
+		Set(unit, "_touch", touch);
+		Replace(touch, "_targetCollider", box);
+		Replace(touch, "_viewCamera", null);
+		CommonTouchMessage tap = prefab.AddComponent<CommonTouchMessage>();
+		tap.trigger = CommonTouchTrigger.OnTap;
+		tap.methodName = "OnUnitTap";
+		Replace(tap, "_target", prefab);
 	}
 
 	/// <summary>
@@ -128,6 +155,7 @@ public static partial class Levels
 	{
 		S103_EndlessRoot root = Field<S103_EndlessRoot>(go.GetComponent<UIRoot_S103_QuestStage_001_SelectStage>(), "_endlessRoot");
 		Remake(root.questTab, "nextReward", typeof(RewardIcons));
+		Stars(Field<RewardIcons>(root.questTab, "nextReward").skillIcon);
 		Remake(root.questTab, "levelNumber", typeof(S103_EndlessNumber));
 		Remake(root.questTab, "rankingNumber", typeof(S103_EndlessNumber));
 		Remake(root.questTab, "playQuest", typeof(UIButton));

@@ -167,10 +167,19 @@ public static partial class Levels
 		DialogButton(go, "_okButton", Dialog.YES);
 		DialogButton(go, "_noButton", Dialog.No);
 	}
+
+	/// <summary>
+	/// The first tutorial battle's area script (the scene's first of _areaScripts): its field and music; an enemy on the
+	/// line that the guidance leaves open for the leader, a second that comes to the leader for its skill, then the wave of
+	/// four that the guidance waits for before the leader skill.
+	/// </summary>
+	const string TutorialAreaScript = "field Stage_001\nbgm BGM_NormalQuest\nstart\nwait 2\ninc 1 10 3 1\nwait 1\ninc 1 10 3 1\nwait 5\ninc 1 10 4 1\ninc 1 10 5 1\ninc 1 10 4 1\ninc 1 10 5 1\nend\n@@AI DefaultAI\n@Block Summoned\n-Walk 0\n@End\n@@EndAI\n";
+
 	/// <summary>
 	/// S4030, the tutorial battle, as the quest battle (QuestScene): the scene's phases, guidance and leader skill effect
 	/// shared by its scripts; the windows' buttons; the UI at the screen's foot before the UI camera; the ground under the
-	/// grid, the selection marker and the blocked and advised cells' prefabs.
+	/// grid, the selection marker, the blocked and advised cells' prefabs and the lines' warnings; the first battle's area
+	/// script.
 	/// </summary>
 	static void TutorialBattleScene(GameObject go)
 	{
@@ -178,11 +187,16 @@ public static partial class Levels
 		Replace(quest, "_stageRoot", go.transform.Find("Stage").gameObject);
 		Share(go, quest);
 		Share(go, go.GetComponent<Tutorial_QuestBattle_P001_LoadAsset>());
+		Set(go.GetComponent<Tutorial_QuestBattle_P001_LoadAsset>(), "_areaScripts", new[] { Text(TutorialAreaScript) });
 		Share(go, go.GetComponent<Tutorial_QuestBattle_P002_PreStart>());
 		Tutorial_QuestBattle_P003_Playing playing = go.GetComponent<Tutorial_QuestBattle_P003_Playing>();
 		Share(go, playing);
 		Share(go, go.transform.Find("Guidance").GetComponent<Tutorial_QuestBattle_TutorialController>());
-		Share(go, Field<S201_LeaderSkillEffect>(playing, "leaderEffect"));
+		S201_LeaderSkillEffect leaderEffect = Field<S201_LeaderSkillEffect>(playing, "leaderEffect");
+		Share(go, leaderEffect);
+		// The leader's card stands in the effect's animated part, which the loading switches off and the leader skill's
+		// animation switches on.
+		leaderEffect.leaderCard.transform.parent = Field<Animation>(leaderEffect, "_leaderEffectAnimation").transform;
 
 		// The continue window reports to the quest battle's phase, which this scene has not.
 		Drop(go.transform.Find("_continueWindow").GetComponent<S201_ContinueWindow>(), "_reciever");
@@ -190,11 +204,20 @@ public static partial class Levels
 		Button(go, "_friendWindow/_noButton", "OnClickNo", go.transform.Find("_friendWindow").gameObject);
 		Button(go, "_continueWindow/_continueButton", "OnClickContinue", go.transform.Find("_continueWindow").gameObject);
 		Button(go, "_continueWindow/_retireButton", "OnClickRetire", go.transform.Find("_continueWindow").gameObject);
+		// The result's card detail whole: its cost's digits and its card.
+		S104_CardDetail cardDetail = Field<S104_CardDetail>(go.transform.Find("_resultWindow").GetComponent<S201_ResultWindow>(), "cardDetail");
+		Remake(cardDetail, "costNumber", typeof(BitmapNumber));
+		Remake(cardDetail, "card", typeof(UICard));
+		// The level-up window closes on a tap on its close text.
+		Button(go, "_levelupWindow/_closeButton", "OnTapClose", go.transform.Find("_levelupWindow").gameObject);
 
 		Transform ui = go.transform.Find("UIRoot");
 		ui.localScale = Vector3.one * (2f / Screen.height);
 		ui.localPosition = new Vector3(0f, 0f, 5f);
 		ui.GetComponent<Tutorial_QuestBattle_UIRoot_Quest>().cardContainer.transform.localPosition = new Vector3(0f, -250f, 0f);
+		// The leader skill's button (on while the guidance allows it) sends to the playing phase.
+		Field<UIButton>(ui.GetComponent<Tutorial_QuestBattle_UIRoot_Quest>(), "_leaderSkill").gameObject.AddComponent<BoxCollider>();
+		Button(go, "UIRoot/_leaderSkill", "OnUseLeaderSkill");
 
 		Transform stage = go.transform.Find("Stage");
 		Make("Ground", stage, o =>
@@ -210,5 +233,12 @@ public static partial class Levels
 		select.SetActive(false);
 		Replace(Field<Tutorial_QuestBattle_GridBlock>(area, "_block"), "_prefabBlock", Prefab("S4030_Tutorial_QuestBattle/Block", typeof(UISprite)));
 		Replace(Field<Tutorial_QuestBattle_GridNotice>(area, "_notice"), "_prefabNotice", Prefab("S4030_Tutorial_QuestBattle/Notice", typeof(UISprite)));
+		// A warning for each of the grid's five lines, which the guidance draws.
+		List<S201_WarningBehaviour> warnings = new List<S201_WarningBehaviour>();
+		for (int line = 0; line < Grid.GridDepth; line++)
+		{
+			warnings.Add(Make("Warning" + line, stage, typeof(S201_WarningBehaviour)).GetComponent<S201_WarningBehaviour>());
+		}
+		Set(area, "_warning", warnings);
 	}
 }

@@ -24,6 +24,8 @@ namespace UnityEngine
 		internal bool _dontDestroyOnLoad;
 		internal bool _isPlaceholder;
 		internal int _placeholderDepth;
+		/// Above zero while a placeholder answers with a component (it stands for scene or prefab data).
+		static int _answering;
 		internal bool _isAsset;
 
 		public GameObject() : this("New Game Object")
@@ -204,7 +206,9 @@ namespace UnityEngine
 				return null;
 			}
 			_components.Add(c);
-			if (UnityHost.isBuildingLevel || _isPlaceholder) {
+			// As Unity's, a component the scripts add at run time starts with empty fields; only a level being built and a
+			// placeholder's answer stand for scene or prefab data.
+			if (UnityHost.isBuildingLevel || (_isPlaceholder && _answering > 0)) {
 				Placeholders.Fill(c);
 			}
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -229,6 +233,17 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// The new component that a placeholder answers with, its fields filled.
+		Component Answer(Type type)
+		{
+			_answering++;
+			try {
+				return AddComponent(type);
+			} finally {
+				_answering--;
+			}
+		}
+
 		/// A placeholder answers with a new component of a type it lacks.
 		internal bool CanAnswerWith(Type type)
 		{
@@ -247,7 +262,7 @@ namespace UnityEngine
 			Component c = FindComponent(type);
 			if (c == null && CanAnswerWith(type)) {
 				// A scene's collider is of a kind: a box, as NGUI's widgets have.
-				c = AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
+				c = Answer(type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
 			return c;
 		}
@@ -267,7 +282,7 @@ namespace UnityEngine
 			}
 			Type found = Placeholders.FindType(type);
 			if (found != null && CanAnswerWith(found)) {
-				return AddComponent(found);
+				return Answer(found);
 			}
 			return null;
 		}
@@ -303,7 +318,7 @@ namespace UnityEngine
 				}
 			}
 			if (CanAnswerWith(type) && activeInHierarchy) {
-				return AddComponent(type);
+				return Answer(type);
 			}
 			return null;
 		}

@@ -1,5 +1,5 @@
 // Stand-in for the scene and prefab data that do not exist here: blank placeholder objects. A component added
-// while a level is built, or to a placeholder GameObject, gets its null serialized fields filled before its
+// while a level is built, or that a placeholder GameObject answers with (not one a script adds), gets its null serialized fields filled before its
 // Awake (a child GameObject holding the component, a blank asset, "", an array holding one blank asset or an empty array, an empty list, a new
 // [Serializable] object), at most MaxDepth placeholder levels deep. Also the serialized-field rules that
 // Instantiate's copying shares.

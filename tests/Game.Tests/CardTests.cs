@@ -316,8 +316,8 @@ public class CardTests
 		{
 			game.Run("click CatalogButton");
 			game.Run("wait 5");
-			// Met (the eight kinds owned and card 9 seen) and owned, of the fifteen cards.
-			Assert.Contains("_currentCount [label: 9/15\n8/15]", game.Run("show"));
+			// Met (the eight kinds owned and card 9 seen) and owned, of the eighteen cards.
+			Assert.Contains("_currentCount [label: 9/18\n8/18]", game.Run("show"));
 			// Filtered to the seen cards, the one left shows its mask; its detail shows its name, not its status.
 			game.Run("click FilterButton");
 			game.Run("click _checkGotten");

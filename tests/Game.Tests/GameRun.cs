@@ -88,6 +88,28 @@ public sealed class GameRun : IDisposable
 		return property != null ? property.GetValue(target) : target.GetType().GetField(member, flags).GetValue(target);
 	}
 
+	/// <summary>
+	/// Changes to a scene as the game's menus do, through its scene manager (with the scene's data), and waits.
+	/// </summary>
+	public void ChangeScene(string scene, object data = null)
+	{
+		object sceneManager = Static("TDSceneManager", "instance");
+		foreach (MethodInfo method in sceneManager.GetType().GetMethods())
+		{
+			ParameterInfo[] ps = method.GetParameters();
+			if (method.Name == "ChangeScene" && ps.Length > 0 && ps[0].ParameterType == Type("TDSceneId"))
+			{
+				object[] args = new object[ps.Length];
+				args[0] = Enum.Parse(Type("TDSceneId"), scene);
+				for (int i = 1; i < ps.Length; i++) args[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
+				if (data != null) args[1] = data;
+				method.Invoke(sceneManager, args);
+				break;
+			}
+		}
+		Run("wait");
+	}
+
 	public Type Type(string name)
 	{
 		foreach (Assembly assembly in _context.Assemblies)

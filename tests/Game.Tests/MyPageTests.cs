@@ -130,4 +130,19 @@ public class MyPageTests
 			Assert.Equal("S102_MyPage", game.currentScene);
 		}
 	}
+
+	[Fact]
+	public void TheAssistIconSendsFriendPointsToAllAndShowsTheResult()
+	{
+		using (GameRun game = GameRun.SignedIn(GameRun.NewDataPath()))
+		{
+			// The assist icon (the first in the grid) opens my page's friend dialog; its yes sends the assist.
+			game.Run("click _viewIcon/0");
+			Assert.Contains("全部發送友情點數？", game.Run("show"));
+			game.Run("click yesButton");
+			string show = game.Run("show");
+			Assert.Contains("全部發送友情點數", show);
+			Assert.DoesNotContain("全部發送友情點數？", show);
+		}
+	}
 }

@@ -7,28 +7,6 @@ using Xunit;
 /// </summary>
 public class ScenarioTests
 {
-	/// <summary>
-	/// Changes to a scene as the game's menus do, through its scene manager (with the scene's data), and waits.
-	/// </summary>
-	static void ChangeScene(GameRun game, string scene, object data = null)
-	{
-		object sceneManager = game.Static("TDSceneManager", "instance");
-		foreach (MethodInfo method in sceneManager.GetType().GetMethods())
-		{
-			ParameterInfo[] ps = method.GetParameters();
-			if (method.Name == "ChangeScene" && ps.Length > 0 && ps[0].ParameterType == game.Type("TDSceneId"))
-			{
-				object[] args = new object[ps.Length];
-				args[0] = Enum.Parse(game.Type("TDSceneId"), scene);
-				for (int i = 1; i < ps.Length; i++) args[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
-				if (data != null) args[1] = data;
-				method.Invoke(sceneManager, args);
-				break;
-			}
-		}
-		game.Run("wait");
-	}
-
 	[Fact]
 	public void AStoryChosenFromTheListPlaysItsScriptToTheEnd()
 	{
@@ -36,7 +14,7 @@ public class ScenarioTests
 		{
 			// No screen opens the story list (the menu has no entry for it, my page no story notice): the scene
 			// manager opens it as they would.
-			ChangeScene(game, "S121_Scenario");
+			game.ChangeScene("S121_Scenario");
 			string list = game.Run("show");
 			Assert.Contains("_labelScenarioName [label: 旅立ち]", list);
 			Assert.Contains("_labelScenarioName [label: 霧の向こう]", list);
@@ -106,7 +84,7 @@ public class ScenarioTests
 		using (GameRun game = GameRun.SignedIn())
 		{
 			// No screen names a "twitter" banner: the scene opens with the data such a banner gives.
-			ChangeScene(game, "S110_Chain", "twitter");
+			game.ChangeScene("S110_Chain", "twitter");
 			game.Run("click yesButton");
 			Assert.Contains("[label: 連動失敗。]", game.Run("show"));
 			game.Run("click OkButton");

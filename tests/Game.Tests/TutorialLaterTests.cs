@@ -1,28 +1,41 @@
+using System;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Issue 13: the tutorial's later stages (the card menu and synthesis, the dominion, the end), each from the
-/// tutorial step its stage starts at: the server's returning user, signed in once, is set to that step in the
-/// server stand-in's state file and starts again (the root then leads to the tutorial's my page).
+/// Issue 13: the tutorial's later stages (the card menu and synthesis, the dominion), each from the tutorial step its
+/// stage starts at. The game never reaches them: its first quest battle ends the tutorial, nothing sets the steps
+/// 3 to 9 on the way, and the tutorial's root sets a step of 3 to 9 back to the first gacha on every start (the
+/// later stages were cut). So, as the story list in ScenarioTests, they are opened through the scene manager: the
+/// returning user, started again short of the tutorial's end, comes to the tutorial's root (its header, footer and
+/// guide), and with the stage's step set again the tutorial's my page is opened under it.
 /// </summary>
 public class TutorialLaterTests
 {
 	/// <summary>
-	/// The returning user at that tutorial step, started again past the title's notice: the tutorial's my page.
+	/// The returning user at that tutorial step on the tutorial's my page, under the tutorial's root.
 	/// </summary>
 	static GameRun AtStep(string dataPath, int step)
 	{
 		GameRun.SignedIn(dataPath).Dispose();
-		string state = Path.Combine(dataPath, "GameServer.json");
-		File.WriteAllText(state, File.ReadAllText(state).Replace("\"tutorialStep\":10", "\"tutorialStep\":" + step));
 		GameRun game = GameRun.Visited(dataPath);
 		game.Run("tap");
 		game.Run("click OkButton");
+		SetStep(game, step);
 		game.Run("tap");
-		Assert.Equal("S4011_Tutorial_Mypage", game.currentScene);
+		// The title sends the user to the tutorial's root, which sets the step back to the first gacha.
+		Assert.Equal("S4001_Tutorial_Gacya", game.currentScene);
+		SetStep(game, step);
+		game.ChangeScene("S4011_Tutorial_Mypage");
 		return game;
+	}
+
+	static void SetStep(GameRun game, int step)
+	{
+		FieldInfo field = game.userData.GetType().GetField("tutorialStep");
+		field.SetValue(game.userData, Enum.ToObject(field.FieldType, step));
 	}
 
 	static string TutorialStep(string dataPath)
@@ -97,35 +110,5 @@ public class TutorialLaterTests
 			Assert.Equal("S4011_Tutorial_Mypage", game.currentScene);
 		}
 		Assert.Equal("9", TutorialStep(dataPath));
-	}
-
-	[Fact]
-	public void TheTutorialEndsWithItsPresentsAndTheNextStartGoesToMyPage()
-	{
-		string dataPath = GameRun.NewDataPath();
-		using (GameRun game = AtStep(dataPath, 9))
-		{
-			game.Run("click BattleButton");
-			Assert.Equal("S4050_Tutorial_DominionMenu", game.currentScene);
-			// The guide's lines over the week's results run; then the step is 10 and the back button leads on.
-			Assert.Equal("10", TutorialStep(dataPath));
-			game.Run("click _btnBack");
-			// My page's navigator speaks, then the finishing presents.
-			game.Run("tap");
-			game.Run("tap");
-			string show = game.Run("show");
-			Assert.Contains("titleName [label: 恭喜完成新手教學]", show);
-			Assert.Contains("_valueLabel [label: 金幣×5000]", show);
-			game.Run("click rewardButton");
-			game.Run("click _firstMissionDialog/ReturnButton");
-			Assert.Equal("S102_MyPage", game.currentScene);
-		}
-		using (GameRun game = GameRun.Visited(dataPath))
-		{
-			game.Run("tap");
-			game.Run("click OkButton");
-			game.Run("tap");
-			Assert.Equal("S102_MyPage", game.currentScene);
-		}
 	}
 }

@@ -89,4 +89,68 @@ public class TutorialTests
 			Assert.Contains("S4030_Tutorial_QuestBattle", game.Run("show"));
 		}
 	}
+
+	[Fact]
+	public void TheGuidedTutorialBattleRunsToItsWinLevelUpAndFriendRequestAndFinishesTheTutorial()
+	{
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = Registered(dataPath))
+		{
+			FirstGacha(game);
+			foreach (string command in new[] { "click QuestButton", "click stage_1", "click _listItemPrefab(Clone)", "click _okButton",
+				"tap", "click _okButton", "click Guest1", "click OkButton",
+				// The battle's conditions, the guide's five opening lines, the leader dragged onto the open line; the first
+				// enemy's line, the leader's fight with it, two more lines.
+				"tap", "wait", "tap", "tap", "tap", "tap", "tap", "wait", "drag 262 70 220 319", "wait 300", "tap", "wait 1000",
+				"tap", "tap",
+				// A card of each attack type onto the cells now open (each with its type's line), then the leader's skill line
+				// and a tap on the leader, which uses its skill on the enemy before it.
+				"drag 262 70 134 147", "tap", "drag 262 70 220 147", "tap", "drag 262 70 307 147", "tap",
+				"drag 262 70 134 233", "tap", "drag 262 70 220 233", "tap", "tap", "wait 300", "tap 220 319", "wait" })
+			{
+				game.Run(command);
+			}
+			// Five enemies on the field: the leader skill's button does nothing until the guide's three lines ask for it.
+			game.Run("click _leaderSkill");
+			Assert.Contains("_winCondEnemyCountLabel [label: 5]", game.Run("show"));
+			game.Run("tap");
+			game.Run("tap");
+			game.Run("tap");
+			game.Run("click _leaderSkill");
+			// The leader skill strikes every enemy: the area is won.
+			string show = game.Run("show");
+			Assert.Contains("_winCondEnemyCountLabel [label: 0]", show);
+			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", show);
+			// The win, the guide's line, the five reward cards one by one: the level-up window and its line.
+			for (int i = 0; i < 10; i++)
+			{
+				game.Run("tap");
+			}
+			Assert.Contains("label_header [label: Congratulation！", game.Run("show"));
+			// Closed, the guide's line; the friend request to the guest, which the guide asks for, and its dialog's OK.
+			foreach (string command in new[] { "click _closeButton", "tap", "tap", "click _yesButton", "click OkButton" })
+			{
+				game.Run(command);
+			}
+			Assert.Equal("S4011_Tutorial_Mypage", game.currentScene);
+			// The tutorial's end: the guide's line, then the finishing presents; closed, the first mission leads out of the
+			// tutorial to the main root, whose first screen is the day's login bonus.
+			game.Run("tap");
+			string presents = game.Run("show");
+			Assert.Contains("titleName [label: 恭喜完成新手教學]", presents);
+			Assert.Contains("_valueLabel [label: 金幣×5000]", presents);
+			game.Run("click rewardButton");
+			game.Run("click _firstMissionDialog/ReturnButton");
+			Assert.Equal("S108_LoginBonus", game.currentScene);
+		}
+		// UpdateTutorialStep took the step to the tutorial's end: the next start goes to my page.
+		Assert.Contains("\"tutorialStep\":10", File.ReadAllText(Path.Combine(dataPath, "GameServer.json")).Replace(" ", string.Empty));
+		using (GameRun game = GameRun.Visited(dataPath))
+		{
+			game.Run("tap");
+			game.Run("click OkButton");
+			game.Run("tap");
+			Assert.Equal("S102_MyPage", game.currentScene);
+		}
+	}
 }
