@@ -13,6 +13,7 @@ using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -184,10 +185,13 @@ public partial class GameServer
 		else if ((at = path.IndexOf("/download/", StringComparison.Ordinal)) >= 0)
 		{
 			// Asset bundles, movies, textures, lists: the file of that name under Data/download/, else blank;
-			// a bundle whose folder stands under Data/bundles/ is a zip of its files (texts, blank sounds), each by its name.
+			// a bundle whose folder stands under Data/bundles/ is a zip of its files (texts, blank sounds), each by its name;
+			// a picture bundle (cards, banners, gacha and stage art, raid bosses: names as TDAssetName and the callers give
+			// them) is a zip of one blank image of its name.
 			string file = Path.Combine(_dataDirectory, "download", Path.GetFileName(path));
 			string bundle = Path.Combine(_dataDirectory, "bundles", Path.GetFileNameWithoutExtension(path));
-			byte[] bytes = File.Exists(file) ? File.ReadAllBytes(file) : Directory.Exists(bundle) ? ZipBundle(bundle) : new byte[0];
+			byte[] bytes = File.Exists(file) ? File.ReadAllBytes(file) : Directory.Exists(bundle) ? ZipBundle(bundle)
+				: Regex.IsMatch(Path.GetFileName(bundle), PictureBundle) ? ZipImage(Path.GetFileName(bundle) + ".png") : new byte[0];
 			Answer(context, 200, "application/octet-stream", bytes);
 		}
 		else if ((at = path.IndexOf("/login_sdk/", StringComparison.Ordinal)) >= 0)
@@ -218,6 +222,24 @@ public partial class GameServer
 						entry.Write(content, 0, content.Length);
 					}
 				}
+			}
+			return stream.ToArray();
+		}
+	}
+
+	const string PictureBundle = @"^(Card_\d{5}[SMLX]|banner_(\d{5}|ralbenor)|Event_\d{5}|Quest_\d{6}|Gacha(BG|POP|Pack)_\d{5}"
+		+ @"|RaidBossImage_\d{5}|RaidBossTexture_\d{5}_\d+|campaign_\d{5}_\w+)$";
+
+	/// <summary>
+	/// A bundle of one blank image: a zip with an empty entry of that name.
+	/// </summary>
+	private static byte[] ZipImage(string entryName)
+	{
+		using (MemoryStream stream = new MemoryStream())
+		{
+			using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Create))
+			{
+				zip.CreateEntry(entryName);
 			}
 			return stream.ToArray();
 		}

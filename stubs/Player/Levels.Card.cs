@@ -7,6 +7,24 @@ using UnityEngine;
 public static partial class Levels
 {
 	/// <summary>
+	/// A synthesis's base card slot and its ten material slots (a table), each taking taps.
+	/// </summary>
+	static void SynthesisSlots(GameObject go, S104_UITableCardItem baseCard, UITable table)
+	{
+		for (int i = 1; i <= 10; i++)
+		{
+			Make(string.Format("Material{0:D2}", i), table.transform, o =>
+			{
+				o.AddComponent<BoxCollider>();
+				SetObject(o.AddComponent<S104_UITableCardItem>(), "settings", go);
+				CardStatus(o.GetComponent<S104_UITableCardItem>());
+			});
+		}
+		SetObject(baseCard, "settings", go);
+		CardStatus(baseCard);
+	}
+
+	/// <summary>
 	/// Synthesis: the base card's slot and the ten material slots (a table) stand in the main window, which the
 	/// animation hides while it plays; the animation ends on the result, whose close button returns to the scene.
 	/// </summary>
@@ -16,17 +34,7 @@ public static partial class Levels
 		CardSelector(synthesis);
 		Transform main = Field<Component>(synthesis, "cardMainWindow").transform;
 		Group(synthesis, "cardMainWindow", "baseCardObj", "table", "moneyLabel", "expLabel", "synthesisButton");
-		for (int i = 1; i <= 10; i++)
-		{
-			Make(string.Format("Material{0:D2}", i), synthesis.table.transform, o =>
-			{
-				o.AddComponent<BoxCollider>();
-				SetObject(o.AddComponent<S104_UITableCardItem>(), "settings", go);
-				CardStatus(o.GetComponent<S104_UITableCardItem>());
-			});
-		}
-		SetObject(synthesis.baseCardObj, "settings", go);
-		CardStatus(synthesis.baseCardObj);
+		SynthesisSlots(go, synthesis.baseCardObj, synthesis.table);
 		Button(go, "cardMainWindow/BaseSelectButton", "OnTapBaseSelectButton");
 		Button(go, "cardMainWindow/MaterialSelectButton", "OnTapMaterialSelectButton");
 		Button(go, "cardMainWindow/synthesisButton", "OnSynthesis");

@@ -90,21 +90,7 @@ public static partial class Levels
 		ReplaceField(result, "cardMainWindow", mainWindow);
 		Animation list = Make("CardSelector", result.transform, typeof(Animation), typeof(S104_CardSelector)).GetComponent<Animation>();
 		ReplaceField(result, "cardSelector", list);
-		S104_CardSelector selector = list.GetComponent<S104_CardSelector>();
-		selector.gachaFooter = menu.gachaFooter.gameObject;
-		S104_CardDetail detail = selector.GetComponentInChildren<S104_CardDetail>() ?? Make("CardDetail", list.transform, typeof(S104_CardDetail)).GetComponent<S104_CardDetail>();
-		S104_UIDraggablePanel panel = Make("DraggablePanel", list.transform, typeof(UIPanel), typeof(S104_UIDraggablePanel)).GetComponent<S104_UIDraggablePanel>();
-		TDUITableContainer container = selector.container;
-		ReplaceField(container, "drag", panel);
-		container.table.transform.parent = panel.transform;
-		ReplaceField(panel, "table", container.table);
-		ReplaceField(panel, "detail", detail);
-		ReplaceField(panel, "container", container);
-		TableContainer(go, container, typeof(S104_TableItemWidget), 10);
-		Object.DestroyImmediate(selector.sortPrefab);
-		selector.sortPrefab = ShopPrefab("SortListContent", typeof(S104_SortListContent), typeof(UIButtonMessage));
-		selector.sortPrefab.GetComponent<UIButtonMessage>().functionName = "OnTap";
-		Button(list.gameObject, "ReturnButton", "OnReturn", list.gameObject);
+		GachaCardList(go, list).gachaFooter = menu.gachaFooter.gameObject;
 		foreach (S105_Animation_Gacha anim in new[] { once, ten })
 		{
 			if (anim.result != result)
@@ -147,6 +133,32 @@ public static partial class Levels
 			Object.DestroyImmediate(placeholder);
 		}
 		Set(script, field, value);
+	}
+
+	/// <summary>
+	/// A draw's card list (S104_CardSelector): its table of the drawn cards (rows of cards without units) in a draggable panel, its card detail
+	/// (with the detail's cost digits and card whole), its sort entries; its return button slides it out.
+	/// </summary>
+	static S104_CardSelector GachaCardList(GameObject go, Animation list)
+	{
+		S104_CardSelector selector = list.GetComponent<S104_CardSelector>();
+		S104_CardDetail detail = selector.GetComponentInChildren<S104_CardDetail>() ?? Make("CardDetail", list.transform, typeof(S104_CardDetail)).GetComponent<S104_CardDetail>();
+		Remake(detail, "costNumber", typeof(BitmapNumber));
+		Remake(detail, "card", typeof(UICard));
+		S104_UIDraggablePanel panel = Make("DraggablePanel", list.transform, typeof(UIPanel), typeof(S104_UIDraggablePanel)).GetComponent<S104_UIDraggablePanel>();
+		TDUITableContainer container = selector.container;
+		ReplaceField(container, "drag", panel);
+		container.table.transform.parent = panel.transform;
+		ReplaceField(panel, "table", container.table);
+		ReplaceField(panel, "detail", detail);
+		ReplaceField(panel, "container", container);
+		// A row's card shows the card's picture; its unit is the battle's, which no prefab holds.
+		Drop(TableContainer(go, container, typeof(S104_TableItemWidget), 10).GetComponent<S104_TableItemWidget>().card, "unit");
+		Object.DestroyImmediate(selector.sortPrefab);
+		selector.sortPrefab = ShopPrefab("SortListContent", typeof(S104_SortListContent), typeof(UIButtonMessage));
+		selector.sortPrefab.GetComponent<UIButtonMessage>().functionName = "OnTap";
+		Button(list.gameObject, "ReturnButton", "OnReturn", list.gameObject);
+		return selector;
 	}
 
 	static GameObject ShopPrefab(string name, System.Action<GameObject> setup)

@@ -9,6 +9,24 @@ using UnityEngine;
 public static partial class Levels
 {
 	/// <summary>
+	/// A battle's result window: its card detail has its cost digits and card tile whole (as the card screens'
+	/// details); its reward icon is a prefab whose skill icon has its five stars and whose card has no unit.
+	/// </summary>
+	static void ResultWindow(S201_ResultWindow result, string scene)
+	{
+		S104_CardDetail detail = Field<S104_CardDetail>(result, "cardDetail");
+		Remake(detail, "costNumber", typeof(BitmapNumber));
+		Remake(detail, "card", typeof(UICard));
+		RewardIcons icons = Prefab(scene + "/dropItemContentPrefab", typeof(RewardIcons)).GetComponent<RewardIcons>();
+		Stars(icons.skillIcon, scene + "/dropItemContentPrefab");
+		if (icons.card != null)
+		{
+			Drop(icons.card, "unit");
+		}
+		Replace(result, "dropItemContentPrefab", icons.gameObject);
+	}
+
+	/// <summary>
 	/// The layer of the battle's ground, which UIRoot_S201_Area casts the quest camera's touches against.
 	/// </summary>
 	const int GroundLayer = 10;
@@ -35,19 +53,7 @@ public static partial class Levels
 		Button(go, "_continueWindow/_retireButton", "OnClickRetire", go.transform.Find("_continueWindow").gameObject);
 		// The level up window closes on a tap on it.
 		Button(go, "_levelupWindow/_closeButton", "OnTapClose", go.transform.Find("_levelupWindow").gameObject);
-		// The result's card detail has its cost digits and card tile whole (as the card screens' details).
-		S201_ResultWindow result = Field<S201_ResultWindow>(playing, "_resultWindow");
-		S104_CardDetail detail = Field<S104_CardDetail>(result, "cardDetail");
-		Remake(detail, "costNumber", typeof(BitmapNumber));
-		Remake(detail, "card", typeof(UICard));
-		// The result's reward icon is a prefab: its skill icon has its five stars, its card no unit.
-		RewardIcons icons = Prefab("S201_Quest/dropItemContentPrefab", typeof(RewardIcons)).GetComponent<RewardIcons>();
-		Stars(icons.skillIcon, "S201_Quest/dropItemContentPrefab");
-		if (icons.card != null)
-		{
-			Drop(icons.card, "unit");
-		}
-		Replace(result, "dropItemContentPrefab", icons.gameObject);
+		ResultWindow(Field<S201_ResultWindow>(playing, "_resultWindow"), "S201_Quest");
 
 		// The UI is an NGUI root of the screen's height in front of the UI camera; the hand lies at the screen's foot.
 		Transform ui = go.transform.Find("UIRoot");
@@ -81,15 +87,22 @@ public static partial class Levels
 	/// </summary>
 	static void CardPrefab(TDCardManager manager)
 	{
-		GameObject prefab = Prefab("TDCardManager/Card", typeof(BoxCollider), typeof(CommonTouch), typeof(Card));
+		GameObject prefab = Prefab("TDCardManager/Card", typeof(CommonTouch), typeof(Card));
 		Replace(manager, "_cardPrefab", prefab.GetComponent<Card>());
-		prefab.GetComponent<BoxCollider>().size = new Vector3(Card.mSize.x, Card.mSize.y, 1f);
 		Card card = prefab.GetComponent<Card>();
 		Replace(card, "_touch", prefab.GetComponent<CommonTouch>());
 		Replace(prefab.GetComponent<CommonTouch>(), "_viewCamera", null);
-		Replace(prefab.GetComponent<CommonTouch>(), "_targetCollider", null);
 		Drop(card, "unit");
 		Replace(card, "_reciever", null);
+		// Its art: a quad of 0..1 that the card scales to its size and moves by its pivot (the hand's M size, centred);
+		// the quad's box takes the touches.
+		GameObject art = Prefab("TDCardManager/Card/TextureSprite", typeof(MeshRenderer), typeof(BoxCollider), typeof(TextureSprite));
+		art.GetComponent<BoxCollider>().center = new Vector3(0.5f, 0.5f, 0f);
+		art.transform.parent = prefab.transform;
+		art.transform.localPosition = new Vector3(-Card.mSize.x / 2, -Card.mSize.y / 2, 1f);
+		art.transform.localScale = new Vector3(Card.mSize.x, Card.mSize.y, 1f);
+		Replace(card, "_textureSprite", art);
+		Replace(prefab.GetComponent<CommonTouch>(), "_targetCollider", art.GetComponent<BoxCollider>());
 		foreach (KeyValuePair<CommonTouchTrigger, string> message in new Dictionary<CommonTouchTrigger, string>
 		{
 			{ CommonTouchTrigger.OnDrag, "OnDragCard" }, { CommonTouchTrigger.OnDrop, "OnDropCard" },

@@ -49,8 +49,8 @@ public static partial class Levels
 
 	/// <summary>
 	/// S4001, the first gacha: the gacha button and the deck's advice button send to the scene (the advice button to the
-	/// deck too, which makes the deck); the deck's ten slots; the result's return button hides it; the shop's gacha
-	/// dialogs, which the tutorial never opens, stand beside the scene.
+	/// deck too, which makes the deck); the deck's ten slots; the result (with the drawn cards' list) and its return
+	/// button, which hides it; the shop's gacha dialogs, which the tutorial never opens, stand beside the scene.
 	/// </summary>
 	static void TutorialGacyaScene(GameObject go)
 	{
@@ -84,6 +84,10 @@ public static partial class Levels
 		}
 		TutorialGacyaResult result = Field<TutorialGacyaResult>(gacya, "_gacyaResult");
 		result.gameObject.AddComponent<Animation>();
+		// The result's list of the drawn cards is the shop's draw list.
+		Animation list = Make("CardSelector", result.transform, typeof(Animation), typeof(S104_CardSelector)).GetComponent<Animation>();
+		ReplaceField(result, "cardSelector", list);
+		GachaCardList(go, list);
 		Button(result.gameObject, "ReturnButton", "OnReturn", result.gameObject);
 		foreach (string dialog in new[] { "_gachaConfirm", "_S105gachaResult", "_gachaPresentDetail", "_gachaPresentResult" })
 		{
@@ -204,10 +208,8 @@ public static partial class Levels
 		Button(go, "_friendWindow/_noButton", "OnClickNo", go.transform.Find("_friendWindow").gameObject);
 		Button(go, "_continueWindow/_continueButton", "OnClickContinue", go.transform.Find("_continueWindow").gameObject);
 		Button(go, "_continueWindow/_retireButton", "OnClickRetire", go.transform.Find("_continueWindow").gameObject);
-		// The result's card detail whole: its cost's digits and its card.
-		S104_CardDetail cardDetail = Field<S104_CardDetail>(go.transform.Find("_resultWindow").GetComponent<S201_ResultWindow>(), "cardDetail");
-		Remake(cardDetail, "costNumber", typeof(BitmapNumber));
-		Remake(cardDetail, "card", typeof(UICard));
+		// The result window, as the quest battle's.
+		ResultWindow(go.transform.Find("_resultWindow").GetComponent<S201_ResultWindow>(), "S4030_Tutorial_QuestBattle");
 		// The level-up window closes on a tap on its close text.
 		Button(go, "_levelupWindow/_closeButton", "OnTapClose", go.transform.Find("_levelupWindow").gameObject);
 

@@ -56,17 +56,7 @@ public static partial class Levels
 	{
 		Tutorial_CardSynthesis synthesis = go.GetComponent<Tutorial_CardSynthesis>();
 		CardSelector selector = CardSelector(synthesis);
-		for (int i = 1; i <= 10; i++)
-		{
-			Make(string.Format("Material{0:D2}", i), synthesis.table.transform, o =>
-			{
-				o.AddComponent<BoxCollider>();
-				SetObject(o.AddComponent<S104_UITableCardItem>(), "settings", go);
-				CardStatus(o.GetComponent<S104_UITableCardItem>());
-			});
-		}
-		SetObject(synthesis.baseCardObj, "settings", go);
-		CardStatus(synthesis.baseCardObj);
+		SynthesisSlots(go, synthesis.baseCardObj, synthesis.table);
 		CardDetail detail = selector._detail;
 		ReplaceField(synthesis, "_cardDetail", detail);
 		ReplaceField(synthesis, "_btnSelectCard", Whole(detail.okButton));
@@ -90,7 +80,8 @@ public static partial class Levels
 		foreach (GameObject card in new[] { composition.card1, composition.card2, composition.card3, composition.card4, composition.card5,
 			composition.card6, composition.card7, composition.card8, composition.card9, composition.card10 })
 		{
-			Make("front", Make("CompositionCard01_RotZ", Make("CompositionCard01_RotY", card.transform, o => { }).transform, o => { }).transform, o => { });
+			// The card's face is a quad whose renderer's material shows the loaded card.
+			Make("front", Make("CompositionCard01_RotZ", Make("CompositionCard01_RotY", card.transform, o => { }).transform, o => { }).transform, typeof(MeshRenderer));
 		}
 		Tutorial_CardSynthesis_Result result = synthesis._synthesisResult;
 		foreach (Component part in new Component[] { result.before, result.after })
@@ -176,33 +167,9 @@ public static partial class Levels
 		Button(go, "_btnAuto", "OnMakeAutoFormation");
 		Button(go, "_footer/_button_Start", "OnFinishMakingFormation");
 
-		// The stage, as the dominion battle's: the hand's cards take touches on their own box; the footer stands under
-		// the UI's anchor with the hand at the screen's foot; the stage camera looks straight down on the two grids.
-		BoxCollider box = card.GetComponent<BoxCollider>();
-		box.size = new Vector3(100f, 140f, 1f);
-		CommonTouch touch = Field<CommonTouch>(card.GetComponent<Tutorial_DominionBattle_UICard>(), "_commonTouch");
-		if (Field<Collider>(touch, "_targetCollider") != box)
-		{
-			Replace(touch, "_targetCollider", box);
-		}
-		Transform ui = player.uiAnchor.transform;
-		ui.localScale = Vector3.one * (2f / Screen.height);
-		ui.localPosition = new Vector3(0f, 0f, 5f);
-		Transform footer = go.transform.Find("_footer");
-		footer.parent = ui;
-		footer.localScale = Vector3.one;
-		footer.localPosition = Vector3.zero;
-		footer.Find("_grid_Card").localPosition = new Vector3(-240f, 400f - 250f, 0f);
-		Camera stageCamera = player.stageCamera;
-		stageCamera.orthographicSize = Screen.height / 2f;
-		stageCamera.transform.localPosition = new Vector3(0f, 1000f, 0f);
-		stageCamera.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
-		player.allyGrid.transform.localPosition = new Vector3(-160f, 0f, 0f);
-		player.enemyGrid.transform.localPosition = new Vector3(160f, 0f, 0f);
-		foreach (Tutorial_DominionBattle_Grid grid in new[] { player.allyGrid, player.enemyGrid })
-		{
-			grid.transform.Find("_gridCollider").localRotation = Quaternion.Euler(90f, 0f, 0f);
-		}
+		// The stage, as the dominion battle's.
+		DominionBattleStage(go, card.GetComponent<Tutorial_DominionBattle_UICard>(), "_commonTouch", player.uiAnchor, player.stageCamera,
+			player.allyGrid, player.enemyGrid);
 	}
 
 	/// <summary>

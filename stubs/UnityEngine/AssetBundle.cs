@@ -3,7 +3,8 @@
 // A bundle file that the server serves with a body is taken as a bundle of one text file (a scenario script):
 // that text is its main asset, a TextAsset. A body that is a zip archive holds the bundle's assets as its
 // entries (no main asset), each by its file name: its extension gives the asset's type (a sound file a blank
-// AudioClip, any other a TextAsset of its text and bytes), and loading the name without the extension gives it.
+// AudioClip, an image a blank Texture2D, any other a TextAsset of its text and bytes), and loading the name without
+// the extension gives it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,8 @@ namespace UnityEngine
 
 		static readonly HashSet<string> Sounds = new HashSet<string> { ".ogg", ".wav", ".mp3", ".aif", ".aiff" };
 
+		static readonly HashSet<string> Images = new HashSet<string> { ".png", ".jpg", ".jpeg" };
+
 		internal AssetBundle(string name, byte[] bytes = null)
 		{
 			this.name = name;
@@ -39,8 +42,9 @@ namespace UnityEngine
 								stream.CopyTo(copy);
 								_entries[entry.FullName] = copy.ToArray();
 								_entries[Path.ChangeExtension(entry.FullName, null)] = _entries[entry.FullName];
-								_entryTypes[Path.ChangeExtension(entry.FullName, null)] = Sounds.Contains(Path.GetExtension(entry.FullName).ToLowerInvariant())
-									? typeof(AudioClip) : typeof(TextAsset);
+								string extension = Path.GetExtension(entry.FullName).ToLowerInvariant();
+								_entryTypes[Path.ChangeExtension(entry.FullName, null)] = Sounds.Contains(extension) ? typeof(AudioClip)
+									: Images.Contains(extension) ? typeof(Texture2D) : typeof(TextAsset);
 							}
 						}
 					}
@@ -81,7 +85,7 @@ namespace UnityEngine
 				byte[] entry;
 				Type entryType;
 				if (!_entries.TryGetValue(name, out entry) || !_entryTypes.TryGetValue(Path.ChangeExtension(name, null), out entryType)
-					|| (type != null && type != typeof(Object) && type != entryType)) {
+					|| (type != null && !type.IsAssignableFrom(entryType))) {
 					asset = Placeholders.Load(name, type);
 				} else {
 					asset = entryType == typeof(TextAsset) ? NewText(name, entry) : Placeholders.NewAsset(entryType, name);

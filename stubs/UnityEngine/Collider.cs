@@ -43,17 +43,29 @@ namespace UnityEngine
 			set { _size = value * 2f; }
 		}
 
-		// The ray is taken into the collider's own space and tested against the box (slab test).
+		// The ray is tested against the box in the world, along the box's own axes and its scaled sizes (slab test): a box
+		// scaled flat (a scale of 0 on an axis, as a Vector2 scale gives) is still hit across, as in Unity.
 		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
 			if (!enabled || !gameObject.activeInHierarchy) return false;
 
 			Transform t = transform;
-			Vector3 origin = t.InverseTransformPoint(ray.origin);
-			Vector3 along = t.InverseTransformPoint(ray.origin + ray.direction) - origin;
-			Vector3 min = _center - _size * 0.5f;
-			Vector3 max = _center + _size * 0.5f;
+			Quaternion rotation = t.rotation;
+			Vector3 scale = t.lossyScale;
+			Vector3 centre = t.TransformPoint(_center);
+			Vector3 origin = Vector3.zero;
+			Vector3 along = Vector3.zero;
+			Vector3 max = Vector3.zero;
+			for (int axis = 0; axis < 3; axis++) {
+				Vector3 unit = Vector3.zero;
+				unit[axis] = 1f;
+				Vector3 direction = rotation * unit;
+				origin[axis] = Vector3.Dot(ray.origin - centre, direction);
+				along[axis] = Vector3.Dot(ray.direction, direction);
+				max[axis] = Mathf.Abs(_size[axis] * scale[axis]) * 0.5f;
+			}
+			Vector3 min = max * -1f;
 
 			float enter = float.NegativeInfinity;
 			float exit = float.PositiveInfinity;

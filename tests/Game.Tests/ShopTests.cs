@@ -16,7 +16,7 @@ public class ShopTests
 			// The recommended products (GetShopInfo) stand in the list, each with its price and count held.
 			game.Run("click Category1");
 			string show = game.Run("show");
-			Assert.Contains("_itemNameLabel [label: 回復薬]", show);
+			Assert.Contains("_itemNameLabel [label: 斬撃の書]", show);
 			Assert.Contains("_value [label: 1]", show);
 			Assert.Contains("_itemCountLabel [label: [000000]所持×3]", show);
 			// A product the user can pay for opens the buy dialog with the balance before and after.
