@@ -7,7 +7,7 @@ using UnityEngine;
 public static partial class Levels
 {
 	/// <summary>
-	/// S4011, the tutorial's my page: the finishing presents wait hidden until the tutorial's end; their panel plays
+	/// S4011, the tutorial's my page: the finishing presents (which the page hides as it shows) wait until the tutorial's end; their panel plays
 	/// the presents' animation (S4011's and the result's own), its window lists each present (a S105_GachaPresentContent
 	/// row, as the shop's presents) and its reward button closes it; the first mission dialog's button goes on.
 	/// </summary>
@@ -22,7 +22,6 @@ public static partial class Levels
 		Whole(Field<UIButton>(window, "rewardButton"));
 		Button(window.gameObject, "rewardButton", "OnTapButton", window.gameObject);
 		Button(go, "_firstMissionDialog/ReturnButton", "OnMissionDialogReturn");
-		Hidden(presents);
 	}
 
 	/// <summary>
