@@ -1,7 +1,7 @@
 // Stand-in for NGUI 2.x's UIInput (keeps the text, shows it on its label, takes typed characters
 // through its validator and submits as NGUI does), UISlider and UIScrollBar (keep their values and tell
-// their receivers). Nothing is drawn; there is no keyboard: the console Player types through
-// UICamera.SimulateType.
+// their receivers; a slider takes the value under a finger's press or drag). Nothing is drawn; there
+// is no keyboard: the console Player types through UICamera.SimulateType.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -137,11 +137,25 @@ public class UISlider : MonoBehaviour
 		if (enabled && pressed) UpdateDrag();
 	}
 
+	void OnDrag(Vector2 delta)
+	{
+		if (enabled) UpdateDrag();
+	}
+
 	/// <summary>
-	/// Follows the pointer in NGUI; there is no pointer position here, so the value stays.
+	/// Takes the value under the touch being sent: where the UI camera's ray meets the slider's plane,
+	/// across its box from the left edge (0) to the right (1). Nothing between touches.
 	/// </summary>
 	protected void UpdateDrag()
 	{
+		BoxCollider box = collider as BoxCollider;
+		if (box == null || UICamera.currentCamera == null) return;
+		Ray ray = UICamera.currentCamera.ScreenPointToRay(UICamera.lastTouchPosition);
+		Vector3 normal = transform.rotation * Vector3.back;
+		float along = Vector3.Dot(ray.direction, normal);
+		if (along == 0f) return;
+		Vector3 cursor = transform.InverseTransformPoint(ray.GetPoint(Vector3.Dot(transform.position - ray.origin, normal) / along));
+		Set((cursor.x - box.center.x + box.extents.x) / box.size.x);
 	}
 }
 

@@ -1,6 +1,7 @@
-// Stand-in for NGUI 2.x's UICamera: knows the UI cameras and the last hit. There is no screen or
-// raycast here; the console Player taps an object through SimulateClick, which sends what NGUI's
-// UICamera sends for a tap, and types through SimulateType.
+// Stand-in for NGUI 2.x's UICamera: knows the UI cameras and the last hit. There is no screen; the
+// console Player taps an object through SimulateClick, which sends what NGUI's UICamera sends for a
+// tap, drags a finger over the screen through SimulateTouch (ray-cast from the UI cameras), and types
+// through SimulateType.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,9 +10,21 @@ public class UICamera : MonoBehaviour
 	static readonly List<UICamera> _list = new List<UICamera>();
 
 	/// <summary>
-	/// What the last touch hit (nothing is ray-cast here, so it stays empty).
+	/// What the last touch hit.
 	/// </summary>
 	public static RaycastHit lastHit;
+
+	/// <summary>
+	/// Where the last touch was, in screen pixels.
+	/// </summary>
+	public static Vector2 lastTouchPosition;
+
+	/// <summary>
+	/// The camera that sees the touch being sent (none between touches).
+	/// </summary>
+	public static Camera currentCamera;
+
+	static GameObject _pressed;
 
 	/// <summary>
 	/// The camera of the first UI camera, else the main camera.
@@ -68,6 +81,33 @@ public class UICamera : MonoBehaviour
 		if (go == null || !go.activeInHierarchy) return true;
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;
+	}
+
+	/// <summary>
+	/// Not NGUI API: the console Player's finger at a screen point, put down (pressed true), moved (null)
+	/// or lifted (false). As NGUI's UICamera does, each ray-casts from the UI cameras that are on
+	/// (lastHit); the press goes to the object hit (OnPress(true)), which gets OnDrag with each move, in
+	/// pixels, and OnPress(false) on the lift.
+	/// </summary>
+	public static void SimulateTouch(Vector2 position, bool? pressed)
+	{
+		Vector2 delta = position - lastTouchPosition;
+		lastTouchPosition = position;
+		GameObject hit = null;
+		for (int i = 0; i < _list.Count && hit == null; ++i)
+		{
+			if (_list[i] == null || !_list[i].enabled || !_list[i].gameObject.activeInHierarchy) continue;
+			currentCamera = _list[i].GetComponent<Camera>();
+			if (currentCamera != null && Physics.Raycast(currentCamera.ScreenPointToRay(position), out lastHit)) hit = lastHit.collider.gameObject;
+		}
+		if (pressed == true) _pressed = hit;
+		if (_pressed != null)
+		{
+			if (pressed == null) _pressed.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+			else _pressed.SendMessage("OnPress", pressed.Value, SendMessageOptions.DontRequireReceiver);
+		}
+		if (pressed == false) _pressed = null;
+		currentCamera = null;
 	}
 
 	/// <summary>

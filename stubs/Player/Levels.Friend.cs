@@ -138,24 +138,39 @@ public static partial class Levels
 
 	/// <summary>
 	/// S109_Present, the present box: its list of presents (a row's tap selects it), the buttons, and the
-	/// present dialog with the result dialog it hands on to.
+	/// present dialog with the result dialog it hands on to. The screen is an NGUI root of the screen's height in
+	/// front of the UI camera; the list's rows (600 by 100, each taking touches on its box) lie in its draggable
+	/// panel, whose window shows four of them (y 520 to 120 on the screen, the first row's centre at y 470), and a
+	/// drag over them scrolls it up and down. The panel rests two and a half rows above the container, where the
+	/// container's paging (which rows its pool draws) counts from.
 	/// </summary>
 	static void PresentScene(GameObject go)
 	{
 		S109_PresentList list = go.GetComponent<S109_PresentList>();
 		TDUIGridContainer container = list.container;
+		go.transform.localScale = Vector3.one * (2f / Screen.height);
+		go.transform.localPosition = new Vector3(0f, 0f, 5f);
+		container.transform.localPosition = new Vector3(0f, -250f, 0f);
+		container.drag.transform.localPosition = new Vector3(0f, 250f, 0f);
+		container.drag.scale = new Vector3(0f, 1f, 0f);
+		container.drag.panel.clipRange = new Vector4(0f, 0f, 600f, 400f);
 		SetPart(container, "grid", list.grid);
-		list.grid.transform.parent = container.transform;
+		list.grid.transform.parent = container.drag.transform;
+		list.grid.transform.localPosition = new Vector3(0f, 150f, 0f);
 		UnityEngine.Object.DestroyImmediate(container.itemWidgetPrefab);
 		UnityEngine.Object.DestroyImmediate(container.itemPrefab);
-		container.itemWidgetPrefab = Prefab(go.name + "/Row", typeof(S109_TableItemWidget), typeof(UIButtonMessage));
+		container.itemWidgetPrefab = Prefab(go.name + "/Row", typeof(S109_TableItemWidget), typeof(UIButtonMessage), typeof(UIDragPanelContents));
 		container.itemWidgetPrefab.GetComponent<UIButtonMessage>().functionName = "OnSelect";
+		container.itemWidgetPrefab.AddComponent<BoxCollider>().size = new Vector3(600f, 100f, 1f);
 		container.itemWidgetPrefab.name = "Row";
 		// A row's skill icon (an item's or a skill's present) has its grade stars.
 		Stars(container.itemWidgetPrefab.GetComponent<S109_TableItemWidget>().skillIcon, go.name + "/Row");
 		container.itemPrefab = Prefab(go.name + "/Item", typeof(TDUITableItem));
+		Prefab(go.name + "/Dummy", typeof(UIDummyWidget)).transform.parent = container.itemPrefab.transform;
+		container.itemPrefab.transform.Find("Dummy").localScale = new Vector3(600f, 100f, 1f);
 		container.poolNum = 5;
 		list.grid.maxPerLine = 1;
+		list.grid.cellHeight = 100f;
 		Button(go, "allRecieveButon", "OnAllReceive");
 		Button(go, "returnButon", "OnReturn");
 		S109_PresentDialog dialog = list.dialog;

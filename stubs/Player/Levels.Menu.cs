@@ -29,13 +29,21 @@ public static partial class Levels
 	}
 
 	/// <summary>
-	/// The sliders tell the option screen when they are moved.
+	/// The sliders tell the option screen when they are moved. The screen is an NGUI root of the screen's height in
+	/// front of the UI camera; each slider takes touches on its box, 400 wide (x 280 to 680 on the screen) and 40 high:
+	/// the sound's at y 440, the BGM's at 320, the voice's at 200.
 	/// </summary>
 	static void OptionScene(GameObject go)
 	{
+		go.transform.localScale = Vector3.one * (2f / Screen.height);
+		go.transform.localPosition = new Vector3(0f, 0f, 5f);
+		float y = 120f;
 		foreach (string slider in new[] { "_sound_slider", "_bgm_slider", "_voice_slider" })
 		{
 			go.transform.Find(slider).GetComponent<UISlider>().eventReceiver = go;
+			go.transform.Find(slider).localPosition = new Vector3(0f, y, 0f);
+			go.transform.Find(slider).gameObject.AddComponent<BoxCollider>().size = new Vector3(400f, 40f, 1f);
+			y -= 120f;
 		}
 	}
 

@@ -240,7 +240,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A finger put down at one screen point, moved to another and lifted, as FingerGestures reports it; then waits.
+	/// A finger put down at one screen point, moved to another and lifted, as FingerGestures and NGUI's UI camera
+	/// report it; then waits.
 	/// </summary>
 	static string Drag(string rest)
 	{
@@ -249,7 +250,12 @@ public static class Program
 		{
 			return "usage: drag X1 Y1 X2 Y2\n";
 		}
+		FingerGestures.FingerMoveEventHandler move = (finger, position) => UICamera.SimulateTouch(position, null);
+		UICamera.SimulateTouch(new Vector2(xy[0], xy[1]), true);
+		FingerGestures.OnFingerMove += move;
 		FingerGestures.SimulateSwipe(new Vector2(xy[0], xy[1]), new Vector2(xy[2], xy[3]), 0.5f);
+		FingerGestures.OnFingerMove -= move;
+		UICamera.SimulateTouch(new Vector2(xy[2], xy[3]), false);
 		Wait(MaxWaitFrames);
 		return string.Empty;
 	}

@@ -56,16 +56,31 @@ public class MenuTests
 	[Fact]
 	public void OptionVolumesStayInThePlayerPrefs()
 	{
-		using (GameRun game = AtTheMenu())
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = GameRun.SignedIn(dataPath))
 		{
+			game.Run("click MenuButton");
 			game.Run("click S120_Button_Text_Option");
-			// A drag moves the slider (the Player has no drag): the option screen hears of it.
-			object slider = GameRun.Member(GameRun.Member(game.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "_bgm_slider" }), "transform"), "gameObject");
-			object component = slider.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(game.Type("UISlider")).Invoke(slider, null);
-			component.GetType().GetProperty("sliderValue").SetValue(component, 0.25f);
+			// The BGM slider's box spans x 280 to 680 at y 320: a finger dragged to its left end turns the music off.
+			game.Run("drag 480 320 270 320");
 			game.Run("click BackButton");
+		}
+		using (GameRun game = GameRun.Visited(dataPath))
+		{
 			Type prefs = game.Type("UnityEngine.PlayerPrefs");
-			Assert.Equal(0.25f, (float)prefs.GetMethod("GetFloat").Invoke(null, new object[] { "BVolume", 0f }));
+			Assert.Equal(0f, (float)prefs.GetMethod("GetFloat").Invoke(null, new object[] { "BVolume", 1f }));
+			game.Run("tap");
+			for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
+			{
+				game.Run("click OkButton");
+				game.Run("tap");
+			}
+			game.Run("click MenuButton");
+			game.Run("click S120_Button_Text_Option");
+			// The option screen shows it again on its slider.
+			object slider = game.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "_bgm_slider" });
+			object component = slider.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(game.Type("UISlider")).Invoke(slider, null);
+			Assert.Equal(0f, (float)GameRun.Member(component, "sliderValue"));
 		}
 	}
 

@@ -146,14 +146,17 @@ public class ShopTests
 			Assert.Contains("_valueLabel [label: 金幣×500]", show);
 			game.Run("click rewardButton");
 			Assert.DoesNotContain("gachaPresentPanel", game.Run("show"));
-			// They wait in the present box, where one is received.
+			// They wait in the present box, the fifth and sixth of its presents. Its pool of five rows draws no sixth
+			// until a drag up over the list (from its fourth row, at y 170) scrolls it in; then it is received.
 			game.Run("click _firstShopDialog");
 			game.Run("click ReturnButton");
 			game.Run("click _viewIcon/2");
 			Assert.Contains("message [label: ショップLv.2]", game.Run("show"));
-			game.Run("click 00004/Row(Clone)");
+			Assert.StartsWith("no such object", game.Run("click 00005/Row(Clone)"));
+			game.Run("drag 480 170 480 420");
+			game.Run("click 00005/Row(Clone)");
 			game.Run("click yesButton");
-			Assert.Contains("middleMessage [label: 數量：500]", game.Run("show"));
+			Assert.Contains("middleMessage [label: 數量：1]", game.Run("show"));
 		}
 	}
 }
