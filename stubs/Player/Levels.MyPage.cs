@@ -31,4 +31,41 @@ public static partial class Levels
 			Outside(go, dialog.gameObject);
 		}
 	}
+
+	/// <summary>
+	/// The news (S102_NewArrival): its two tabs, one checked at a time, each showing its list; a row (its banner,
+	/// which opens the event's link, and the row, which reports its tap) opens the detail, whose parts stand in the
+	/// detail panel, hidden until shown, with its close button; the back button returns to my page.
+	/// </summary>
+	static void NewsScene(GameObject go)
+	{
+		S102_NewArrival news = go.GetComponent<S102_NewArrival>();
+		foreach (UICheckbox tab in new[] { news.tabEvent, news.tabManagement })
+		{
+			tab.gameObject.AddComponent<BoxCollider>();
+			tab.radioButtonRoot = go.transform;
+			Button(go, tab.name, tab == news.tabEvent ? "OnShowEvent" : "OnShowManagement");
+		}
+		news.tabManagement.startsChecked = false;
+		Object.DestroyImmediate(news.prefab_event);
+		news.prefab_event = ShopPrefab("NewsEvent", o =>
+		{
+			o.AddComponent<BoxCollider>();
+			o.AddComponent<UIButtonMessage>().functionName = "OnTap";
+			S102_EventListItem item = o.AddComponent<S102_EventListItem>();
+			Drop(item, "target");
+			GameObject banner = Make("banner", o.transform, typeof(BoxCollider), typeof(UIButtonMessage));
+			banner.GetComponent<UIButtonMessage>().functionName = "OnTapBanner";
+			banner.GetComponent<UIButtonMessage>().target = o;
+			item.texture.transform.parent = banner.transform;
+		});
+		foreach (Component part in new Component[] { news.detailLink, news.detailSubTitle, news.detailLabelDragPanel, news.detailDummyLabel })
+		{
+			part.transform.parent = news.detailPanel.transform;
+		}
+		news.detailLabel.transform.parent = news.detailLabelDragPanel.transform;
+		Button(go, "detailPanel/CloseButton", "OnTapClose");
+		Hidden(news.detailPanel.gameObject);
+		Button(go, "BackButton", "OnTapReturnMyPage");
+	}
 }
