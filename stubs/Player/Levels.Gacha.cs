@@ -109,7 +109,8 @@ public static partial class Levels
 	}
 
 	/// <summary>
-	/// The orb list as a scene of its own (S105_Shop_Orb): a button for each pack, which sends OnEnter.
+	/// The orb list as a scene of its own (S105_Shop_Orb): a button for each pack, which sends OnEnter; its mask,
+	/// as the shop's orb list's, sends OnReturn, back to the screen it came from.
 	/// </summary>
 	static void ShopOrbScene(GameObject go)
 	{
@@ -118,6 +119,7 @@ public static partial class Levels
 		orb.prefab = ShopPrefab("OrbButton", typeof(UIButtonMessage), typeof(UILabel));
 		orb.prefab.GetComponent<UIButtonMessage>().functionName = "OnEnter";
 		ShopHidden(orb.dialog.gameObject);
+		Button(go, "mask", "OnReturn");
 	}
 
 	/// <summary>
