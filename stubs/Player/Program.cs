@@ -168,7 +168,8 @@ public static class Program
 
 	/// <summary>
 	/// Where no name fits: the button whose label shows that text, as a user picks one of many copies of a
-	/// button: the nearest object with a collider above the label (NGUI's touch target), else the label's own.
+	/// button or row: the object under the label that takes the tap (an enabled collider, NGUI's touch target) in the
+	/// nearest part around the label that holds one, a button within that part before the part's own; else the label's own.
 	/// </summary>
 	static GameObject FindByLabel(string text)
 	{
@@ -179,11 +180,12 @@ public static class Program
 		{
 			return null;
 		}
-		for (Transform each = label.transform; each != null; each = each.parent)
+		for (Transform each = label.transform; each.parent != null; each = each.parent)
 		{
-			if (each.gameObject.GetComponents<Collider>().Length > 0)
+			Collider found = each.gameObject.GetComponentsInChildren<Collider>().Where(c => c.enabled).OrderBy(c => c.transform == each).FirstOrDefault();
+			if (found != null)
 			{
-				return each.gameObject;
+				return found.gameObject;
 			}
 		}
 		return label.gameObject;
