@@ -55,6 +55,13 @@ public static partial class Levels
 			ShopHidden(dialog.gameObject);
 		}
 		ShopHidden(menu.orbPuchase.gameObject);
+		// The skill purchase list (S105_ItemPurchaseMenu): a table of the skill books, each row (its skill icon with its
+		// stars) taking a tap on its box; a row chosen opens the shop's purchase dialog, with the book's skill icon.
+		GameObject row = TableContainer(go, menu.itemPurchaseMenu.container, typeof(S105_TableItemWidget), 10);
+		row.AddComponent<BoxCollider>();
+		Stars(row.GetComponent<S105_TableItemWidget>().skillIcon, go.name + "/Row");
+		ReplaceField(menu.itemPurchaseMenu, "dialog", menu.purchaseDialog);
+		Stars(menu.purchaseDialog.icon);
 		ShopHidden(menu.itemPurchaseMenu.gameObject);
 		// The panel that plays as the shop opens holds its level's presents (S105_ShopPresentResult): its window
 		// lists each present (a S105_GachaPresentContent row, its skill icon with its grade stars) and its reward
