@@ -115,9 +115,12 @@ public static partial class Levels
 		ReplaceField(card, "_itemSettings", item);
 		S104_ItemSelector selector = Field<S104_ItemSelector>(item, "itemSelector");
 		selector.gameObject.AddComponent<Animation>();
-		// A row reports its tap to the item selector above it (its owner is left empty); its skill icon has its stars.
+		// A row takes a tap on its box and reports it to the item selector above it (its owner is left empty); its skill
+		// icon has its stars. The selector's filters tell it when they change.
 		S104_ItemSkillListContent row = TableContainer(go, selector.container, typeof(S104_ItemSkillListContent), 10).GetComponent<S104_ItemSkillListContent>();
+		row.gameObject.AddComponent<BoxCollider>();
 		row.gameObject.AddComponent<UIButtonMessage>().functionName = "OnTap";
+		ItemFilters(selector);
 		SetObject(row, "owner", null);
 		Stars(row.skillIcon, go.name + "/Row");
 		Stars(Field<S104_ItemSkillListContent>(item, "_skillItem").skillIcon);

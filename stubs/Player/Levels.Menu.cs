@@ -19,13 +19,29 @@ public static partial class Levels
 	}
 
 	/// <summary>
-	/// The item list's rows and its back button.
+	/// The item list's rows, its filters and its back button.
 	/// </summary>
 	static void ItemScene(GameObject go)
 	{
 		S122_ItemSector sector = go.GetComponent<S122_ItemList>().itemSelector;
 		TableContainer(go, sector.container, typeof(S122_TableItemWidget), 10);
+		ItemFilters(sector);
 		Button(go, "itemSelector/BackButton", "OnReturn", sector.gameObject);
+	}
+
+	/// <summary>
+	/// An item list's filters: its attack type checkboxes (made from their prefab) and its element checkboxes
+	/// tell the list when they change (OnChangeFilterOrSort).
+	/// </summary>
+	static void ItemFilters(Component list)
+	{
+		Field<GameObject>(list, "atktypeCheckboxsPrefab").AddComponent<S104_UICheckbox>().functionName = "OnChangeFilterOrSort";
+		foreach (string field in new[] { "fireCheckBox", "waterCheckBox", "windCheckBox", "normalCheckBox", "healerCheckBox" })
+		{
+			UICheckbox checkbox = Field<UICheckbox>(list, field);
+			checkbox.eventReceiver = list.gameObject;
+			checkbox.functionName = "OnChangeFilterOrSort";
+		}
 	}
 
 	/// <summary>
