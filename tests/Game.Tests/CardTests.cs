@@ -235,11 +235,11 @@ public class CardTests
 			{
 				game.Run("tap");
 			}
-			// The item list shows the skill books; a row is chosen (連射の書, five of them).
+			// The item list shows the skill books; the second row is chosen by its name (氷結の書, one of them).
 			game.Run("click _selectButton");
 			game.Run("wait 3");
-			game.Run("click Row(Clone)");
-			Assert.Contains("label [label: 連射の書]", game.Run("show"));
+			game.Run("click 氷結の書");
+			Assert.Contains("label [label: 氷結の書]", game.Run("show"));
 			// 炎の剣士 (斬撃) is the target card; the confirmation warns that the skill is replaced.
 			game.Run("click _targetCardButton");
 			game.Run("click 00000/" + Tile);
@@ -249,8 +249,9 @@ public class CardTests
 			game.Run("click confirmDialog/YesButton");
 			string show = game.Run("show");
 			Assert.Contains("normalSkillLabel [label: 斬撃]", show);
-			Assert.Contains("normalSkillLabel [label: 連射]", show);
-			Assert.Equal(4, GameRun.Member(((IList)GameRun.Member(game.userData, "itemData"))[2], "itemCnt"));
+			Assert.Contains("normalSkillLabel [label: 氷結]", show);
+			// The one book is used up: it leaves the user's items.
+			Assert.Equal(2, ((IList)GameRun.Member(game.userData, "itemData")).Count);
 		}
 	}
 

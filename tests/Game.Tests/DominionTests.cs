@@ -167,6 +167,23 @@ public class DominionTests
 	}
 
 	[Fact]
+	public void AnEnemyChosenByNameIsFoughtAndTheServersLossShows()
+	{
+		using (GameRun game = AtMenu())
+		{
+			// The second enemy, chosen by its name, wins four of the five lines (the server's answer for 2000002).
+			game.Run("click _btnBattle");
+			game.Run("click ミリア");
+			game.Run("click _btnBattle");
+			game.Run("click _button_Auto");
+			game.Run("click _button_Start");
+			string show = game.Run("show");
+			Assert.Contains("_effectSprite [sprite: lbl_lose]", show);
+			Assert.Contains("_label_HasBP [label: 2420]", show);
+		}
+	}
+
+	[Fact]
 	public void LeavingTheFormationAsksFirst()
 	{
 		using (GameRun game = AtFormation())

@@ -50,6 +50,32 @@ public class MenuTests
 			Assert.Contains("itemCountLabel [label: 9個]", show);
 			Assert.Contains("itemname [label: 斬撃の書]\n              mFont\n            num [label: 3]", show.Replace("\r", ""));
 			Assert.Contains("itemname [label: 連射の書]\n              mFont\n            num [label: 5]", show.Replace("\r", ""));
+			// With the fire element unchecked, the book of a fire skill (斬撃) leaves the list.
+			game.Run("click fireCheckBox");
+			show = game.Run("show");
+			Assert.DoesNotContain("斬撃の書", show);
+			Assert.Contains("itemname [label: 連射の書]", show);
+		}
+	}
+
+	[Fact]
+	public void TheNewsRowsOpenTheirDetailTheTabsSwitchTheListAndBackLeadsToMyPage()
+	{
+		using (GameRun game = AtTheMenu())
+		{
+			// The events' tab lists its event; a row opens its detail, whose close button shuts it.
+			game.Run("click S120_Button_Text_NewArrival");
+			game.Run("click 新春キャンペーン");
+			Assert.Contains("detailLabel [label: 期間中オーブの獲得量が2倍]", game.Run("show"));
+			game.Run("click CloseButton");
+			Assert.DoesNotContain("detailLabel", game.Run("show"));
+			// The management tab lists the other event.
+			game.Run("click tabManagement");
+			string show = game.Run("show");
+			Assert.Contains("label [label: レイドボス出現]", show);
+			Assert.DoesNotContain("新春キャンペーン", show);
+			game.Run("click BackButton");
+			Assert.Equal("S102_MyPage", game.currentScene);
 		}
 	}
 

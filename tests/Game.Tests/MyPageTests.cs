@@ -70,7 +70,7 @@ public class MyPageTests
 			// The banners take turns; a tap opens the news of the one shown.
 			game.Run("click _eventBanner");
 			Assert.Equal("S102_NewArrival", game.currentScene);
-			Assert.Matches("\n  detailLabel \\[label: (期間中オーブの獲得量が2倍|強大なボスが出現中)\\]", game.Run("show"));
+			Assert.Matches(" detailLabel \\[label: (期間中オーブの獲得量が2倍|強大なボスが出現中)\\]", game.Run("show"));
 		}
 	}
 

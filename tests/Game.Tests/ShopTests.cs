@@ -109,6 +109,43 @@ public class ShopTests
 			game.Run("click orbPurchaseButton");
 			Assert.Equal("S105_Shop_Orb", game.currentScene);
 			Assert.Contains("2 [label: 30個 500円]", game.Run("show"));
+			// Its mask leads back to the gacha.
+			game.Run("click mask");
+			Assert.Equal("S105_Gacha", game.currentScene);
+		}
+	}
+
+	[Fact]
+	public void TheFriendDrawChosenByItsPriceDrawsTenCards()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// The friend draw's menu button, chosen by the price it shows, offers ten cards for 1000 of the 1100 friend points.
+			game.Run("click GachaButton");
+			game.Run("click ×100");
+			Assert.Contains("tenAfterLabel [label: 友情：1100→100]", game.Run("show"));
+			game.Run("click enter10Button");
+			string show = game.Run("show");
+			Assert.Contains("frindPointLabel [label: 100]", show);
+			Assert.Contains("cardCountLabel [label: 24/100]", show);
+		}
+	}
+
+	[Fact]
+	public void ASkillBookChosenFromTheSkillPurchaseListIsBoughtForItsPrice()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// The shop's skill purchase card lists the skill books, each with its price.
+			game.Run("click ShopButton");
+			game.Run("click ITEMButton");
+			Assert.Matches("itemname \\[label: 氷結の書\\]\n *mFont\n *value \\[label: 800\\]", game.Run("show").Replace("\r", ""));
+			// One chosen opens the purchase dialog; bought (BuyShopItemOne), the result offers to learn its skill.
+			game.Run("click 氷結の書");
+			Assert.Contains("buttomMessage [label: 確認購買？\n所持金幣數:3000→2200]", game.Run("show"));
+			game.Run("click yesButton");
+			Assert.Contains("topMessage [label: 已購買道具\n馬上學習技能？]", game.Run("show"));
+			Assert.Equal(2200, GameRun.Member(game.userData, "vm"));
 		}
 	}
 
