@@ -1,7 +1,8 @@
 // The quest battle (S201_Quest) as its scene data holds it: the quest and its phases on the scene's object, the
 // battle's UI (UIRoot_S201_Quest, an NGUI root seen by the UI camera, the hand of cards at the screen's foot) and
 // its stage (UIRoot_S201_Area, with the ground that the quest camera's touches hit); and the boot's parts that the
-// battle uses: the card prefab that the hand is dealt from, the unit prefab and the quest camera.
+// battle uses: the card prefab that the hand is dealt from, the unit prefab and the quest camera; and the quest select's
+// scenario player prefab, which a story area plays on.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -79,6 +80,20 @@ public static partial class Levels
 		// The blocked cells are sprites made from the block prefab.
 		S201_GridBlock block = (S201_GridBlock)typeof(UIRoot_S201_Area).GetField("_block", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
 		Replace(block, "_prefabBlock", Prefab("S201_Quest/Block", typeof(UISprite)));
+	}
+
+	/// <summary>
+	/// The scenario player prefab that a story area plays its story on (UIRoot_S103_QuestStage): a scenario player as the
+	/// scenes hold one (ScenarioStage), hidden beside the scene; its back stage is its own, so that a copy's actors go with
+	/// the copy.
+	/// </summary>
+	static void QuestScenarioPlayer(GameObject go)
+	{
+		GameObject prefab = Field<GameObject>(go.GetComponent<UIRoot_S103_QuestStage>(), "_scenarioPlayerPrefab");
+		TDScenarioPlayer player = prefab.GetComponent<TDScenarioPlayer>();
+		ScenarioStage(player);
+		Field<GameObject>(player.GetComponent<TDScenarioManager>(), "_backStage").transform.parent = prefab.transform;
+		Outside(go, prefab);
 	}
 
 	/// <summary>

@@ -246,6 +246,7 @@ public class QuestTests
 			string show = game.Run("show");
 			Assert.Contains("title [label: 無限の回廊]", show);
 			Assert.Contains("useStamina [label: 消費體力:5]", show);
+			Assert.Contains("rewardCond [label: 尚有6匹GET!]", show);
 			game.Run("click RankingTabButton");
 			Assert.Contains("_userNickname [label: アルト]", game.Run("show"));
 			game.Run("click RewardTabButton");
@@ -262,13 +263,61 @@ public class QuestTests
 			game.Run("drag 262 70 220 319");
 			game.Run("wait 1000");
 			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", game.Run("show"));
-			// FinishEndlessQuest, the result, and the endless tab is back.
+			// FinishEndlessQuest, the result, and the endless tab is back. The unit felled two slimes, the quest's target: the
+			// reach of 2 kept, the next reward is two kills nearer.
 			game.Run("tap");
 			game.Run("tap");
 			game.Run("click _noButton");
 			show = game.Run("show");
 			Assert.DoesNotContain("\nS201_Quest\n", show);
 			Assert.Contains("title [label: 無限の回廊]", show);
+			Assert.Contains("rewardCond [label: 尚有4匹GET!]", show);
+		}
+	}
+
+	[Fact]
+	public void AStoryAreaPlaysItsStoryATapStepsItAndASkipEndsItCleared()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// Stage 2's areas are stories: area 2-1 asks to open its chapter, and StartQuest takes its stamina.
+			game.Run("click QuestButton");
+			game.Run("click stage_2");
+			game.Run("click 000003");
+			game.Run("click YesButton");
+			Assert.Equal(16, GameRun.Member(game.userData, "actPt"));
+			// The area's script from the server: its first line, a tap shows the next, the skip runs to the end.
+			string show = game.Run("show");
+			Assert.Contains("_nameLabel [label: ボブ]", show);
+			Assert.Contains("label_0001 [label: 湖]", show);
+			game.Run("click _scenarioPlayerPrefab(Clone)");
+			show = game.Run("show");
+			Assert.Contains("_nameLabel [label: アリス]", show);
+			Assert.Contains("label_0010 [label: 足]", show);
+			game.Run("click _btnSkip");
+			Assert.DoesNotContain("_scenarioPlayerPrefab(Clone)", game.Run("show"));
+			// FinishQuest cleared the area: one of stage 2's three.
+			game.Run("click BackButton");
+			Assert.Contains("_clearCount [label: 1/3]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void ALimitedQuestAreaFightsItsScriptToTheResult()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			foreach (string command in new[] { "click QuestButton", "click _limitQuest", "click stage_101", "click 000003", "click _okButton",
+				"click Guest1", "click OkButton", "tap", "wait", "drag 262 70 220 319", "wait 1000" })
+			{
+				game.Run(command);
+			}
+			Assert.Equal("AreaScript_101_001", GameRun.Member(game.Static("TDQuestManager", "instance"), "scriptName"));
+			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", game.Run("show"));
+			game.Run("tap");
+			game.Run("tap");
+			game.Run("click _noButton");
+			Assert.Contains("_isClearObject [sprite: clear_c]", game.Run("show"));
 		}
 	}
 }
