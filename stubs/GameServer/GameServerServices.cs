@@ -166,6 +166,7 @@ public partial class GameServer
 			case "BuyProductsItems":
 			case "GetPossessedItems":
 			case "UsePossessedItems":
+			case "BuyImmediateEffect":
 				ServeShop(call);
 				break;
 			case "PlayPayGacya":
@@ -176,6 +177,7 @@ public partial class GameServer
 				ServeGacha(call);
 				break;
 			case "GetCollaboInfo":
+			case "GetScript":
 				ServeCollabo(call);
 				break;
 			case "GetQuestStageInfo":

@@ -4,7 +4,9 @@
 // is held; a price the user cannot pay answers status 1. The exchange's items (GetPossessedItems) are the seed's
 // items that the user holds; one used (UsePossessedItems) is held once less, one not held answers status 1.
 // The presents of the shop's level (GetShopInfo's shopPresents) are answered the first time only, and put in the
-// user's present box then.
+// user's present box then. An immediate effect (BuyImmediateEffect) costs one orb, as the purchase dialog shows: the stamina
+// heal (type 1) fills the stamina, the battle time clear (2) ends the wait for the next dominion battle, the raid point heal
+// (7) fills the raid points; without an orb, or for another type, status 1.
 using System;
 using System.Collections.Generic;
 using ProtocolService;
@@ -72,6 +74,29 @@ public partial class GameServer
 					owned.itemCnt--;
 				}
 				r.possessedItems = PossessedOf(user);
+				break;
+			}
+			case "BuyImmediateEffect":
+			{
+				BuyImmediateEffect.Response r = (BuyImmediateEffect.Response)call.response;
+				int type = call.Get<int>("type");
+				if (Array.IndexOf(new[] { 1, 2, 7 }, type) < 0 || !Pay(user.userInfo, 2, 1))
+				{
+					r.status = 1;
+				}
+				else if (type == 1)
+				{
+					user.userInfo.actPt = user.userInfo.maxActPt;
+				}
+				else if (type == 2)
+				{
+					user.userInfo.nextBtTime = Now();
+				}
+				else
+				{
+					user.userInfo.raidPointData.recoveryTime = Now();
+					user.userInfo.raidPointData.pt = user.userInfo.raidPointData.maxPt;
+				}
 				break;
 			}
 		}

@@ -151,6 +151,25 @@ public class RaidTests
 			string dialogShow = game.Run("show");
 			Assert.Contains("title [label: 討伐點數回復]", dialogShow);
 			Assert.Contains("buttomMessage [label: 所持寶珠數:5→4]", dialogShow);
+			// Recovered for an orb (BuyImmediateEffect), the attack sent again lands, spends one of the three points and slays
+			// the giant, whose kill reward gives an orb back.
+			game.Run("click yesButton");
+			Assert.Equal("Success", GameRun.Member(status, "attackStatus").ToString());
+			Assert.Equal(2, (int)game.Type("TDRaidData").GetMethod("GetRaidPoint").Invoke(RaidData(game), null));
+			Assert.Equal(5 - 1 + 1, GameRun.Member(game.userData, "orbCnt"));
+		}
+	}
+
+	[Fact]
+	public void TheRewardTabListsTheRewardsOfTheServersPage()
+	{
+		using (GameRun game = AtRaids())
+		{
+			game.Run("click _rewardButton");
+			string show = game.Run("show");
+			Assert.Contains("label [label: 参加報酬：攻撃するたびに]", show);
+			Assert.Contains("label [label: 討伐数報酬：1体討伐で]", show);
+			Assert.Contains("orb [sprite: ]", show);
 		}
 	}
 }
