@@ -4,6 +4,7 @@
 // rest. Serve then changes state and fields where the default is not enough.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -93,12 +94,12 @@ public partial class GameServer
 					return;
 				}
 				user.accessToken = call.Get<string>("accessToken");
+				r.loginBonus = TakeLoginBonus(user);
 				r.cards = user.cards.ToArray();
 				r.items = user.items.ToArray();
 				r.actRecoveryTime = user.userInfo.actRecoveryTime ?? Now();
 				r.msgDate = r.msgDate ?? Now();
 				r.optionSetting = user.optionSetting;
-				r.loginBonus = TakeLoginBonus(user);
 				return;
 			}
 			case "RegistryUser":
@@ -529,9 +530,9 @@ public partial class GameServer
 
 	/// <summary>
 	/// The login bonus day, once a day: the count of days the user has logged in, or 0 when today's
-	/// bonus was already reported.
+	/// bonus was already reported. That day's rewards of this month's sheet of the login reward map go to the user.
 	/// </summary>
-	private static int TakeLoginBonus(User user)
+	private int TakeLoginBonus(User user)
 	{
 		string today = DateTime.Now.ToString("yyyy-MM-dd");
 		if (user.loginBonusDate == today)
@@ -539,7 +540,14 @@ public partial class GameServer
 			return 0;
 		}
 		user.loginBonusDate = today;
-		return ++user.loginBonusDays;
+		user.loginBonusDays++;
+		JToken sheet = JArray.Parse(ReadMapJson(LoginRewardMap.FileName) ?? "[]").FirstOrDefault(o => (int)o["year"] == DateTime.Now.Year && (int)o["month"] == DateTime.Now.Month);
+		JArray days = sheet != null ? (JArray)sheet["loginCnt"] : new JArray();
+		foreach (JToken reward in user.loginBonusDays <= days.Count ? days[user.loginBonusDays - 1] : new JArray())
+		{
+			GiveRaidRewards(user, new[] { new RaidBattleReward { type = (int)reward["type"], value = (int)reward["reward"], count = (int)reward["count"] } });
+		}
+		return user.loginBonusDays;
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -59,6 +60,7 @@ public class MyPageTests
 			string show = game.Run("show");
 			Assert.Contains("_labelCurrentLevel [label: 1]", show);
 			Assert.Contains("_labelOrb [label: 5]", show);
+			// The seed's 2500 coins and the 500 of the first day's login bonus.
 			Assert.Contains("_labelVM [label: 3000]", show);
 			Assert.Contains("_lbl_currentPt [label: 20", show);
 			Assert.Matches("_label_Feed \\[label: .*レイドボス出現.*ミリアがレアカードを手に入れました", show);
@@ -94,6 +96,9 @@ public class MyPageTests
 			// Day 1 is stamped; day 2 of the sheet gives one item, shown in the detail dialog.
 			Assert.Equal(30, Regex.Matches(show, "_prefabIcons\\(Clone\\)").Count);
 			Assert.Contains("S108_BonusDetailDialog", show);
+			// That item (item 1, of which the seed holds 3) is the user's.
+			Assert.Contains(((System.Collections.IEnumerable)GameRun.Member(game.userData, "itemData")).Cast<object>(),
+				o => (int)GameRun.Member(o, "itemId") == 1 && (int)GameRun.Member(o, "itemCnt") == 4);
 			game.Run("click OkButton");
 			game.Run("click _okButton");
 			Assert.Equal("S107_Dominion_003_Daily", game.currentScene);
