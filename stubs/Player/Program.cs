@@ -216,7 +216,8 @@ public static class Program
 		{
 			return "no such object: " + name + "\n";
 		}
-		UICamera.SimulateClick(go);
+		// NGUI's UICamera sends a tap's messages in its Update.
+		UnityHost.Frame(() => UICamera.SimulateClick(go));
 		Wait(MaxWaitFrames);
 		return string.Empty;
 	}

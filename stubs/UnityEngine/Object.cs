@@ -71,7 +71,7 @@ namespace UnityEngine
 
 		// ---- destroying ----
 
-		/// Destroys the object at the end of the frame (or t seconds later). A GameObject takes its children and components along.
+		/// Destroys the object after the frame's Update loop, before LateUpdate (or t seconds later); asked for later in the frame, at its end. A GameObject takes its children and components along.
 		public static void Destroy(Object obj, float t = 0f)
 		{
 			if (obj == null) {

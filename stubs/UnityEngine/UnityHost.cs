@@ -74,9 +74,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// One frame: requests in flight complete, time advances, queued level loads run, then Start, Update,
-		/// coroutines, Invokes, LateUpdate, OnGUI, end-of-frame coroutines and the due destroys.
-		public static void Frame()
+		/// One frame: requests in flight complete, time advances, queued level loads run, then Start, the given
+		/// input (as a script's Update takes it: what it makes starts next frame), Update, coroutines, Invokes,
+		/// the due destroys (after the Update loop), LateUpdate, OnGUI, end-of-frame coroutines and the
+		/// destroys asked for since.
+		public static void Frame(Action input = null)
 		{
 			WWW.CompleteInFlight();
 			Time.Advance();
@@ -86,6 +88,9 @@ namespace UnityEngine
 					mb.RunStart();
 				}
 			}
+			if (input != null) {
+				input();
+			}
 			foreach (MonoBehaviour mb in _behaviours.ToArray()) {
 				if (!mb._destroyed && mb._enableCalled && mb._started) {
 					SafeInvoke(mb.methods.update, mb, null);
@@ -93,6 +98,7 @@ namespace UnityEngine
 			}
 			Coroutine.RunFrame();
 			Invoker.Run();
+			Object.RunPendingDestroys();
 			foreach (MonoBehaviour mb in _behaviours.ToArray()) {
 				if (!mb._destroyed && mb._enableCalled && mb._started) {
 					SafeInvoke(mb.methods.lateUpdate, mb, null);

@@ -304,8 +304,18 @@ public class CardTests
 			Assert.Contains("_currentSortLabel [label: 稀有度\n最高順序]", game.Run("show"));
 			object library = game.Type("UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(Type) })
 				.Invoke(null, new object[] { game.Type("UIRoot_S123_CardLibrary") });
-			object[] rows = (object[])GameRun.Member(GameRun.Member(library, "_container"), "contentDatas");
-			Assert.Equal(new[] { 4, 8, 3, 7, 9 }, rows.Take(5).Select(row => (int)GameRun.Member(GameRun.Member(row, "map"), "cardId")));
+			// The cards that the table's drawn rows show, in the rows' order.
+			object table = GameRun.Member(GameRun.Member(library, "_container"), "table");
+			Func<int[]> drawnCards = () => ((Array)table.GetType().GetMethod("GetComponentsInChildren", Type.EmptyTypes)
+				.MakeGenericMethod(game.Type("S123_LibraryListItemWidget")).Invoke(table, null)).Cast<object>()
+				.Select(row => (int)GameRun.Member(GameRun.Member(GameRun.Member(row, "cardData"), "map"), "cardId")).ToArray();
+			Assert.Equal(new[] { 4, 8, 3, 7, 9 }, drawnCards().Take(5));
+			// Owned only: a drawn row for each owned card, the seen card 9 left out.
+			game.Run("click FilterButton");
+			game.Run("click _checkFound");
+			game.Run("click _filtersRoot/CloseButton");
+			game.Run("wait 5");
+			Assert.Equal(new[] { 4, 8, 3, 7, 2, 6, 1, 5 }, drawnCards());
 		}
 	}
 
