@@ -456,13 +456,16 @@ public partial class GameServer
 			}
 			case "FriendRelease":
 			{
+				// A friend, or a request the user sent (the screen withdraws one by the same service).
 				long id = call.Get<long>("userId");
 				user.friends.Remove(id);
+				user.friendRequestsOut.Remove(id);
 				user.userInfo.friends = user.friends.Count;
 				User other;
 				if (_users.TryGetValue(id, out other))
 				{
 					other.friends.Remove(user.userId);
+					other.friendRequestsIn.Remove(user.userId);
 					other.userInfo.friends = other.friends.Count;
 				}
 				((FriendRelease.Response)call.response).friends = user.friends.Count;

@@ -60,12 +60,26 @@ public class FriendTests
 			string show = game.Run("show");
 			Assert.Contains("friendNum [label: 2/20]", show);
 			Assert.Contains("nickname [label: アルト]", show);
+			Assert.Contains("nickname [label: ミリア]", show);
 			Assert.Contains("level [label: 25]", show);
 			game.Run("click Row(Clone)");
 			Assert.Contains("解除此玩家的好友關係嗎？", game.Run("show"));
 			game.Run("click yesButton");
 			game.Run("click enterButton");
-			Assert.Contains("friendNum [label: 1/20]", game.Run("show"));
+			// The reloaded list draws the friend left.
+			show = game.Run("show");
+			Assert.Contains("friendNum [label: 1/20]", show);
+			Assert.Contains("nickname [label: アルト]", show);
+			Assert.DoesNotContain("ミリア", show);
+			// A sent request's row withdraws it.
+			game.Run("click tabRequestFriend");
+			Assert.Contains("nickname [label: ルカ]", game.Run("show"));
+			game.Run("click Row(Clone)");
+			game.Run("click yesButton");
+			game.Run("click enterButton");
+			show = game.Run("show");
+			Assert.Contains("friendNum [label: 0]", show);
+			Assert.DoesNotContain("ルカ", show);
 		}
 	}
 
