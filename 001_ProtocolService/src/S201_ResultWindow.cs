@@ -47,6 +47,8 @@ public class S201_ResultWindow : FadeWindow
 	int getEvPoint=0;
 	int getLivePoint=0;
 	int getFriendPoint=0;
+	int getVMPoint=0;
+	int getExpPoint=0;
 	
 	private ClearRank _rank = ClearRank.s;
 	public ClearRank rank
@@ -142,6 +144,8 @@ public class S201_ResultWindow : FadeWindow
 		getEvPoint = ep;
 		getLivePoint = lp;
 		getFriendPoint = fp;
+		getVMPoint = vm;
+		getExpPoint = exp;
 	}
 	
 	// Use this for initialization
@@ -280,11 +284,11 @@ public class S201_ResultWindow : FadeWindow
 		
 		yield return new WaitForSeconds(1.0f);
 		
-		getVM.text = "" + getVM.text;
-		getExp.text = "" + getExp.text;
-		getEp.text = "" + getEp.text;
-		getLivePt.text = "" + getLivePt.text;
-		getFriendPt.text = "" + getFriendPt.text;
+		getVM.text = "" + getVMPoint;
+		getExp.text = "" + getExpPoint;
+		getEp.text = "" + getEvPoint;
+		getLivePt.text = "" + getLivePoint;
+		getFriendPt.text = "" + getFriendPoint;
 		
 		// VM and each point marker grow to double size, then the others scale back to 1, one
 		// second apart, each with the same sound.
