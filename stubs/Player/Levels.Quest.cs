@@ -149,14 +149,15 @@ public static partial class Levels
 	}
 
 	/// <summary>
-	/// The quest camera looks straight down on the grid, its view a little wider than the grid.
+	/// The quest camera looks down on the grid's middle at the 70 degrees that the battle's shakes set it back to, its
+	/// view a little wider than the grid.
 	/// </summary>
 	static void QuestCamera(TDQuestManager manager)
 	{
 		Camera camera = manager.QuestCamera;
 		camera.orthographicSize = 370f;
-		camera.transform.position = new Vector3(0f, 1000f, Grid.GridMinY / 2f);
-		camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		camera.transform.position = new Vector3(0f, 1000f, Grid.GridMinY / 2f - 1000f / Mathf.Tan(70f * Mathf.Deg2Rad));
+		camera.transform.rotation = Quaternion.Euler(70f, 0f, 0f);
 	}
 
 	/// <summary>
