@@ -61,6 +61,7 @@ namespace UnityEngine
 			bool want = _awoken && active && enabled;
 			if (want && !_enableCalled) {
 				_enableCalled = true;
+				UnityHost.Enlist(this);
 				UnityHost.SafeInvoke(methods.onEnable, this, null);
 			} else if (!want && _enableCalled) {
 				_enableCalled = false;

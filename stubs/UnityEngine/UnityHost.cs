@@ -136,6 +136,14 @@ namespace UnityEngine
 			_behaviours.Add(mb);
 		}
 
+		/// As in Unity, a script takes its place in the update order when it is enabled: one enabled again (a pooled
+		/// object taken back into play) updates after the scripts already running.
+		internal static void Enlist(MonoBehaviour mb)
+		{
+			_behaviours.Remove(mb);
+			_behaviours.Add(mb);
+		}
+
 		internal static void QueueAwake(MonoBehaviour mb)
 		{
 			_awakeQueue.Add(mb);
