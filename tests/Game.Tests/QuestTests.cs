@@ -131,10 +131,16 @@ public class QuestTests
 			// A tap after the win sends FinishQuest: the coins the fallen enemy dropped go to the user and show as the
 			// result window's reward.
 			game.Run("tap");
-			Assert.True((int)GameRun.Member(game.userData, "vm") > 3000);
+			int vm = (int)GameRun.Member(game.userData, "vm");
+			Assert.True(vm > 3000);
 			Assert.Contains("dropItemContentPrefab(Clone)", game.Run("show"));
-			// The result closes on a tap; the guest's friend request is declined and the area list is back.
+			// A tap past the experience and one past the coins: the result's labels show this battle's points.
 			game.Run("tap");
+			game.Run("tap");
+			show = game.Run("show");
+			Assert.Contains("getVM [label: " + (vm - 3000) + "]", show);
+			Assert.Contains("getExp [label: 40]", show);
+			// The guest's friend request is declined and the area list is back.
 			game.Run("click _noButton");
 			show = game.Run("show");
 			Assert.DoesNotContain("\nS201_Quest\n", show);
@@ -269,6 +275,18 @@ public class QuestTests
 			show = game.Run("show");
 			Assert.DoesNotContain("\nS201_Quest\n", show);
 			Assert.Contains("title [label: 無限の回廊]", show);
+			// A second run with the same guest and placement is won as the first: the first's camera shake and the
+			// enemies' units, pooled again, leave nothing that changes it.
+			game.Run("click playQuest");
+			game.Run("click Guest1");
+			game.Run("click OkButton");
+			game.Run("tap");
+			game.Run("wait");
+			game.Run("drag 262 70 220 319");
+			game.Run("wait 1000");
+			show = game.Run("show");
+			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", show);
+			Assert.Contains("_lifeLabel [label: 284/1000]", show);
 		}
 	}
 }
