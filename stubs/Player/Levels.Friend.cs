@@ -74,6 +74,9 @@ public static partial class Levels
 			Button(d.gameObject, "noButton", "OnNo");
 			Button(d.gameObject, "enterButton", "OnEnter");
 			FriendRow(d.friendPanel);
+			// The panel's card picture is made from a texture prefab, as a row's (the panel lies too deep for a
+			// placeholder to hold one).
+			Set(d.friendPanel.cardTexture, "texturePrefab", Prefab("FriendDialog/texturePrefab", typeof(UITexture)));
 			Outside(scene, d.gameObject);
 		}
 	}
@@ -171,6 +174,8 @@ public static partial class Levels
 		foreach (S109_PresentDialog d in new[] { dialog, next })
 		{
 			SetPart(d, "presentList", list);
+			// Its card's unit is the battle's, as the scene's cards' (the dialogs stand outside the scene).
+			Drop(d.card, "unit");
 			Button(d.gameObject, "yesButton", "OnYes");
 			Button(d.gameObject, "noButton", "OnNo");
 			Button(d.gameObject, "okButton", "OnOk");

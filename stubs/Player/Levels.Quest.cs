@@ -117,11 +117,12 @@ public static partial class Levels
 
 	/// <summary>
 	/// The battle's unit (a SmoothMoves unit, its bone animation loaded into it): its six status icons in order; a tap on
-	/// it.
+	/// it. It is whole, not a placeholder: it holds no unit behaviour (a battle adds one on a summon), so a raid's units
+	/// are pooled without one.
 	/// </summary>
 	static void UnitPrefab(TDUnitManager manager)
 	{
-		GameObject prefab = Prefab("TDUnitManager/SMUnit", typeof(SMUnit));
+		GameObject prefab = ShopPrefab("SMUnit", typeof(SMUnit));
 		Replace(manager, "_smUnitPrefab", prefab.GetComponent<SMUnit>());
 		List<GameObject> icons = new List<GameObject>();
 		foreach (string icon in new[] { "AtkUp", "AtkDown", "SpeedUp", "SpeedDown", "MoveUp", "MoveDown" })
