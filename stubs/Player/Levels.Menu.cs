@@ -79,6 +79,7 @@ public static partial class Levels
 	{
 		GameObject panel = go.transform.Find("_selectAffilliation").gameObject;
 		panel.transform.Find("_charactersRoot").localEulerAngles = new Vector3(0, 15, 0);
+		CarouselNavi(panel.GetComponent<SelectAffiliationPanel>());
 		Button(go, "_selectAffilliation/_btnSelect", "OnTapSelectAffilliation");
 		Button(go, "_selectAffilliation/_btnChangeL", "OnTapChangeLeftAffilliation", panel);
 		Button(go, "_selectAffilliation/_btnChangeR", "OnTapChangeRightAffilliation", panel);
