@@ -34,7 +34,7 @@ public class DominionTests
 			Assert.Matches("\n  _first_icon\n    Gritennia \\[", show);
 			string digits = string.Join("", Regex.Matches(Regex.Match(show, "\n    Gritennia\n(.*\n)*?    Murakumo").Value, "digit_\\d \\[sprite: (\\d)\\]").Select(o => o.Groups[1].Value));
 			Assert.Equal("21300", digits);
-			Assert.Contains("_ranklabel [label: KeyWord_Grade_0001]", show);
+			Assert.Contains("_ranklabel [label: 二等兵]", show);
 			game.Run("click _btnReturn");
 			Assert.Equal("S102_MyPage", game.currentScene);
 		}

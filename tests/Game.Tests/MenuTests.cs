@@ -157,7 +157,7 @@ public class MenuTests
 			game.Run("click YesButton");
 			Assert.Equal("S120_Menu", game.currentScene);
 			game.Run("click BackButton");
-			Assert.Contains("_label_Name [label: KeyWord_Grade_0001 Neo]", game.Run("show"));
+			Assert.Contains("_label_Name [label: 二等兵 Neo]", game.Run("show"));
 		}
 	}
 
@@ -168,7 +168,7 @@ public class MenuTests
 		{
 			game.Run("click S120_Button_Text_ChangeName");
 			game.Run("click _changeButton");
-			Assert.Contains("_messageLabel [label: S100_NickName_Text_StringNone]", game.Run("show"));
+			Assert.Contains("_messageLabel [label: ニックネームを入力してください。]", game.Run("show"));
 			Assert.Equal("テスター", GameRun.Member(game.userData, "nickname"));
 		}
 	}

@@ -45,7 +45,7 @@ public class MyPageTests
 			game.Run("click OkButton");
 			string show = game.Run("show");
 			Assert.Contains("S010_AlertDialog", show);
-			Assert.Contains("[label: S100_NickName_Text_StringNone]", show);
+			Assert.Contains("[label: ニックネームを入力してください。]", show);
 			Assert.Contains("_setName", show);
 		}
 	}
