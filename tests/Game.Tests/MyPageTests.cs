@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -75,21 +76,25 @@ public class MyPageTests
 	}
 
 	[Fact]
-	public void TheNextDayTheLoginBonusStampsItsDayAndOpensItsDetail()
+	public void TheNextDayInARowTheLoginBonusStampsItsDayAndOpensItsDetail()
 	{
 		string dataPath = GameRun.NewDataPath();
 		using (GameRun game = GameRun.SignedIn(dataPath))
 		{
 			Assert.Equal("S102_MyPage", game.currentScene);
 		}
-		// A day later: the server's state file says the bonus was last taken long ago.
+		// A day later: the server's state file says the bonus was last taken long ago, the device that it signed in
+		// yesterday, so the fairy speaks her line for a chain of logins before the stamp.
 		string state = Path.Combine(dataPath, "GameServer.json");
 		File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), "\"loginBonusDate\":\"[^\"]*\"", "\"loginBonusDate\":\"2000-01-01\""));
+		string prefs = Path.Combine(dataPath, "PlayerPrefs.json");
+		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"strings\": {", "\"strings\": { \"lastLoginDate\": \"" + DateTime.Now.AddDays(-1) + "\","));
 		using (GameRun game = GameRun.Visited(dataPath))
 		{
 			game.Run("click OkButton");
 			game.Run("tap");
 			Assert.Equal("S108_LoginBonus", game.currentScene);
+			Assert.Equal(1, game.Type("UnityEngine.PlayerPrefs").GetMethod("GetInt").Invoke(null, new object[] { "chainLoginCount", 0 }));
 			string show = game.Run("show");
 			// Day 1 is stamped; day 2 of the sheet gives one item, shown in the detail dialog.
 			Assert.Equal(30, Regex.Matches(show, "_prefabIcons\\(Clone\\)").Count);
