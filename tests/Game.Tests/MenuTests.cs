@@ -21,14 +21,15 @@ public class MenuTests
 		{
 			Assert.Equal("S120_Menu", game.currentScene);
 			string show = game.Run("show");
-			foreach (string key in new[] { "Friend", "Item", "CardBook", "NewArrival", "ChangeCountry", "Option", "Help", "Movie", "Credit", "EventCode", "Incentive", "ChangeName", "Push" })
+			// Each button shows the word of its key.
+			foreach (string word in new[] { "フレンド", "アイテム", "カード図鑑", "お知らせ", "所属国変更", "オプション", "ヘルプ", "ムービー", "クレジット", "イベントコード", "キャンペーン", "名前変更", "通知設定" })
 			{
-				Assert.Contains("_localize [label: S120_Button_Text_" + key + "]", show);
+				Assert.Contains("_localize [label: " + word + "]", show);
 			}
-			foreach (string[] entry in new[] { new[] { "Item", "S122_Item", "itemSelector/BackButton" }, new[] { "Option", "S126_Option", "BackButton" },
-				new[] { "Help", "S127_Help", "BackButton" }, new[] { "Credit", "S128_Credit", "BackButton" }, new[] { "ChangeCountry", "S132_ChangeCountry", "_btnBack" } })
+			foreach (string[] entry in new[] { new[] { "アイテム", "S122_Item", "itemSelector/BackButton" }, new[] { "オプション", "S126_Option", "BackButton" },
+				new[] { "ヘルプ", "S127_Help", "BackButton" }, new[] { "クレジット", "S128_Credit", "BackButton" }, new[] { "所属国変更", "S132_ChangeCountry", "_btnBack" } })
 			{
-				game.Run("click S120_Button_Text_" + entry[0]);
+				game.Run("click " + entry[0]);
 				Assert.Equal(entry[1], game.currentScene);
 				game.Run("click " + entry[2]);
 				Assert.Equal("S120_Menu", game.currentScene);
@@ -44,7 +45,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_Item");
+			game.Run("click アイテム");
 			string show = game.Run("show");
 			// The seed user holds 3 + 1 + 5 items, each a row with its name and count.
 			Assert.Contains("itemCountLabel [label: 9個]", show);
@@ -64,7 +65,7 @@ public class MenuTests
 		using (GameRun game = AtTheMenu())
 		{
 			// The events' tab lists its event; a row opens its detail, whose close button shuts it.
-			game.Run("click S120_Button_Text_NewArrival");
+			game.Run("click お知らせ");
 			game.Run("click 新春キャンペーン");
 			Assert.Contains("detailLabel [label: 期間中オーブの獲得量が2倍]", game.Run("show"));
 			game.Run("click CloseButton");
@@ -86,7 +87,7 @@ public class MenuTests
 		using (GameRun game = GameRun.SignedIn(dataPath))
 		{
 			game.Run("click MenuButton");
-			game.Run("click S120_Button_Text_Option");
+			game.Run("click オプション");
 			// The BGM slider's box spans x 280 to 680 at y 320: a finger dragged to its left end turns the music off.
 			game.Run("drag 480 320 270 320");
 			game.Run("click BackButton");
@@ -102,7 +103,7 @@ public class MenuTests
 				game.Run("tap");
 			}
 			game.Run("click MenuButton");
-			game.Run("click S120_Button_Text_Option");
+			game.Run("click オプション");
 			// The option screen shows it again on its slider.
 			object slider = game.Type("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { "_bgm_slider" });
 			object component = slider.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(game.Type("UISlider")).Invoke(slider, null);
@@ -115,7 +116,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_Help");
+			game.Run("click ヘルプ");
 			string show = game.Run("show");
 			Assert.Contains("_ui_name [label: 遊び方]", show);
 			Assert.Contains("_ui_name [label: カード]", show);
@@ -140,7 +141,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_Movie");
+			game.Run("click ムービー");
 			Assert.Equal("S120_Menu", game.currentScene);
 			// The movie was downloaded and kept before it played.
 			Assert.True((bool)game.Type("TDFileUtility").GetMethod("HasCashFile").Invoke(null, new object[] { "movie_001.mp4" }));
@@ -152,14 +153,14 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_EventCode");
+			game.Run("click イベントコード");
 			game.Run("type input SPRING2014");
 			game.Run("click dialog/OkButton");
 			Assert.Contains("_titleLabel [label: 活動碼]", game.Run("show"));
 			game.Run("click OkButton");
 			Assert.Equal("S120_Menu", game.currentScene);
 			// Another user's invite id (a user's id).
-			game.Run("click S120_Button_Text_Incentive");
+			game.Run("click キャンペーン");
 			game.Run("type input 2000001");
 			game.Run("click dialog/OkButton");
 			Assert.Contains("_titleLabel [label: 招待特典]", game.Run("show"));
@@ -173,14 +174,14 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_EventCode");
+			game.Run("click イベントコード");
 			game.Run("click dialog/OkButton");
 			Assert.Contains("StatusCode : 0001", game.Run("show"));
 			game.Run("click OkButton");
 			Assert.Equal("S131_EventCode", game.currentScene);
 			game.Run("click dialog/CancelButton");
 			// One's own invite id is no invitation.
-			game.Run("click S120_Button_Text_Incentive");
+			game.Run("click キャンペーン");
 			game.Run("type input " + GameRun.Member(game.userData, "inviteId"));
 			game.Run("click dialog/OkButton");
 			Assert.Contains("StatusCode : 0001", game.Run("show"));
@@ -192,7 +193,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_ChangeName");
+			game.Run("click 名前変更");
 			game.Run("type _inputLabel Neo");
 			game.Run("click _changeButton");
 			game.Run("click YesButton");
@@ -207,7 +208,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_ChangeName");
+			game.Run("click 名前変更");
 			game.Run("click _changeButton");
 			Assert.Contains("_messageLabel [label: ニックネームを入力してください。]", game.Run("show"));
 			Assert.Equal("テスター", GameRun.Member(game.userData, "nickname"));
@@ -219,7 +220,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_ChangeCountry");
+			game.Run("click 所属国変更");
 			// From Randim (1), one to the right: Murakumo (4).
 			game.Run("click _btnChangeR");
 			game.Run("click _btnSelect");
@@ -236,7 +237,7 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_Appserial");
+			game.Run("click シリアルコード");
 			Assert.Contains("_detailText [label: 連動アプリを起動するとオーブをプレゼント]", game.Run("show"));
 			// The plug-in issues a serial, which is registered; the partner app is not installed: the store is offered.
 			game.Run("click 00001_reward/Row(Clone)/_rightButton");
@@ -255,11 +256,11 @@ public class MenuTests
 	{
 		using (GameRun game = AtTheMenu())
 		{
-			game.Run("click S120_Button_Text_Push");
+			game.Run("click 通知設定");
 			game.Run("click YesButton");
 			Assert.Contains("[ff0000][接受推播通知][ffffff]已設定", game.Run("show"));
 			game.Run("click OkButton");
-			game.Run("click S120_Button_Text_Push");
+			game.Run("click 通知設定");
 			game.Run("click NoButton");
 			Assert.Contains("[ff0000][不接受推播通知][ffffff]已設定", game.Run("show"));
 			Assert.Equal("false", game.Type("UnityEngine.PlayerPrefs").GetMethod("GetString", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { "IsReceiveRemote", "" }));
