@@ -35,6 +35,18 @@ public class QuestTests
 	}
 
 	/// <summary>
+	/// From an area's start (endless or limited): a guest, past the condition window, the first card dragged onto the grid's
+	/// cell (2, 2), and the battle fought for 1000 frames.
+	/// </summary>
+	static void GuestAndFight(GameRun game)
+	{
+		foreach (string command in new[] { "click Guest1", "click OkButton", "tap", "wait", "drag 262 70 220 319", "wait 1000" })
+		{
+			game.Run(command);
+		}
+	}
+
+	/// <summary>
 	/// A returning user whose base has only 30 of life (the user's hp), at my page.
 	/// </summary>
 	static GameRun WeakUser()
@@ -260,14 +272,9 @@ public class QuestTests
 			// The quest tab's start, a guest, and StartEndlessQuest took the quest's stamina for its script's battle.
 			game.Run("click QuestTabButton");
 			game.Run("click playQuest");
-			game.Run("click Guest1");
-			game.Run("click OkButton");
+			GuestAndFight(game);
 			Assert.Equal(15, GameRun.Member(game.userData, "actPt"));
 			Assert.Equal("EndlessScript_000001", GameRun.Member(game.Static("TDQuestManager", "instance"), "scriptName"));
-			game.Run("tap");
-			game.Run("wait");
-			game.Run("drag 262 70 220 319");
-			game.Run("wait 1000");
 			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", game.Run("show"));
 			// FinishEndlessQuest, the result, and the endless tab is back. The unit felled two slimes, the quest's target: the
 			// reach of 2 kept, the next reward is two kills nearer.
@@ -281,12 +288,7 @@ public class QuestTests
 			// A second run with the same guest and placement is won as the first: the first's camera shake and the
 			// enemies' units, pooled again, leave nothing that changes it.
 			game.Run("click playQuest");
-			game.Run("click Guest1");
-			game.Run("click OkButton");
-			game.Run("tap");
-			game.Run("wait");
-			game.Run("drag 262 70 220 319");
-			game.Run("wait 1000");
+			GuestAndFight(game);
 			show = game.Run("show");
 			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", show);
 			Assert.Contains("_lifeLabel [label: 284/1000]", show);
@@ -325,11 +327,11 @@ public class QuestTests
 	{
 		using (GameRun game = GameRun.SignedIn())
 		{
-			foreach (string command in new[] { "click QuestButton", "click _limitQuest", "click stage_101", "click 000003", "click _okButton",
-				"click Guest1", "click OkButton", "tap", "wait", "drag 262 70 220 319", "wait 1000" })
+			foreach (string command in new[] { "click QuestButton", "click _limitQuest", "click stage_101", "click 000003", "click _okButton" })
 			{
 				game.Run(command);
 			}
+			GuestAndFight(game);
 			Assert.Equal("AreaScript_101_001", GameRun.Member(game.Static("TDQuestManager", "instance"), "scriptName"));
 			Assert.Contains("_loadingStatusLabel [label: Playing:Result]", game.Run("show"));
 			game.Run("tap");
