@@ -66,13 +66,7 @@ public static partial class Levels
 		// The ground under the grid (11 by 5 cells of 100, z from -500 to 0) on the ground layer; the selection marker
 		// that a dragged card puts on it.
 		Transform stage = go.transform.Find("Stage");
-		Make("Ground", stage, o =>
-		{
-			o.layer = GroundLayer;
-			BoxCollider ground = o.AddComponent<BoxCollider>();
-			ground.size = new Vector3(Grid.GridWidth * Grid.GridScale, 1f, Grid.GridDepth * Grid.GridScale);
-			ground.center = new Vector3(0f, -0.5f, Grid.GridMinY / 2f);
-		});
+		Ground(stage);
 		UIRoot_S201_Area area = stage.GetComponent<UIRoot_S201_Area>();
 		GameObject select = (GameObject)typeof(UIRoot_S201_Area).GetField("_select", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
 		select.AddComponent<OnGridObject>();
@@ -80,6 +74,20 @@ public static partial class Levels
 		// The blocked cells are sprites made from the block prefab.
 		S201_GridBlock block = (S201_GridBlock)typeof(UIRoot_S201_Area).GetField("_block", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
 		Replace(block, "_prefabBlock", Prefab("S201_Quest/Block", typeof(UISprite)));
+	}
+
+	/// <summary>
+	/// The ground under a quest battle's grid, on the ground layer, that a dragged card's ray lands on.
+	/// </summary>
+	static void Ground(Transform stage)
+	{
+		Make("Ground", stage, o =>
+		{
+			o.layer = GroundLayer;
+			BoxCollider ground = o.AddComponent<BoxCollider>();
+			ground.size = new Vector3(Grid.GridWidth * Grid.GridScale, 1f, Grid.GridDepth * Grid.GridScale);
+			ground.center = new Vector3(0f, -0.5f, Grid.GridMinY / 2f);
+		});
 	}
 
 	/// <summary>

@@ -222,13 +222,7 @@ public static partial class Levels
 		Button(go, "UIRoot/_leaderSkill", "OnUseLeaderSkill");
 
 		Transform stage = go.transform.Find("Stage");
-		Make("Ground", stage, o =>
-		{
-			o.layer = GroundLayer;
-			BoxCollider ground = o.AddComponent<BoxCollider>();
-			ground.size = new Vector3(Grid.GridWidth * Grid.GridScale, 1f, Grid.GridDepth * Grid.GridScale);
-			ground.center = new Vector3(0f, -0.5f, Grid.GridMinY / 2f);
-		});
+		Ground(stage);
 		Tutorial_QuestBattle_Area area = stage.GetComponent<Tutorial_QuestBattle_Area>();
 		GameObject select = Field<GameObject>(area, "_select");
 		select.AddComponent<OnGridObject>();
