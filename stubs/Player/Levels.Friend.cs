@@ -94,8 +94,8 @@ public static partial class Levels
 	}
 
 	/// <summary>
-	/// S106_Friend, the friend requests from others: the list (tagged for its rows) opens the request's
-	/// dialog, which the scene shares.
+	/// S106_Friend, the friend requests from others: the list (tagged for its rows, each taking a tap on
+	/// its box) opens the request's dialog, which the scene shares.
 	/// </summary>
 	static void FriendRequestsScene(GameObject go)
 	{
@@ -104,7 +104,7 @@ public static partial class Levels
 		SetPart(list, "dialog", friend.dialog);
 		FriendDialogs(go, friend.dialog, null);
 		list.gameObject.tag = "FriendList";
-		TableContainer(go, list.container, typeof(S106_TableItemWidget), 5);
+		TableContainer(go, list.container, typeof(S106_TableItemWidget), 5).AddComponent<BoxCollider>();
 		Button(list.gameObject, "returnButton", "OnReturn");
 		Outside(go, list.gameObject);
 	}
@@ -121,9 +121,15 @@ public static partial class Levels
 		GameObject row = TableContainer(go, list.container, typeof(S124_TableItemWidget), 5);
 		S124_TableItemWidget widget = row.GetComponent<S124_TableItemWidget>();
 		FriendRow(widget);
+		// A row takes a tap on its box; a friend's release button (a request's is disabled) asks the same of its row.
+		row.AddComponent<BoxCollider>();
 		row.GetComponent<UIButtonMessage>().functionName = "OnReleaseFriend";
+		Button(row, "releaseButton", "OnReleaseFriend");
 		Button(go, "tabFriend", "OnShowFriend");
 		Button(go, "tabRequestFriend", "OnShowRequestFriend");
+		// The tabs are one group: the friends' checked first.
+		list.tabFriend.radioButtonRoot = list.tabRequestFriend.radioButtonRoot = go.transform;
+		list.tabRequestFriend.startsChecked = false;
 		Button(go, "searchButton", "OnClickSearch");
 		Button(go, "returnButton", "OnReturn");
 		foreach (string button in new[] { "commentButton", "assistButton" })

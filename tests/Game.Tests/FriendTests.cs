@@ -38,7 +38,7 @@ public class FriendTests
 			string show = game.Run("show");
 			Assert.Contains("nickname [label: ゼノ]", show);
 			Assert.Contains("nickname [label: ソラ]", show);
-			game.Run("click Row(Clone)");
+			game.Run("click ゼノ");
 			Assert.Contains("確認好友申請嗎？", game.Run("show"));
 			game.Run("click yesButton");
 			Assert.Contains("已成為好友", game.Run("show"));
@@ -46,8 +46,8 @@ public class FriendTests
 			game.Run("click enterButton");
 			Assert.Equal("S106_Friend", game.currentScene);
 			show = game.Run("show");
-			Assert.Contains("nickname [label: ゼノ]", show);
-			Assert.DoesNotContain("nickname [label: ソラ]", show);
+			Assert.Contains("nickname [label: ソラ]", show);
+			Assert.DoesNotContain("nickname [label: ゼノ]", show);
 		}
 	}
 
@@ -62,19 +62,22 @@ public class FriendTests
 			Assert.Contains("nickname [label: アルト]", show);
 			Assert.Contains("nickname [label: ミリア]", show);
 			Assert.Contains("level [label: 25]", show);
-			game.Run("click Row(Clone)");
+			Assert.Contains("tabRequestFriend [checkbox: off]", show);
+			game.Run("click アルト");
 			Assert.Contains("解除此玩家的好友關係嗎？", game.Run("show"));
 			game.Run("click yesButton");
 			game.Run("click enterButton");
 			// The reloaded list draws the friend left.
 			show = game.Run("show");
 			Assert.Contains("friendNum [label: 1/20]", show);
-			Assert.Contains("nickname [label: アルト]", show);
-			Assert.DoesNotContain("ミリア", show);
-			// A sent request's row withdraws it.
+			Assert.Contains("nickname [label: ミリア]", show);
+			Assert.DoesNotContain("nickname [label: アルト]", show);
+			// A sent request's row withdraws it; its tab is the one on.
 			game.Run("click tabRequestFriend");
-			Assert.Contains("nickname [label: ルカ]", game.Run("show"));
-			game.Run("click Row(Clone)");
+			show = game.Run("show");
+			Assert.Contains("nickname [label: ルカ]", show);
+			Assert.Contains("tabFriend [checkbox: off]", show);
+			game.Run("click ルカ");
 			game.Run("click yesButton");
 			game.Run("click enterButton");
 			show = game.Run("show");
