@@ -315,7 +315,10 @@ public class QuestTests
 			Assert.Contains("_nameLabel [label: アリス]", show);
 			Assert.Contains("label_0010 [label: 足]", show);
 			game.Run("click _btnSkip");
-			Assert.DoesNotContain("_scenarioPlayerPrefab(Clone)", game.Run("show"));
+			show = game.Run("show");
+			Assert.DoesNotContain("_scenarioPlayerPrefab(Clone)", show);
+			// The rebuilt list's new mark stands on the two unplayed chapters, not on the played one.
+			Assert.Equal(3, show.Split("_isNewObject").Length);
 			// FinishQuest cleared the area: one of stage 2's three.
 			game.Run("click BackButton");
 			Assert.Contains("_clearCount [label: 1/3]", game.Run("show"));
