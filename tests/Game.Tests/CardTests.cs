@@ -48,14 +48,8 @@ public class CardTests
 			game.Run("click DeckBuildButton");
 			Assert.Equal("S104_Card", game.currentScene);
 		}
-		using (GameRun game = GameRun.Visited(dataPath))
+		using (GameRun game = GameRun.Restarted(dataPath))
 		{
-			game.Run("tap");
-			for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
-			{
-				game.Run("click OkButton");
-				game.Run("tap");
-			}
 			game.Run("click CardButton");
 			game.Run("click BuildButton");
 			string show = game.Run("show");

@@ -115,15 +115,8 @@ public class FriendTests
 			game.Run("click yesButton");
 			Assert.Contains("自我簡介編輯]", game.Run("show"));
 		}
-		using (GameRun game = GameRun.Visited(dataPath))
+		using (GameRun game = GameRun.Restarted(dataPath))
 		{
-			// The title's notice comes first on a later start.
-			game.Run("tap");
-			for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
-			{
-				game.Run("click OkButton");
-				game.Run("tap");
-			}
 			FriendList(game);
 			game.Run("click commentButton");
 			Assert.Contains("label [label: よろしくお願いします]", game.Run("show"));

@@ -151,6 +151,21 @@ public sealed class GameRun : IDisposable
 	}
 
 	/// <summary>
+	/// A later start of a run's saved data, tapped on through the title's notice to my page.
+	/// </summary>
+	public static GameRun Restarted(string dataPath)
+	{
+		GameRun game = Visited(dataPath);
+		game.Run("tap");
+		for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
+		{
+			game.Run("click OkButton");
+			game.Run("tap");
+		}
+		return game;
+	}
+
+	/// <summary>
 	/// A new empty folder for a run's saved data.
 	/// </summary>
 	public static string NewDataPath()

@@ -92,16 +92,10 @@ public class MenuTests
 			game.Run("drag 480 320 270 320");
 			game.Run("click BackButton");
 		}
-		using (GameRun game = GameRun.Visited(dataPath))
+		using (GameRun game = GameRun.Restarted(dataPath))
 		{
 			Type prefs = game.Type("UnityEngine.PlayerPrefs");
 			Assert.Equal(0f, (float)prefs.GetMethod("GetFloat").Invoke(null, new object[] { "BVolume", 1f }));
-			game.Run("tap");
-			for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
-			{
-				game.Run("click OkButton");
-				game.Run("tap");
-			}
 			game.Run("click MenuButton");
 			game.Run("click オプション");
 			// The option screen shows it again on its slider.
