@@ -168,6 +168,7 @@ public partial class GameServer
 			case "GetPossessedItems":
 			case "UsePossessedItems":
 			case "BuyImmediateEffect":
+			case "BuyShopItemOne":
 				ServeShop(call);
 				break;
 			case "PlayPayGacya":
@@ -591,13 +592,7 @@ public partial class GameServer
 					break;
 				default:
 				{
-					ItemInfo owned = user.items.Find(o => o.itemId == present.itemId);
-					if (owned == null)
-					{
-						owned = new ItemInfo { itemId = present.itemId };
-						user.items.Add(owned);
-					}
-					owned.itemCnt += present.itemNum;
+					GiveItem(user, present.itemId, present.itemNum);
 					items.Add(new ItemInfo { itemId = present.itemId, itemCnt = present.itemNum });
 					break;
 				}

@@ -4,7 +4,8 @@
 // is held; a price the user cannot pay answers status 1. The exchange's items (GetPossessedItems) are the seed's
 // items that the user holds; one used (UsePossessedItems) is held once less, one not held answers status 1.
 // The presents of the shop's level (GetShopInfo's shopPresents) are answered the first time only, and put in the
-// user's present box then. An immediate effect (BuyImmediateEffect) costs one orb, as the purchase dialog shows: the stamina
+// user's present box then. A skill book (BuyShopItemOne) is paid with the item map's price, in coins for its buyType 0, else
+// in orbs, and held once more. An immediate effect (BuyImmediateEffect) costs one orb, as the purchase dialog shows: the stamina
 // heal (type 1) fills the stamina, the battle time clear (2) ends the wait for the next dominion battle, the raid point heal
 // (7) fills the raid points; without an orb, or for another type, status 1.
 using System;
@@ -47,15 +48,24 @@ public partial class GameServer
 				}
 				else
 				{
-					ItemInfo owned = user.items.Find(o => o.itemId == product.itemId);
-					if (owned == null)
-					{
-						owned = new ItemInfo { itemId = product.itemId };
-						user.items.Add(owned);
-					}
-					owned.itemCnt++;
+					GiveItem(user, product.itemId, 1);
 				}
 				r.productItems = ProductsOf(user);
+				break;
+			}
+			case "BuyShopItemOne":
+			{
+				BuyShopItemOne.Response r = (BuyShopItemOne.Response)call.response;
+				int buyType = (int?)MapValue(ItemMap.FileName, "itemId", r.buyInfo.shopId, "buyType") ?? -1;
+				int price = r.buyInfo.cnt * ((int?)MapValue(ItemMap.FileName, "itemId", r.buyInfo.shopId, "buyPrice") ?? 0);
+				if (buyType == -1 || !Pay(user.userInfo, buyType == 0 ? 1 : 2, price))
+				{
+					r.status = 1;
+				}
+				else
+				{
+					GiveItem(user, r.buyInfo.shopId, r.buyInfo.cnt);
+				}
 				break;
 			}
 			case "GetPossessedItems":
@@ -132,6 +142,20 @@ public partial class GameServer
 			product.possessNum = owned != null ? owned.itemCnt : 0;
 		}
 		return products;
+	}
+
+	/// <summary>
+	/// The user holds count more of that item.
+	/// </summary>
+	private static void GiveItem(User user, int itemId, int count)
+	{
+		ItemInfo owned = user.items.Find(o => o.itemId == itemId);
+		if (owned == null)
+		{
+			owned = new ItemInfo { itemId = itemId };
+			user.items.Add(owned);
+		}
+		owned.itemCnt += count;
 	}
 
 	/// <summary>

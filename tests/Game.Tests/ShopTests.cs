@@ -132,9 +132,10 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ASkillBookChosenFromTheSkillPurchaseListIsBoughtForItsPrice()
+	public void ASkillBookChosenFromTheSkillPurchaseListIsBoughtForItsPriceAndKept()
 	{
-		using (GameRun game = GameRun.SignedIn())
+		string dataPath = GameRun.NewDataPath();
+		using (GameRun game = GameRun.SignedIn(dataPath))
 		{
 			// The shop's skill purchase card lists the skill books, each with its price.
 			game.Run("click ShopButton");
@@ -146,6 +147,14 @@ public class ShopTests
 			game.Run("click yesButton");
 			Assert.Contains("topMessage [label: 已購買道具\n馬上學習技能？]", game.Run("show"));
 			Assert.Equal(2200, GameRun.Member(game.userData, "vm"));
+		}
+		// The server kept the purchase: on a later start the coins are still spent and the book held twice.
+		using (GameRun game = GameRun.Restarted(dataPath))
+		{
+			Assert.Contains("_labelVM [label: 2200]", game.Run("show"));
+			game.Run("click MenuButton");
+			game.Run("click アイテム");
+			Assert.Contains("itemname [label: 氷結の書]\n              mFont\n            num [label: 2]", game.Run("show").Replace("\r", ""));
 		}
 	}
 
