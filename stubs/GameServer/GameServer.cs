@@ -360,9 +360,9 @@ public partial class GameServer
 		});
 	}
 
-	private static string Now()
+	private static string Now(double seconds = 0)
 	{
-		return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		return DateTime.Now.AddSeconds(seconds).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>

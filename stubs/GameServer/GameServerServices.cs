@@ -475,6 +475,10 @@ public partial class GameServer
 				((FriendRelease.Response)call.response).friends = user.friends.Count;
 				break;
 			}
+			case "FriendAssist":
+				// The next assist may be sent after the client's cooldown (TDDataManager.NextAssistDisableDuration).
+				((FriendAssist.Response)call.response).endDate = Now(TDDataManager.NextAssistDisableDuration);
+				break;
 			case "FriendMsgSend":
 			{
 				MessageInfo message = new MessageInfo();

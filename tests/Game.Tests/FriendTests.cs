@@ -124,6 +124,24 @@ public class FriendTests
 	}
 
 	[Fact]
+	public void AnAssistShowsTheNextAssistTimeAndDisablesItsButton()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			FriendList(game);
+			Assert.Contains("nextAssistTime [label: -- : -- : --]", game.Run("show"));
+			game.Run("click assistButton");
+			game.Run("click yesButton");
+			// The server's answer (FriendAssist) is the next time the assist may be sent: the list shows it and the button
+			// opens no dialog until then.
+			Assert.Matches("nextAssistTime \\[label: \\d{4}/\\d\\d/\\d\\d \\d\\d:\\d\\d:\\d\\d\\]", game.Run("show"));
+			game.Run("click enterButton");
+			game.Run("click assistButton");
+			Assert.DoesNotContain("全部發送友情點數？", game.Run("show"));
+		}
+	}
+
+	[Fact]
 	public void OnePresentThenAllAreReceived()
 	{
 		using (GameRun game = GameRun.SignedIn())
