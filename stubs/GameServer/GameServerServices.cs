@@ -279,7 +279,14 @@ public partial class GameServer
 				user.userInfo.comment = call.Get<string>("comment");
 				break;
 			case "ChangeAffiliation":
+				// The first change is free; a later one takes an orb, and without one it is refused.
+				if (user.userInfo.affiliationChange == 1 && !Pay(user.userInfo, 2, 1))
+				{
+					((ChangeAffiliation.Response)call.response).status = 1;
+					break;
+				}
 				user.userInfo.affiliation = call.Get<int>("affiliation");
+				user.userInfo.affiliationChange = 1;
 				break;
 			case "DominionRankingList":
 			{

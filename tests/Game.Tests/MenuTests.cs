@@ -223,6 +223,14 @@ public class MenuTests
 			// My page asks the server again: it kept the country.
 			game.Run("click BackButton");
 			Assert.Equal(4, (int)GameRun.Member(game.userData, "affiliation"));
+			// The first change was the free one: the second costs one orb.
+			game.Run("click MenuButton");
+			game.Run("click 所属国変更");
+			game.Run("click _btnChangeR");
+			game.Run("click _btnSelect");
+			Assert.Contains("_messageLabel [label: 消費寶珠１個", game.Run("show"));
+			game.Run("click YesButton");
+			Assert.Equal(4, (int)GameRun.Member(game.userData, "orbCnt"));
 		}
 	}
 
