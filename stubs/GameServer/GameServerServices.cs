@@ -168,6 +168,7 @@ public partial class GameServer
 			case "GetPossessedItems":
 			case "UsePossessedItems":
 			case "BuyImmediateEffect":
+			case "BuyShopItemOne":
 				ServeShop(call);
 				break;
 			case "PlayPayGacya":
@@ -278,7 +279,14 @@ public partial class GameServer
 				user.userInfo.comment = call.Get<string>("comment");
 				break;
 			case "ChangeAffiliation":
+				// The first change is free; a later one takes an orb, and without one it is refused.
+				if (user.userInfo.affiliationChange == 1 && !Pay(user.userInfo, 2, 1))
+				{
+					((ChangeAffiliation.Response)call.response).status = 1;
+					break;
+				}
 				user.userInfo.affiliation = call.Get<int>("affiliation");
+				user.userInfo.affiliationChange = 1;
 				break;
 			case "DominionRankingList":
 			{
@@ -474,6 +482,10 @@ public partial class GameServer
 				((FriendRelease.Response)call.response).friends = user.friends.Count;
 				break;
 			}
+			case "FriendAssist":
+				// The next assist may be sent after the client's cooldown (TDDataManager.NextAssistDisableDuration).
+				((FriendAssist.Response)call.response).endDate = Now(TDDataManager.NextAssistDisableDuration);
+				break;
 			case "FriendMsgSend":
 			{
 				MessageInfo message = new MessageInfo();
@@ -591,13 +603,7 @@ public partial class GameServer
 					break;
 				default:
 				{
-					ItemInfo owned = user.items.Find(o => o.itemId == present.itemId);
-					if (owned == null)
-					{
-						owned = new ItemInfo { itemId = present.itemId };
-						user.items.Add(owned);
-					}
-					owned.itemCnt += present.itemNum;
+					GiveItem(user, present.itemId, present.itemNum);
 					items.Add(new ItemInfo { itemId = present.itemId, itemCnt = present.itemNum });
 					break;
 				}

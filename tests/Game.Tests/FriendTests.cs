@@ -118,18 +118,29 @@ public class FriendTests
 			game.Run("click yesButton");
 			Assert.Contains("自我簡介編輯]", game.Run("show"));
 		}
-		using (GameRun game = GameRun.Visited(dataPath))
+		using (GameRun game = GameRun.Restarted(dataPath))
 		{
-			// The title's notice comes first on a later start.
-			game.Run("tap");
-			for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
-			{
-				game.Run("click OkButton");
-				game.Run("tap");
-			}
 			FriendList(game);
 			game.Run("click commentButton");
 			Assert.Contains("label [label: よろしくお願いします]", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void AnAssistShowsTheNextAssistTimeAndDisablesItsButton()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			FriendList(game);
+			Assert.Contains("nextAssistTime [label: -- : -- : --]", game.Run("show"));
+			game.Run("click assistButton");
+			game.Run("click yesButton");
+			// The server's answer (FriendAssist) is the next time the assist may be sent: the list shows it and the button
+			// opens no dialog until then.
+			Assert.Matches("nextAssistTime \\[label: \\d{4}/\\d\\d/\\d\\d \\d\\d:\\d\\d:\\d\\d\\]", game.Run("show"));
+			game.Run("click enterButton");
+			game.Run("click assistButton");
+			Assert.DoesNotContain("全部發送友情點數？", game.Run("show"));
 		}
 	}
 

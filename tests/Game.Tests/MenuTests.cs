@@ -92,16 +92,10 @@ public class MenuTests
 			game.Run("drag 480 320 270 320");
 			game.Run("click BackButton");
 		}
-		using (GameRun game = GameRun.Visited(dataPath))
+		using (GameRun game = GameRun.Restarted(dataPath))
 		{
 			Type prefs = game.Type("UnityEngine.PlayerPrefs");
 			Assert.Equal(0f, (float)prefs.GetMethod("GetFloat").Invoke(null, new object[] { "BVolume", 1f }));
-			game.Run("tap");
-			for (int i = 0; i < 3 && game.currentScene != "S102_MyPage"; i++)
-			{
-				game.Run("click OkButton");
-				game.Run("tap");
-			}
 			game.Run("click MenuButton");
 			game.Run("click オプション");
 			// The option screen shows it again on its slider.
@@ -229,6 +223,14 @@ public class MenuTests
 			// My page asks the server again: it kept the country.
 			game.Run("click BackButton");
 			Assert.Equal(4, (int)GameRun.Member(game.userData, "affiliation"));
+			// The first change was the free one: the second costs one orb.
+			game.Run("click MenuButton");
+			game.Run("click 所属国変更");
+			game.Run("click _btnChangeR");
+			game.Run("click _btnSelect");
+			Assert.Contains("_messageLabel [label: 消費寶珠１個", game.Run("show"));
+			game.Run("click YesButton");
+			Assert.Equal(4, (int)GameRun.Member(game.userData, "orbCnt"));
 		}
 	}
 
