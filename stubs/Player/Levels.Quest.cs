@@ -150,10 +150,7 @@ public static partial class Levels
 		List<GameObject> icons = new List<GameObject>();
 		foreach (string icon in new[] { "AtkUp", "AtkDown", "SpeedUp", "SpeedDown", "MoveUp", "MoveDown" })
 		{
-			// Parts of the prefab, as the prefab holds them (a scene object cannot stand in a prefab).
-			GameObject statusIcon = Prefab("TDUnitManager/SMUnit/" + icon, typeof(UISprite));
-			statusIcon.transform.parent = prefab.transform;
-			icons.Add(statusIcon);
+			icons.Add(Make(icon, prefab.transform, typeof(UISprite)));
 		}
 		Set(prefab.GetComponent<SMUnit>(), "_statusIcon", icons);
 		// Its touch takes taps on its own box (a cell's size), seen by the quest camera, and passes them on as the

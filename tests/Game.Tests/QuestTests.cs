@@ -133,6 +133,14 @@ public class QuestTests
 			StartBattle(game, 2);
 			string show = game.Run("show");
 			Assert.Contains("Unit00001", show);
+			// The unit holds its six status icons (hidden while no enchantment is on it).
+			object unit = game.Type("UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(System.Type) }).Invoke(null, new object[] { game.Type("SMUnit") });
+			System.Collections.IList icons = (System.Collections.IList)GameRun.Member(unit, "statusIcon");
+			Assert.Equal(6, icons.Count);
+			foreach (object icon in icons)
+			{
+				Assert.Same(GameRun.Member(unit, "transform"), GameRun.Member(GameRun.Member(icon, "transform"), "parent"));
+			}
 			// The area script's three enemies come in two waves; the unit stops the one on its line, the others reach
 			// the base: none is left, which wins the area (enemy annihilation).
 			game.Run("wait 1000");
