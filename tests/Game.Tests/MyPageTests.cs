@@ -78,6 +78,20 @@ public class MyPageTests
 	}
 
 	[Fact]
+	public void ATapOnTheNavigatorShowsOneOfHerTouchLines()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// She stands at the screen's right foot; a tap on her puts a touch line in her balloon in place of her greeting.
+			Regex balloon = new Regex("_label_Balloon \\[label: (.+)\\]");
+			string greeting = balloon.Match(game.Run("show")).Groups[1].Value;
+			game.Run("tap 835 30");
+			Match line = balloon.Match(game.Run("show"));
+			Assert.True(line.Success && line.Groups[1].Value != greeting);
+		}
+	}
+
+	[Fact]
 	public void TheNextDayInARowTheLoginBonusStampsItsDayAndOpensItsDetail()
 	{
 		string dataPath = GameRun.NewDataPath();
