@@ -3,8 +3,9 @@
 // answer is a blank object, so calls on it are answered the same way), but for the push registration
 // and the word check, which the activity answers by a message: the push registration with an empty id
 // (no push service here), the word check a frame later with "true" (no NG-word list here, so no NG word
-// is found), a serial's issue a frame later with a new serial. Booting another app answers false (no
-// app is installed here); the other serial calls (refSerial, useSerial) are not answered.
+// is found), a serial's issue a frame later with a new serial, a serial's check a frame later with a failure
+// (the partner app that would use it is not installed here). Booting another app answers false (no app is
+// installed here); useSerial is not answered.
 using System;
 
 namespace UnityEngine
@@ -41,24 +42,30 @@ namespace UnityEngine
 		{
 			if (methodName == "wordCheck" && args.Length > 1) {
 				// wordCheck(word, name): the activity answers OnReceiveWordCheck to the named object.
-				GameObject target = GameObject.Find(args[1] as string);
-				MonoBehaviour script = target != null ? target.GetComponent<MonoBehaviour>() : null;
-				if (script != null) {
-					script.StartCoroutine(SendLater(target, "OnReceiveWordCheck", "true"));
-				}
+				AnswerLater(args[1], "OnReceiveWordCheck", "true");
 			}
 			if (methodName == "issueSerial" && args.Length > 1) {
 				// issueSerial(campKey, name): the activity issues a new serial and answers OnReceiveIssueSerial
 				// ("success:<serial>") to the named object.
-				GameObject target = GameObject.Find(args[1] as string);
-				MonoBehaviour script = target != null ? target.GetComponent<MonoBehaviour>() : null;
-				if (script != null) {
-					script.StartCoroutine(SendLater(target, "OnReceiveIssueSerial", "success:" + Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant()));
-				}
+				AnswerLater(args[1], "OnReceiveIssueSerial", "success:" + Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant());
+			}
+			if (methodName == "refSerial" && args.Length > 2) {
+				// refSerial(campKey, serial, name): the activity answers OnReceiveRefSerial to the named object,
+				// its result word after the call's name ("refSerial fail:<reason>"); no partner app used the serial.
+				AnswerLater(args[2], "OnReceiveRefSerial", "refSerial fail:連動APP尚未使用序號");
 			}
 		}
 
 		/// A message from the Java side reaches the named object on the main thread, in a later frame.
+		static void AnswerLater(object name, string methodName, string value)
+		{
+			GameObject target = GameObject.Find(name as string);
+			MonoBehaviour script = target != null ? target.GetComponent<MonoBehaviour>() : null;
+			if (script != null) {
+				script.StartCoroutine(SendLater(target, methodName, value));
+			}
+		}
+
 		static System.Collections.IEnumerator SendLater(GameObject target, string methodName, string value)
 		{
 			yield return null;

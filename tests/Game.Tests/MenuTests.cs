@@ -233,7 +233,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ASerialIsIssuedForACampaignAndKeptByTheServer()
+	public void ASerialIsIssuedForACampaignKeptByTheServerAndItsClaimIsAnswered()
 	{
 		using (GameRun game = AtTheMenu())
 		{
@@ -243,6 +243,10 @@ public class MenuTests
 			game.Run("click 00001_reward/Row(Clone)/_rightButton");
 			Assert.Contains("_titleLabel [label: 連動APP未下載]", game.Run("show"));
 			game.Run("click YesButton");
+			// A claim: the plug-in's check finds the serial not used, as no partner app is here; the screen says so.
+			game.Run("click 00001_reward/Row(Clone)/_leftButton");
+			Assert.Contains("_messageLabel [label: APP連動更新失敗。", game.Run("show"));
+			game.Run("click OkButton");
 			game.Run("click BackButton");
 			game.Run("click BackButton");
 			object campaign = ((System.Collections.IList)GameRun.Member(game.Static("TDDataManager", "instance"), "appserialData"))[0];
