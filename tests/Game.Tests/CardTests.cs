@@ -307,6 +307,8 @@ public class CardTests
 				.Invoke(null, new object[] { game.Type("UIRoot_S123_CardLibrary") });
 			// The cards that the table's drawn rows show, in the rows' order.
 			object table = GameRun.Member(GameRun.Member(library, "_container"), "table");
+			// Every card of the map is listed after the sort: each has an attack type of a listed category.
+			Assert.Equal(18, ((Array)GameRun.Member(GameRun.Member(library, "_container"), "contentDatas")).Length);
 			Func<int[]> drawnCards = () => ((Array)table.GetType().GetMethod("GetComponentsInChildren", Type.EmptyTypes)
 				.MakeGenericMethod(game.Type("S123_LibraryListItemWidget")).Invoke(table, null)).Cast<object>()
 				.Select(row => (int)GameRun.Member(GameRun.Member(GameRun.Member(row, "cardData"), "map"), "cardId")).ToArray();
