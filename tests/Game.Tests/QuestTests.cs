@@ -101,6 +101,12 @@ public class QuestTests
 			object userData = game.userData;
 			Assert.Equal(16, GameRun.Member(userData, "actPt"));
 			Assert.Equal("AreaScript_001_001", GameRun.Member(game.Static("TDQuestManager", "instance"), "scriptName"));
+			// Each effect the battle asks for is in the effect map, so each has its preloaded copies.
+			object effects = game.Static("TDEffectManager", "instance");
+			foreach (int id in new[] { 12, 13, 21, 24, 31, 32, 33, 42, 43, 44, 45, 46, 64 })
+			{
+				Assert.True((int)effects.GetType().GetMethod("GeCreatedCount").Invoke(effects, new object[] { id }) > 0);
+			}
 		}
 	}
 
