@@ -66,9 +66,7 @@ public partial class GameServer
 				card.cardId = evolutionId;
 				card.level = 1;
 				card.exp = 0;
-				card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
-				card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
-				card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
+				MapStats(card);
 				user.cards.Remove(material);
 				r.card = card;
 				r.vm = user.userInfo.vm;

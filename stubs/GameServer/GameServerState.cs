@@ -334,12 +334,20 @@ public partial class GameServer
 		card.seqId++;
 		card.cardId = cardId;
 		card.level = 1;
-		card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
-		card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
-		card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
+		MapStats(card);
 		card.createDate = Now();
 		user.cards.Add(card);
 		return card;
+	}
+
+	/// <summary>
+	/// The card map's stats of the card's id (hp, atk, normal skill), as a new or an evolved card holds them.
+	/// </summary>
+	private void MapStats(CardInfo card)
+	{
+		card.hp = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "hp") ?? 0;
+		card.atk = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "atk") ?? 0;
+		card.normalSkId = (int?)MapValue(CardMap.FileName, "cardId", card.cardId, "nomalSkillId") ?? 0;
 	}
 
 	/// <summary>
