@@ -93,8 +93,8 @@ public class AlignmentUITable : UITable
             else
             {
                 pos.y = y + b.extents.y - b.center.y;
-                pos.y += ((b.max.y - b.min.y) - (rb.max.y - rb.min.y)) * 0.5f;
-                pos.y -= padding.y;
+                pos.y -= ((b.max.y - b.min.y) - (rb.max.y - rb.min.y)) * 0.5f;
+                pos.y += padding.y;
             }
 
             // Each column advances by its widest child plus padding on both sides.

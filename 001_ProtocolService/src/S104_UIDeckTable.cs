@@ -92,7 +92,7 @@ public class S104_UIDeckTable : UITable
 			else
 			{
 				pos.y = y + b.extents.y - b.center.y;
-				pos.y += (((b.max.y - b.min.y) - (fbr.max.y - fbr.min.y)) * 0.5f) - padding.y;
+				pos.y -= (((b.max.y - b.min.y) - (fbr.max.y - fbr.min.y)) * 0.5f) - padding.y;
 			}
 
 			x += ((fb.max.x - fb.min.x) + (padding.x * 2f));

@@ -75,7 +75,7 @@ public class TDUITable : UITable
 			else
 			{
 				pos.y = y + b.extents.y - b.center.y;
-				pos.y += (b.max.y - b.min.y - bc.max.y + bc.min.y) * 0.5f - padding.y;
+				pos.y -= (b.max.y - b.min.y - bc.max.y + bc.min.y) * 0.5f - padding.y;
 			}
 			// Advances by the whole column width, so every cell in a column takes the width of its
 			// widest child.
