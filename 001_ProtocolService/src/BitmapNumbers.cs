@@ -71,12 +71,11 @@ public class BitmapNumbers : AlignmentUITable {
 				}
 			}
 			
-			// The flag is cleared on every set, but the display only refreshes when the value
-			// changes.
-			_isCounterStop = false;
+			// The flag is cleared and the display refreshes only when the value changes.
 			if (_value != value)
 			{
 				_value = value;
+				_isCounterStop = false;
 				
 				// Values at or above the limit show all nines, and the stop sprite when one is
 				// assigned.
@@ -153,9 +152,16 @@ public class BitmapNumbers : AlignmentUITable {
 		{
 		    // Before NGUI's Start has run, nothing is drawn; OnEnable redraws once the object is
 		    // enabled.
+			if (_caption != null)
+				_caption.gameObject.SetActiveRecursively(true);
+			
+			if (_unit != null)
+				_unit.gameObject.SetActiveRecursively(true);
+			
 		    if(!mStarted) 
 				return;
 
+		    bool isLeading = true;
 		    for (int index = 0; index < _numbers.Count; index++)
 		    {
 			    if (index >= _n.Count || index < 0)
@@ -164,9 +170,11 @@ public class BitmapNumbers : AlignmentUITable {
 		        int integer = _n[index];
 		        
 		        TDGameObjectUtility.ChangeSpriteName(number, integer.ToString());
-				// Without zero padding, zero digits are hidden except the last, so a zero value
+		        if (integer != 0)
+		            isLeading = false;
+				// Without zero padding, leading zero digits are hidden except the last, so a zero value
 				// still shows one digit.
-				if (!_isZeroPadding && integer == 0 && index != _numbers.Count - 1)
+				if (!_isZeroPadding && isLeading && integer == 0 && index != _numbers.Count - 1)
 		    	{
 		    		number.gameObject.SetActiveRecursively(false);
 		    	}
