@@ -114,7 +114,7 @@ public class CardContainer : MonoBehaviour
 		try{
             // An unknown card gives -1; RemoveAt(-1) then throws and is caught below.
             int i = _cardList.FindIndex(0, _cardList.Count, (Card c) => { return c == card; });
-            if (_cardList.Count > i)
+            if (i >= 0 && _cardList.Count > i)
             {
                 for (int j = i + 1; j < _cardList.Count; ++j)
                 {
