@@ -160,14 +160,16 @@ public static class ChainTypeExt
 
 	public static ChainType RecieveResponse(this ChainType type, ProtocolService.ProtocolServiceBase service, S110_ChainDialog dialog = null)
 	{
-		// The hard cast assumes a RalbenorChain service; any other service type throws here before
-		// the switch.
-		ProtocolService.RalbenorChain ralbenorChain = (ProtocolService.RalbenorChain)((object)service);
+		// The cast yields null for any service type other than RalbenorChain.
+		ProtocolService.RalbenorChain ralbenorChain = service as ProtocolService.RalbenorChain;
 		CommonDebug.Log("ChainType.RecieveResponse service.ToString = " + service.ToString());
 		CommonDebug.Log("ChainType.RecieveResponse service.resultCode = " + service.resultCode);
 		CommonDebug.Log("ChainType.RecieveResponse service.responseObject = " + service.responseObject.ToString());
-		CommonDebug.Log("ChainType.RecieveResponse service.responseObject = " + ralbenorChain.response.userId);
-		CommonDebug.Log("ChainType.RecieveResponse service.responseObject = " + ralbenorChain.response.status);
+		if (ralbenorChain != null)
+		{
+			CommonDebug.Log("ChainType.RecieveResponse service.responseObject = " + ralbenorChain.response.userId);
+			CommonDebug.Log("ChainType.RecieveResponse service.responseObject = " + ralbenorChain.response.status);
+		}
 		switch (type)
 		{
 		case ChainType.TWITTER_INPUT_PIN:
