@@ -46,11 +46,11 @@ public class CommonTouchMessage : CommonMessage
         // Childrenオプション
         if (_includeChildren == true)
         {
-	        // GetComponentsInChildren includes the target itself, so with children enabled the
-	        // target receives the message twice.
+	        // GetComponentsInChildren includes the target itself, so the target is
+	        // skipped here as it has already received the message.
 	        foreach (Transform t in _target.GetComponentsInChildren<Transform>())
 			{
-				if (t != null && t.gameObject != null)
+				if (t != null && t.gameObject != null && t.gameObject != _target)
 				{
                 	t.gameObject.SendMessage(_methodName, 
                 	            eventData, SendMessageOptions.DontRequireReceiver);
