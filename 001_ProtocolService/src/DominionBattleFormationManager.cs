@@ -477,8 +477,9 @@ public class DominionBattleFormationManager : MonoBehaviour
 
 				if (card != null)
 				{
-					// This lookup throws if a placed card has no auto placement entry.
-					if (i != _autoFormations[card.seqId])
+					// Cards without an auto placement entry are cleared from the grid as well.
+					int autoCell;
+					if (!_autoFormations.TryGetValue(card.seqId, out autoCell) || i != autoCell)
 					{
 						_gridFormation[i] = null;
 					}
