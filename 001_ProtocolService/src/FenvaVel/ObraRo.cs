@@ -104,14 +104,14 @@ namespace FenvaVel
 							loadOnStart = false;
 							backButtonEnable = false;
 	
+							OnCallBackDefault += delegate(ObraRo_RESULT result, string value, string message) { 
+									Debug.Log("CMSDK: Protocol receive: " + result + " " + value + " " + message);
+							};
+	
 							for(ObraRo_PROTOCOL i=ObraRo_PROTOCOL.LOGIN; i<ObraRo_PROTOCOL.MAX; ++i)
 							{
 									CallBack.Add(i, OnCallBackDefault);
 							}
-	
-							OnCallBackDefault += delegate(ObraRo_RESULT result, string value, string message) { 
-									Debug.Log("CMSDK: Protocol receive: " + result + " " + value + " " + message);
-							};
 	
 							m_Funcs.Add(ObraRo_PROTOCOL.LOGIN, new CMNetworkFunc(false, login_url, string.Empty));
 							m_Funcs.Add(ObraRo_PROTOCOL.BILLING, new CMNetworkFunc(false, billing_url, string.Empty));
@@ -168,7 +168,7 @@ namespace FenvaVel
 
 				public void UnRegisterCallBack(ObraRo_PROTOCOL a_protocol, CMMessageDelegate a_func)
 				{
-						CallBack.Remove(a_protocol);
+						CallBack[a_protocol] = OnCallBackDefault;
 				}
 
 				void OnReceived(UniWebView webView, UniWebViewMessage message)
