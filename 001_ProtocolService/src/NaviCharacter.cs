@@ -253,7 +253,7 @@ public class NaviCharacter : MonoBehaviour
 
         CharacterPositions chara8 = new CharacterPositions();
         chara8.positions.Add(1,
-            new CharacterPosition(new Vector3(685, -401, -100), new Vector3(-387, -401, -100), new Vector3(67, -401, -100),
+            new CharacterPosition(new Vector3(-685, -401, -100), new Vector3(-387, -401, -100), new Vector3(67, -401, -100),
                 new Vector3(387, -401, -100), new Vector3(685, -401, -100)));
         chara8.positions.Add(2,
             new CharacterPosition(new Vector3(-723, -353, -100), new Vector3(-347, -353, -100), new Vector3(27, -353, -100),
