@@ -815,9 +815,9 @@ public class NaviMessage : MonoBehaviour
 		if ( tagStr != null )
 		{
 			Wait tag = TDFileUtility.SerializeXML <Wait>( tagStr );
-			// float.Parse uses the current culture, so the decimal separator must match the device
-			// locale. A missing or malformed value throws here.
-			_waitDuration = float.Parse(tag.duration);
+			// The value is parsed with the invariant culture, so a dot is the decimal separator.
+			// A missing or malformed value throws here.
+			_waitDuration = float.Parse(tag.duration, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		return true;
