@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -290,7 +291,7 @@ public class NavigateMessage : MonoBehaviour
 			symbolData = null;
 		}
 
-		if(symbolData != null)
+		if(symbolData != null && !(i < length && chars[i] == ';'))
 		{
 			// On a known symbol, skips forward to the ';'. If there is no ';', this runs to the
 			// end of the text and the rest of the message is consumed.
@@ -497,9 +498,9 @@ public class NavigateMessage : MonoBehaviour
 		if(tagStr != null)
 		{
 			Wait wait = TDFileUtility.SerializeXML<Wait>(tagStr);
-			// float.Parse uses the current culture and throws on text that cannot be parsed. A
+			// float.Parse uses the invariant culture and throws on text that cannot be parsed. A
 			// closing </wait> does nothing.
-			_waitDuration = float.Parse(wait.duration);
+			_waitDuration = float.Parse(wait.duration, CultureInfo.InvariantCulture);
 		}
 
 		return true;
