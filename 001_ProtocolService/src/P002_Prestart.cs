@@ -32,6 +32,8 @@ public class P002_Prestart : P000_QuestPhaseBase {
 
 	private P002_Prestart.PrestartPhase _psPhase;
 
+	private bool _bgmLoadFinished;
+
 	[SerializeField] private S201_ConditionWindow _conditionWindow;
 
 	[SerializeField] private S201_BattleCondition _battleCond;
@@ -165,11 +167,12 @@ public class P002_Prestart : P000_QuestPhaseBase {
 				TDSoundManager sound = TDSoundManager.Instance;
 				string BGMName = TDSoundManager.GetBGMFileName(qm.bgmName);
 				AssetBundleLoader abl = AssetBundleLoader.instance;
+				_bgmLoadFinished = false;
 				abl.LoadAsset(BGMName, new AssetBundleLoader.LoadAssetHandler(OnLoadedBGM), null, null, BGMName);
 				
-				// Waits until OnLoadedBGM has registered the clip. If the load fails, this wait
-				// never ends.
-				while(!sound.ExistBGM(BGMName)) {
+				// Waits until OnLoadedBGM has been called. If the load fails, the quest starts
+				// without BGM.
+				while(!_bgmLoadFinished && !sound.ExistBGM(BGMName)) {
 					yield return 0;
 				}
 				
@@ -218,6 +221,7 @@ public class P002_Prestart : P000_QuestPhaseBase {
 	}
 
 	public void OnLoadedBGM(Object asset, object data = null) {
+		_bgmLoadFinished = true;
 		if(asset != null) {
 			TDSoundManager sound = TDSoundManager.Instance;
 			AudioClip clip = asset as AudioClip;

@@ -29,6 +29,7 @@ public class Tutorial_QuestBattle_P002_PreStart : Tutorial_QuestBattle_P000_Base
     
     private bool _prestart = false;
     private PrestartPhase _psPhase = PrestartPhase.None;
+    private bool _bgmLoadFinished;
     public event Action<PrestartPhase> onStartPhase;
     public event Action<PrestartPhase> onFinishPhase;
     
@@ -215,9 +216,10 @@ public class Tutorial_QuestBattle_P002_PreStart : Tutorial_QuestBattle_P000_Base
                     TDSoundManager sound = TDSoundManager.Instance;
                     string BGMName = TDSoundManager.GetBGMFileName (qm.bgmName);
                     var abl = AssetBundleLoader.instance;
+                    _bgmLoadFinished = false;
                     abl.LoadAsset
                         (BGMName, new AssetBundleLoader.LoadAssetHandler(OnLoadedBGM),null,null,BGMName);
-                    while (!sound.ExistBGM (BGMName)) {
+                    while (!_bgmLoadFinished && !sound.ExistBGM (BGMName)) {
                         yield return 0;
                     }
                     sound.PlayBGM (BGMName,true, 3.0f);
@@ -289,6 +291,7 @@ public class Tutorial_QuestBattle_P002_PreStart : Tutorial_QuestBattle_P000_Base
 
     public void OnLoadedBGM (UnityEngine.Object asset, object data = null)
     {
+        _bgmLoadFinished = true;
         if (asset != null)
         {
             var	sm = TDSoundManager.Instance;
