@@ -3020,7 +3020,7 @@ public class P003_Playing : P000_QuestPhaseBase
 
     private void OnClickSpeedButton()
     {
-        if (_isSpeedUp)
+        if (!_isSpeedUp)
         {
             this.SetTimeScale(speedUpSpeed);
         }
