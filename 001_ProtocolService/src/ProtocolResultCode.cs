@@ -31,7 +31,6 @@ public enum ProtocolResultCode {
 /// </summary>
 public enum ProtocolRuleParamaterError{
 	None             = 0,
-	Nothing          = None, //!< エラーなし (None の別名)
 	NullParamater    = 1, //!< ヌルパラメータ
 	LessMinValue     = 2, //!< 最低値未満
 	OverMaxValue     = 3, //!< 最大値超過

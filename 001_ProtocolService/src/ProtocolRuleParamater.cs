@@ -40,9 +40,9 @@ public abstract class ProtocolRuleParamater
 	public virtual ProtocolRuleParamaterError CheckParamater(object paramater)
 	{
 		// Only null is checked here. Null passes when enabledNull is set, and every non-null value
-		// yields Nothing.
+		// yields None.
 		return ( paramater != null || this.enabledNull ) ?
-				ProtocolRuleParamaterError.Nothing :
+				ProtocolRuleParamaterError.None :
 				ProtocolRuleParamaterError.NullParamater;
 	}
 }

@@ -34,7 +34,7 @@ public class ProtocolRuleParamater_Array : ProtocolRuleParamater
 	{
 		// Only the base null rule is applied here, so any non-null value passes.
 		ProtocolRuleParamaterError errorResult = base.CheckParamater(paramater);
-		if( errorResult != ProtocolRuleParamaterError.Nothing ) {
+		if( errorResult != ProtocolRuleParamaterError.None ) {
 			return errorResult;
 		}
 		return errorResult;

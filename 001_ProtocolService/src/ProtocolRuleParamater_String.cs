@@ -39,7 +39,7 @@ public class ProtocolRuleParamater_String : ProtocolRuleParamater
 	{
 		ProtocolRuleParamaterError errorResult = base.CheckParamater(paramater);
 		// A null allowed by enabledNull returns here, before ToString is called.
-		if( errorResult != ProtocolRuleParamaterError.Nothing ) {
+		if( errorResult != ProtocolRuleParamaterError.None ) {
 			return errorResult;
 		}
 		
