@@ -38,14 +38,13 @@ public class ProtocolRuleParamater_Number : ProtocolRuleParamater
 	public override ProtocolRuleParamaterError CheckParamater (object paramater)
 	{
 		ProtocolRuleParamaterError errorResult = base.CheckParamater(paramater);
-		// The null check runs first, so a null allowed by enabledNull returns Nothing before the
-		// cast below.
-		if( errorResult != ProtocolRuleParamaterError.Nothing ) {
+		// The null check runs first; a null allowed by enabledNull passes it and converts to 0
+		// below.
+		if( errorResult != ProtocolRuleParamaterError.None ) {
 			return errorResult;
 		}
-		// The unboxing cast needs a boxed float exactly; a boxed int or double throws
-		// InvalidCastException.
-		float NumberParamater = (float)paramater;
+		// The conversion accepts any boxed numeric type, such as int, float or double.
+		float NumberParamater = System.Convert.ToSingle(paramater);
 		// Both bounds are inclusive, and each applies only when its flag is set. The minimum is
 		// checked first.
 		if( isMinValue && NumberParamater < minValue ) {
