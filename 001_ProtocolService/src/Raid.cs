@@ -346,8 +346,8 @@ public class Raid : MonoBehaviour {
         Debug.Log("RaidUpdateInfo");
         TDDataManager dm = TDDataManager.instance;
         TDRaidData rd = dm.raidData;
-        // Reads bosses.Count before the null check below, so a null bosses list throws here.
-        _noBossLabel.gameObject.SetActiveRecursively (rd.bosses.Count == 0);
+        // A null bosses list counts as empty, so the label is shown.
+        _noBossLabel.gameObject.SetActiveRecursively (rd.bosses == null || rd.bosses.Count == 0);
 
         if (rd.bosses != null) {
             _bossContainer.SetContents (rd.bosses.ToArray ());
