@@ -56,6 +56,7 @@ public class RaidBattlePlayer : MonoBehaviour {
     private BaseUnit raidBossUnit;
 	public bool raidResultBGM = false;
     private bool isSkipbattle = false;
+	private bool _bgmLoadFinished;
 	private bool isLoadingCard = false;
 	private long dealDamage = 0;
 	private bool isDroppingItem = false;
@@ -145,9 +146,10 @@ public class RaidBattlePlayer : MonoBehaviour {
 		var sound		= TDSoundManager.Instance;
 		var BGMName		= TDSoundManager.GetBGMFileName(TDSoundManager.BGM_BossQuest);
 		var abl			= AssetBundleLoader.instance;
+		_bgmLoadFinished = false;
 		abl.LoadAsset(BGMName, OnLoadedBGM, null, null, BGMName, true, true);
 		// リソース取得終了待ち
-		while (!sound.ExistBGM(BGMName))
+		while (!_bgmLoadFinished && !sound.ExistBGM(BGMName))
 			yield return 0;
 
 		// A BGM failure is only logged, with an alert in debug builds, so the battle still plays
@@ -244,7 +246,8 @@ public class RaidBattlePlayer : MonoBehaviour {
 		// effects are left as they are at that moment.
 		if (this.isSkipbattle) yield break;
 		yield return new WaitForSeconds(0.2f);
-		// raidBossUnit is null if SetUnit failed, and this line is then reached without a check.
+		// raidBossUnit is null if SetUnit failed; the coroutine then stops as it does on skip.
+		if (raidBossUnit == null) yield break;
 		if (raidBossUnit.hasAnimation("Start")) {
 			Invoke("PlayBossCry", 0.5f);
 			raidBossUnit.Play("Start", 1);
@@ -573,6 +576,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 	}
 	
 	private void OnLoadedBGM(Object asset, object data = null) {
+		_bgmLoadFinished = true;
 		if (asset != null) {
 			var sound= TDSoundManager.Instance;
 			
@@ -680,7 +684,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 							}
 						}
                     }
-					else count = 1;
+					else { divCount = divNum = 1; count = 1; }
                     break;
 				case RewardType.Item:
 				case RewardType.Skill:
