@@ -111,7 +111,7 @@ public class RaidResultScoreContent : MonoBehaviour
 			float t = time / duration;
 			// The enum value minus 1 gives -1, 0 or +1 to shift the clip centre; the rectangle is
 			// set before size grows, so it lags one frame.
-			panel.clipRange = new Vector4(size.x / 2.0f * ((int)direction-1), size.y / 2.0f * ((int)style-1), size.x, size.y);
+			panel.clipRange = new Vector4(style == Style.Horizontal ? size.x / 2.0f * ((int)direction-1) : 0.0f, style == Style.Vertical ? size.y / 2.0f * ((int)direction-1) : 0.0f, size.x, size.y);
 			switch(style)
 			{
 			case Style.Horizontal :
