@@ -71,6 +71,8 @@ public class S103_EndlessTabRanking : MonoBehaviour
     {
         data       = TDDataManager.instance.currentEndlessData;
         maxRankCnt = data.maxRankCnt;
+        currentMin = 0;
+        currentMax = 0;
         top10.text = "TOP" + data.rankingCount.ToString();
         top10s.text = "TOP" + data.rankingCount.ToString();
         OnSelectedTop10();
