@@ -130,14 +130,14 @@ public class S104_CardBuildDeck : CardSelectorSettings
 		S104_UITableCardItem cardItem = children[changeCard.role - 1].GetComponent<S104_UITableCardItem>();
 		cardItem.card = changeCard;
 		
-		// Assumes a card already occupies this role; an empty slot gives null and the cost update
-		// below throws.
+		// An empty slot gives null, in which case no outgoing cost is subtracted
+		// below.
 		TDCardData exceptCard = deckData.Find(o => o.role == changeCard.role);
 		
 		
 		// Cost is kept as a running total: subtract the outgoing card, add the incoming one, so it
 		// always equals the sum over deckData.
-		deckCost -= exceptCard.deckCost;
+		if(exceptCard != null) deckCost -= exceptCard.deckCost;
 		deckData.Remove(exceptCard);
 		deckCost += changeCard.deckCost;
 		deckData.Add(changeCard);
@@ -256,8 +256,9 @@ public class S104_CardBuildDeck : CardSelectorSettings
 				isAdviced = true;
 			}
 			else {
-				// The early return skips HideIndicator, leaving the loading indicator shown behind
-				// the dialog.
+				// The loading indicator is hidden before the early return so it does not stay
+				// behind the dialog.
+				TDSceneManager.instance.indicator.HideIndicator();
 				TDSceneManager.instance.ShowAlertDialog(DialogStyle.AlertDialog, null, gameObject, "隊伍編成失敗", "隊伍自動編成");
 				return;
 			}
