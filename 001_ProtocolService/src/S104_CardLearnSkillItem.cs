@@ -141,17 +141,20 @@ public class S104_CardLearnSkillItem : S104_ItemSelectorSettings
         }
 
         // The card list is rebuilt only when the new skill's category differs from the old one,
-        // since the category decides which cards show. Both items must have skill maps here.
+        // since the category decides which cards show. If either item has no skill map the list is rebuilt.
         bool reset = true;
         if (_targetItemData != null)
         {
             SkillMap skillOld = _targetItemData.getSkillMap();
             SkillMap skillNew = itemData.getSkillMap();
-            AtkTypeCategory typeOld = TDCardUtility.GetAtkTypeCategory((AtkType)skillOld.atkType);
-            AtkTypeCategory typeNew = TDCardUtility.GetAtkTypeCategory((AtkType)skillNew.atkType);
-            if (typeOld == typeNew)
+            if (skillOld != null && skillNew != null)
             {
-                reset = false;
+                AtkTypeCategory typeOld = TDCardUtility.GetAtkTypeCategory((AtkType)skillOld.atkType);
+                AtkTypeCategory typeNew = TDCardUtility.GetAtkTypeCategory((AtkType)skillNew.atkType);
+                if (typeOld == typeNew)
+                {
+                    reset = false;
+                }
             }
         }
         if (reset)
