@@ -203,7 +203,7 @@ public class S104_CardSell : CardSelectorSettings {
 			// stays correct only if every change to the selection goes through this method.
 			totalvm -= cardData.sellVm;
             cardData.uiSelected = false;
-            sellCards.Remove(cardData);
+            sellCards.RemoveAll(c => c.seqId == cardData.seqId);
         }
         else
         {
