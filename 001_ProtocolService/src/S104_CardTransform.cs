@@ -166,7 +166,7 @@ public class S104_CardTransform : CardSelectorSettings
 			// with 30 and 50 selected it reads 80, and deselecting the 50 leaves 30.
 			totalRuru -= cardData.ruruValue;
 			cardData.uiSelected = false;
-			TransformCards.Remove(cardData);
+			TransformCards.RemoveAll(c => c.seqId == cardData.seqId);
 		}
 		else
 		{
