@@ -48,7 +48,8 @@ public class S104_DragDropItem : MonoBehaviour
 					S104_CardBuildDeck buildDeck = UnityEngine.Object.FindObjectOfType(typeof(S104_CardBuildDeck)) as S104_CardBuildDeck;
 					if (buildDeck != null)
 					{
-						buildDeck.skillLabel.text = SkillMap.GetSkill(_card.leaderSkillId).skillName;
+						SkillMap leaderSkill = SkillMap.GetSkill(_card.leaderSkillId);
+						buildDeck.skillLabel.text = leaderSkill != null ? leaderSkill.skillName : "無";
 					}
 				}
 				Card cardView = base.transform.GetComponentInChildren<Card>();
@@ -155,9 +156,12 @@ public class S104_DragDropItem : MonoBehaviour
 	public TDCardData ChangeCardData(TDCardData cardData)
 	{
 		TDCardData result = _card;
-		int role = card.role;
-		card.role = result.role;
-		result.role = role;
+		if (cardData != null && result != null)
+		{
+			int role = cardData.role;
+			cardData.role = result.role;
+			result.role = role;
+		}
 		card = cardData;
 		return result;
 	}
