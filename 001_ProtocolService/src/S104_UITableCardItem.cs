@@ -71,7 +71,8 @@ public class S104_UITableCardItem : MonoBehaviour
 				if (_card.role == 1) { // 1:Leader
 					var _deckSelector = GameObject.FindObjectOfType (typeof(S104_CardBuildDeck)) as S104_CardBuildDeck;
 					if (null != _deckSelector) {
-						_deckSelector.skillLabel.text = SkillMap.GetSkill (_card.leaderSkillId).skillName;
+						var leaderSkillData = SkillMap.GetSkill (_card.leaderSkillId);
+						_deckSelector.skillLabel.text = leaderSkillData != null ? leaderSkillData.skillName : "無";
 					}
 				}
 
