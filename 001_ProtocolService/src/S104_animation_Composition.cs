@@ -64,6 +64,8 @@ public class S104_animation_Composition : MonoBehaviour
 
 	private bool isLoadedSound;
 
+	private bool _isAddedEndEvent;
+
 	public void PlayComposition()
 	{
 		if (fadeSprite != null)
@@ -129,7 +131,7 @@ public class S104_animation_Composition : MonoBehaviour
 		}
 		// Wait for both the load callback and the clip being ready; onLoadSound sets the flag even
 		// when loading fails.
-		while (!se.isReadyToPlay)
+		while (se != null && !se.isReadyToPlay)
 		{
 			yield return 0;
 		}
@@ -151,11 +153,16 @@ public class S104_animation_Composition : MonoBehaviour
 		{
 			skipObject.gameObject.SetActiveRecursively(true);
 		}
-		// An end event placed at the clip's length triggers AnimEventEnd when playback finishes.
+		// An end event placed at the clip's length triggers AnimEventEnd when playback finishes. It
+		// is added on the first play only.
 		AnimationEvent animEvtEnd = new AnimationEvent();
 		animEvtEnd.time = anim.animation["Composition"].length;
 		animEvtEnd.functionName = "AnimEventEnd";
-		base.animation["Composition"].clip.AddEvent(animEvtEnd);
+		if (!_isAddedEndEvent)
+		{
+			base.animation["Composition"].clip.AddEvent(animEvtEnd);
+			_isAddedEndEvent = true;
+		}
 		anim.Play("Composition");
 		cameraAnimation.Play("Camera");
 	}

@@ -94,7 +94,7 @@ public class Tutorial_CardSynthesis_AnimationComposition : MonoBehaviour
 			yield return 0;
 		}
 
-		while (!se.isReadyToPlay)
+		while (se != null && !se.isReadyToPlay)
 		{
 			yield return 0;
 		}
@@ -104,11 +104,15 @@ public class Tutorial_CardSynthesis_AnimationComposition : MonoBehaviour
 		TDSceneManager.instance.indicator.HideIndicator();
 
 		AnimationEvent animEvtEnd = new AnimationEvent();
-		// An event at the clip's end calls AnimEventEnd. It is added on every play, so replaying
-		// stacks more events.
+		// An event at the clip's end calls AnimEventEnd. It is added on the first play only, so
+		// replaying does not stack more events.
 		animEvtEnd.time = anim.animation["Composition"].length;
 		animEvtEnd.functionName = "AnimEventEnd";
-		animation["Composition"].clip.AddEvent(animEvtEnd);
+		if (!_isAddedEndEvent)
+		{
+			animation["Composition"].clip.AddEvent(animEvtEnd);
+			_isAddedEndEvent = true;
+		}
 
 		TDSoundManager.Instance.PlayAudio(se);
 		
@@ -123,6 +127,7 @@ public class Tutorial_CardSynthesis_AnimationComposition : MonoBehaviour
 		anim.Play("Composition");
 	}
 	bool isLoadedSound = false;
+	bool _isAddedEndEvent = false;
 	
 	public void onLoadSound(UnityEngine.Object assetBundle, object data = null)
 	{
