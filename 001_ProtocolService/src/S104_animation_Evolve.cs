@@ -46,6 +46,8 @@ public class S104_animation_Evolve : MonoBehaviour
 
 	private bool isLoadedSound;
 
+	private bool _isAddedEndEvent;
+
 	public void PlayEvolve()
 	{
 		if (fadeSprite != null)
@@ -108,7 +110,7 @@ public class S104_animation_Evolve : MonoBehaviour
 		{
 			yield return 0;
 		}
-		while (!se.isReadyToPlay)
+		while (se != null && !se.isReadyToPlay)
 		{
 			yield return 0;
 		}
@@ -127,7 +129,11 @@ public class S104_animation_Evolve : MonoBehaviour
 			skipObject.gameObject.SetActiveRecursively(true);
 		}
 		animCam.enabled = true;
-		base.animation["Evolve"].clip.AddEvent(animEvtEnd);
+		if (!_isAddedEndEvent)
+		{
+			base.animation["Evolve"].clip.AddEvent(animEvtEnd);
+			_isAddedEndEvent = true;
+		}
 		camanim.Play("Camera");
 		anim.Play("Evolve");
 	}
