@@ -181,6 +181,7 @@ public class S105_CardSelector : MonoBehaviour {
         // player's last choice.
         this.sortType = _settings.defaultSort;
         rightMenu.repositionNow = true;
+        _isListCreated = true;
 
         UpdateRightMenu();
 
@@ -193,6 +194,7 @@ public class S105_CardSelector : MonoBehaviour {
 
         if (num > 1)
         {          
+            this.table.gameObject.SetActiveRecursively(true);
             for (int i = 0; i < num; i++)
             {
                 this.uiCardObjects[i].SetActiveRecursively(true);
