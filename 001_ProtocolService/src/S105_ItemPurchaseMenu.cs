@@ -60,11 +60,11 @@ public class S105_ItemPurchaseMenu : MonoBehaviour
 
 		void OnEnable(){
 			_returnButton.gameObject.SetActiveRecursively (false);
-			NaviCharacter.main.HideBalloon (true);
-			NaviCharacter.main.StopVoice ();
-
-			if (NaviCharacter.main != null)
+			if (NaviCharacter.main != null) {
+				NaviCharacter.main.HideBalloon (true);
+				NaviCharacter.main.StopVoice ();
 				NaviCharacter.main.HideCharacter (NaviCharacter.Position.None, true);
+			}
 			
 			// Re-enabling clears the filter state, so the list shows every item until the filters
 			// are opened again.
