@@ -24,6 +24,10 @@ public class S106_TableItemWidget : TDUITableItemWidget
             // Takes the first two characters; a shorter grade string throws here.
             rank.text = TDWording.GetGrade(userInfo.gradeId).Substring(0,2);
             bp.text = userInfo.battlePt.ToString();
+            if (gameObject.activeInHierarchy)
+            {
+                StartCoroutine(CoDrowCard());
+            }
 
             if (userInfo.loginTime != string.Empty)
             {
