@@ -53,6 +53,10 @@ public class S108_LoginBonusDetail : MonoBehaviour
 			else
 			{
                 Debug.Log("Reward Type:" + _data.type + ", count:" + _data.count);
+				if (!this.gameObject.activeSelf)
+				{
+					this.gameObject.SetActiveRecursively(true);
+				}
                 // Both labels are cleared first, so a branch that sets only one of them never
                 // shows text from an earlier reward.
                 labelName.text = string.Empty;
