@@ -112,8 +112,8 @@ public class S108_LoginBonusIcons : MonoBehaviour
 			case RewardType.Card: // カード
 				Debug.Log("Reward Type Card");
 				{
-					// Card rewards do not change the card object's active state here. It is only
-					// deactivated in the null-data branch.
+					// Card rewards show the card object; other reward types hide it.
+					this.card.gameObject.SetActiveRecursively(true);
 					this.card.LoadTexture(_data.value, cardSize, Card.CardSize.S);
 					foreach (var icon in this.icons)
 						icon.gameObject.SetActiveRecursively(false);
@@ -123,6 +123,7 @@ public class S108_LoginBonusIcons : MonoBehaviour
 			case RewardType.Skill: // スキル
 			case RewardType.Item: // アイテム
 				{
+					this.card.gameObject.SetActiveRecursively(false);
 					this.skill.gameObject.SetActiveRecursively(true); // スキルアイテム表示
 					this.skill.skillId = _data.value; // スキルアイテムアイコン
 					foreach (var icon in this.icons)
@@ -164,6 +165,7 @@ public class S108_LoginBonusIcons : MonoBehaviour
 						}
 					}
 					
+					this.card.gameObject.SetActiveRecursively(false);
 					this.skill.gameObject.SetActiveRecursively(false); // スキルアイテムは非表示
 				}
 				break;
