@@ -67,6 +67,7 @@ public class S109_TableItemWidget : TDUITableItemWidget
 			if (type == RewardType.Card)
 			{
 				this.icon.gameObject.SetActiveRecursively(false);
+				this.skillIcon.gameObject.SetActiveRecursively(false);
 				// The previous texture is unloaded before loading the new card so reused rows
 				// don't keep the old image.
 				this.card.UnloadTexture();
