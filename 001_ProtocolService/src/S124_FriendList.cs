@@ -207,7 +207,7 @@ public class S124_FriendList : MonoBehaviour {
 			{
 				// Only the first entry with a matching bushiId gets the URL. The request-list is
 				// checked only when no friend matched.
-				if(userInfo.bushiId.CompareTo(bushiId) == 0	)
+				if(bushiId.Equals(userInfo.bushiId))
 				{
 					userInfo.avatarUrl = avatarUrl;
 					findUser = true;
