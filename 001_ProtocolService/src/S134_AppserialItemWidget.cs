@@ -154,6 +154,10 @@ public class S134_AppserialItemWidget : TDUITableItemWidget
 				// アクセスの場合はボタンを消す
 				_leftButton.gameObject.SetActiveRecursively(false);
 			}
+			else if( !_leftButton.gameObject.active )
+			{
+				_leftButton.gameObject.SetActiveRecursively(true);
+			}
 			
 			AppserialStatus status = (AppserialStatus)info.serialStatus;
 			
