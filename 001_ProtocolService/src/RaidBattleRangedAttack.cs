@@ -147,8 +147,8 @@ public class RaidBattleRangedAttack : MonoBehaviour
 		// Simplifies to x * _time / duration, a linear share of the horizontal distance.
 		var tx = x / 180f * (_time * t * 180);
 		// Arc height is inversely proportional to horizontal distance: 60000 / 300 = 200 at the
-		// peak, and x of zero divides by zero.
-		var ty = 60000f/Mathf.Abs(x) * val;
+		// peak, and x of zero gives no arc.
+		var ty = (x != 0f) ? 60000f/Mathf.Abs(x) * val : 0f;
 		var tz = z / 180f * (_time * t * 180);
 
 		// Only the change since last frame is applied, because Translate moves relative to the

@@ -127,8 +127,8 @@ public class S201_ArrowBehaviour : MonoBehaviour {
 
             float x = (lengthX / 180f) * (_time * t * 180f);
             // The arc height is inversely proportional to the horizontal distance. At distance 300
-            // the peak is 200, and a distance of 0 divides by zero.
-            float y = ((60000f / Mathf.Abs(lengthX)) * sin);
+            // the peak is 200, and a distance of 0 gives no arc.
+            float y = (lengthX != 0f) ? ((60000f / Mathf.Abs(lengthX)) * sin) : 0f;
             float z = (lengthY / 180f) * (_time * t * 180f);
 
             // Only the change since the last frame is applied, because Translate is relative.
