@@ -84,7 +84,7 @@ public class S201_DeadCardBehaviour : MonoBehaviour {
     public void MoveComplete()
     {
         // CoLightBall was started on TDSystemSetting, not here, so this stop call does not end
-        // that loop. It keeps running on that object.
+        // that loop. It ends itself once the move is complete or this object is destroyed.
         StopCoroutine("CoLightBall");
         lightBall.enabled = false;
         lightBall.gameObject.SetActiveRecursively(false);
@@ -204,7 +204,7 @@ public class S201_DeadCardBehaviour : MonoBehaviour {
         float flushTime = 0;
 
         int index = 0;
-        while (true)
+        while (this != null && !_moveComplete)
         {
             if (S201_QuestUtil.Pause)
             {
