@@ -38,7 +38,7 @@ public class S201_DropItemBehaviour : MonoBehaviour
 			{
 				if(_boneAnimation.isPlaying == false)
 				{
-					if(!IsInvoking("ToLightBall"))
+					if(!IsInvoking("ToLightBall") && !IsInvoking("Remove"))
 					{
 						Invoke("Remove", 0.5f);
 					}
