@@ -41,8 +41,8 @@ public class S201_GridBlock : MonoBehaviour {
 		y = 4 - y;
 
 		var v_index = x + (9 * y);
-		// Only the upper bound is checked; an x of 9 or more wraps into the next row.
-		if(v_index >= blocks.Length){
+		// Only the index range is checked; an x of 9 or more wraps into the next row.
+		if(v_index < 0 || v_index >= blocks.Length){
 			return;
 		}
 		blocks[v_index].enabled = true;

@@ -60,8 +60,8 @@ public class Tutorial_QuestBattle_GridBlock : MonoBehaviour
 		y = 4 - y;
 		int b = x + 9 * y;
 
-		// Only the upper bound is checked, so a negative x, or a y above 4, would fail here.
-		if( b >= blocks.Length ) {
+		// An index outside the blocks, from a negative x or a y above 4, is skipped.
+		if( b < 0 || b >= blocks.Length ) {
 			return;
 		}
 

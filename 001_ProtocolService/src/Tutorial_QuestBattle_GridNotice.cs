@@ -59,9 +59,8 @@ public class Tutorial_QuestBattle_GridNotice : MonoBehaviour {
 		// maps to row 4. Example: (2, 0) gives index 2 + 9 * 4 = 38.
 		y = 4 - y;
 		int v = x + 9 * y;
-		// Indexes past the end are ignored, but a negative x or y above 4 gives a negative index
-		// and throws.
-		if (v >= notices.Length)
+		// Indexes outside the notices, from a negative x or a y above 4, are ignored.
+		if (v < 0 || v >= notices.Length)
 			return;
 
 		notices[v].enabled = true;
@@ -75,7 +74,7 @@ public class Tutorial_QuestBattle_GridNotice : MonoBehaviour {
 	public void HideNotice(int x, int y) {
 		y = 4 - y;
 		int v = x + 9 * y;
-		if (v >= notices.Length)
+		if (v < 0 || v >= notices.Length)
 			return;
 		
 		notices[v].enabled = false;
