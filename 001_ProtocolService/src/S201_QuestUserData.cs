@@ -118,10 +118,10 @@ public class S201_QuestUserData {
     public S201_UnitData drawCard() {
         S201_UnitData data = null;
         if(null != deck && deck.Count > 0) {
-            // Hands out a fresh unit copy; the original goes to trash so deadCard can find it by
+            // Hands out a fresh unit copy; that copy goes to trash so deadCard can find it by
             // reference.
             data = new S201_UnitData(deck[0].cardData, Side.Player);
-            trash.Add(deck[0]);
+            trash.Add(data);
             deck.RemoveAt(0);
         }
         return data;
