@@ -98,8 +98,8 @@ public class S201_WarningBehaviour : MonoBehaviour
 		if( _forceHide )
 		{
 			phase = WarningPhase.Hide;
-			// Only alpha is cleared; the renderer stays enabled and the flag is never reset, so
-			// later frames keep hiding.
+			// Only alpha is cleared; the renderer stays enabled and the flag stays set until
+			// SetDetail, so later frames keep hiding.
 			sprite.SetColor( new Color(1, 1, 1, 0) );
 		}
 	}
@@ -117,6 +117,7 @@ public class S201_WarningBehaviour : MonoBehaviour
 		viewTime = e.viewTime + 0.2f;
 		hideTime = e.hideTime;
 		currentTime = 0.0f;
+		_forceHide = false;
 		isVisible = true;
 		if( phase == WarningPhase.Hide )
 		{
