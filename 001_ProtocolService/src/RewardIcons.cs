@@ -107,11 +107,10 @@ public class RewardIcons : MonoBehaviour
 				if (livePt != null)
 					livePt.gameObject.SetActiveRecursively(false);
 
-				// GetItem has no null check here. An item id missing from the table throws when
-				// item.type is read.
+				// An item id missing from the table shows no skill icon.
 				ItemMap item = ItemMap.GetItem(data.value);
 				// タイプ0:スキル
-				if (item.type == 0)
+				if (item != null && item.type == 0)
 				{
 					SkillMap skill = SkillMap.GetSkill(item.value);
 					if (skill != null)

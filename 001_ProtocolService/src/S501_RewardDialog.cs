@@ -69,7 +69,7 @@ public class S501_RewardDialog : MonoBehaviour {
 			case (int)RewardType.Item:
 				ItemMap im = ItemMap.GetItem(_data.reward);
 				// Only items of type 0 are shown with a skill icon; other item types show no icon.
-				if( im.type == 0)
+				if( im != null && im.type == 0)
 				{
 					labelName.text = im.name;
 					skillIcon.skillId = im.value;
@@ -81,8 +81,8 @@ public class S501_RewardDialog : MonoBehaviour {
 					ChangeIconsActive(false, false, false, false, false, false, false, false);
 				}
 				
-				// Item and skill counts show _data.reward, the id, not _data.count.
-				labelCount.text = _data.reward.ToString()+"個獲得！";
+				// Item and skill counts show _data.count.
+				labelCount.text = _data.count.ToString()+"個獲得！";
 				break;
 				
 			case (int)RewardType.VM:
@@ -111,7 +111,7 @@ public class S501_RewardDialog : MonoBehaviour {
 					ChangeIconsActive(false, false, false, false, false, false, false, false);
 				}
 
-				labelCount.text = _data.reward.ToString()+"個獲得！";
+				labelCount.text = _data.count.ToString()+"個獲得！";
 				break;
 
 			case (int)RewardType.FP:
