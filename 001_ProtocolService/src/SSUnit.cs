@@ -189,8 +189,7 @@ public class SSUnit : BaseUnit {
     }
     
     /// <summary>
-    /// Starts the queue head once nothing plays. Play clears the queue, so entries behind the head
-    /// are dropped.
+    /// Starts the queue head once nothing plays. Entries behind the head stay queued.
     /// </summary>
     protected void Update(){
         
@@ -200,8 +199,10 @@ public class SSUnit : BaseUnit {
                 
                 var queueObj = playQueue[0];
                 playQueue.RemoveAt(0);
+                var remainingQueue = new List<AnimationQueue>(playQueue);
                             
                 Play(queueObj.name, queueObj.loop);
+                playQueue.AddRange(remainingQueue);
                 
                 
             }
