@@ -591,7 +591,8 @@ public class TDDataManager : MonoBehaviour
 					resultCode = 2;
 					response = result;
 				} else {
-					// An unrecognised reply leaves resultCode unchanged from the last call.
+					// An unrecognised reply is reported through the default error case.
+					resultCode = -1;
 					response = "不明的response";
 					Debug.Log("不明的response");
 				}
