@@ -200,8 +200,10 @@ public class TDEffectManager : MonoBehaviour {
         #endregion
 
         #region プリロードエフェクト削除
-        foreach (KeyValuePair<int, List<GameObject>> units in _preloadEffectList) {
-            foreach (GameObject go in units.Value) {
+        foreach (KeyValuePair<int, List<GameObject>> units in new List<KeyValuePair<int, List<GameObject>>>(_preloadEffectList)) {
+            while (units.Value.Count > 0) {
+                GameObject go = units.Value[0];
+                units.Value.RemoveAt(0);
                 DestroyImmediate(go);
                 yield return 0;
             }

@@ -61,10 +61,12 @@ public class TDUnitManager : MonoBehaviour
 		}
 		_animationPrefabList.Clear();
 		
-		foreach(KeyValuePair<int, List<GameObject>> units in _preloadUnitList) 
+		foreach(KeyValuePair<int, List<GameObject>> units in new List<KeyValuePair<int, List<GameObject>>>(_preloadUnitList)) 
 		{
-			foreach(GameObject go in units.Value)
+			while(units.Value.Count > 0)
 			{
+				GameObject go = units.Value[0];
+				units.Value.RemoveAt(0);
 				DestroyImmediate(go);
 				yield return 0;
 			}
