@@ -163,7 +163,14 @@ public class TDMapLoader : MonoBehaviour
 				//マップファイルを読み込む
 				if(json != null) {
 					//変換成功
-					format.readTdMapFile(json);
+					try {
+						format.readTdMapFile(json);
+					} catch(System.Exception e) {
+						isError = true;
+						errorCode = 2001;
+						errorString = e.Message + "[" + format.fileName + "]";
+						CommonDebug.LogError(e.Message);
+					}
 				} else {
 					//変換失敗
 					isError = true;
