@@ -496,7 +496,7 @@ public class TDProtocolManager : MonoBehaviour
                     }
                     else
                     {
-                        LanguageMap language = LanguageMap.GetLanguage(TDLanguageCategory.ErrorCode, (int)service.responseObject);
+                        LanguageMap language = LanguageMap.GetLanguage(TDLanguageCategory.ErrorCode, (int)service.resultCode);
                         message = language.text;
                     }
                     message += string.Format("\n\nResultCode : {0:D4}", (int)service.resultCode);

@@ -71,6 +71,20 @@ public class ProtocolTests
 	}
 
 	[Fact]
+	public void AServerErrorCodeShowsItsTextFromTheLanguageMapAndLaterRequestsGoOn()
+	{
+		using (GameRun game = new GameRun(GameRun.NewDataPath()))
+		{
+			// The tap fetches the maps, the language map among them.
+			game.Run("tap");
+			game.Static("GameServer", "testNextAnswer", "{\"result\":10001}");
+			Request(game, "GetRandomUserName");
+			Assert.Contains("エラーが発生しました。", game.Run("show"));
+			Assert.Equal("None", GameRun.Member(Request(game, "GetRandomUserName"), "resultCode").ToString());
+		}
+	}
+
+	[Fact]
 	public void ANonZeroStatusShowsTheStatusDialog()
 	{
 		using (GameRun game = new GameRun(GameRun.NewDataPath()))
