@@ -612,6 +612,7 @@ public partial class TDQuestManager : MonoBehaviour {
 				}
 			}
 			
+			SkillMap cardMap = map;
 			if( userData.leaderCard.normalSkId > 0 )
 			{
 				map = SkillMap.GetSkill(userData.leaderCard.normalSkId);
@@ -645,7 +646,7 @@ public partial class TDQuestManager : MonoBehaviour {
 			}
 			
 			// カードスキルに関連した属性エフェクト
-			Attribute attribute = (Attribute)(map != null ? map.attribute : 0);
+			Attribute attribute = (Attribute)(cardMap != null ? cardMap.attribute : 0);
 			int attackId = (int)TDEffectData.GetAttackEffectIdFromAttribute(attribute);
 			if( !dict.ContainsKey(attackId) ){
 				dict.Add(attackId, 1);
@@ -787,7 +788,7 @@ public partial class TDQuestManager : MonoBehaviour {
 			{
 				WarningPositionOffsetY = float.Parse(parameterList[1]);
 				WarningScale = int.Parse(parameterList[2]);
-				WarningLife = int.Parse(parameterList[2]);
+				WarningLife = float.Parse(parameterList[3]);
 			}
 			else if( parameterList[0].CompareTo("ViewEnemysMax") == 0 )
 			{
