@@ -14,6 +14,7 @@ public class TDRootBackground : MonoBehaviour
 	[SerializeField]
 	private UITexture _customBackground;
 	private int _prevBgId = -1;
+	private bool _isBlockingControl = false;
 
 	[SerializeField]
 	private UISprite _defaultBackground;
@@ -37,6 +38,19 @@ public class TDRootBackground : MonoBehaviour
 		}
 	   
 		TDSceneManager.instance.rootBackground = this;
+	}
+
+	/// <summary>
+	/// 非アクティブ化時にロード中の入力ブロックを解除
+	/// </summary>
+	private void OnDisable()
+	{
+		if( _isBlockingControl )
+		{
+			_isBlockingControl = false;
+			_prevBgId = -1;
+			TDSceneManager.instance.BlockControl(false);
+		}
 	}
 
 
@@ -186,9 +200,11 @@ public class TDRootBackground : MonoBehaviour
 
 		// Input is blocked for the whole load and released afterwards.
 		TDSceneManager.instance.BlockControl(true);
+		_isBlockingControl = true;
 
 		yield return AssetBundleLoader.instance.LoadAsset( TDAssetName.GetBgTexture( bgNo ), OnLoad_BgImage, null, null, null, false, true );
 
+		_isBlockingControl = false;
 		TDSceneManager.instance.BlockControl(false);
 	}
 
