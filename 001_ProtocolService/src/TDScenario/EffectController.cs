@@ -400,8 +400,8 @@ namespace TDScenario
                     }
                     
                     tweenAlpha.from = uiWidget != null ? uiWidget.alpha : target.renderer.material.color.a;
-                    // Parsed directly, unlike from, which goes through GetValue.
-                    tweenAlpha.to = float.Parse( effect.to );
+                    // Resolved through GetValue, like from.
+                    tweenAlpha.to = actor.scenarioParam.GetValue( effect.to, tweenAlpha.from );
                     tweenAlpha.delay = actor.scenarioParam.GetTime( effect.delay );
                     tweenAlpha.duration = actor.scenarioParam.GetTime( effect.duration );
                     tweenAlpha.method  = actor.scenarioParam.GetUITweenerMethod( effect.method );
