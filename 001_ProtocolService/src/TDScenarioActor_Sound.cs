@@ -99,6 +99,7 @@ public class TDScenarioActor_Sound : TDScenarioActor_Basis<TDScenarioElement.Act
 			}
 			this._tweenVolume.Play(true);
 		} else if (this._isStop) {
+			this.StopCoroutine("CoLoopMonitoring");
 			this._audioSource.Stop();
 		}
 
