@@ -244,9 +244,14 @@ public class TDScenarioLabel : MonoBehaviour
         {
             object reserve = new object();
             _workingStack.Enqueue( reserve );
-            while ( _workingStack.Peek() != reserve )
+            while ( _workingStack.Count > 0 && _workingStack.Peek() != reserve )
             {
                 yield return 0;
+            }
+            // ClearText emptied the queue: the break belonged to the cleared text.
+            if ( _workingStack.Count == 0 )
+            {
+                yield break;
             }
             _workingStack.Dequeue();
         }
@@ -591,7 +596,7 @@ public class TDScenarioLabel : MonoBehaviour
             case TextAnchor.LowerCenter:
             case TextAnchor.LowerLeft:
             case TextAnchor.LowerRight:
-                pos.y = -this.height;
+                pos.y = +this.height;
                 break;
         }
 
