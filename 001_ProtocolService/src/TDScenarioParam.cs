@@ -36,12 +36,12 @@ public class TDScenarioParam {
 			}
 
 			if(scenarioDefinition.setting.paramaters.stage != null) {
-				_stageSizeScale.x = GetValue(scenarioDefinition.setting.paramaters.stage.width, 2) / 2;
-				_stageSizeScale.y = GetValue(scenarioDefinition.setting.paramaters.stage.height, 2) / 2;
+				_stageSizeScale.x = GetValue(scenarioDefinition.setting.paramaters.stage.width, 2f) / 2;
+				_stageSizeScale.y = GetValue(scenarioDefinition.setting.paramaters.stage.height, 2f) / 2;
 			}
 
 			if(scenarioDefinition.setting.paramaters.volume != null) {
-				_volumeRange = GetValue(scenarioDefinition.setting.paramaters.volume.range, 0);
+				_volumeRange = GetValue(scenarioDefinition.setting.paramaters.volume.range, _volumeRange);
 			}
 
 			if(scenarioDefinition.setting.colors != null && scenarioDefinition.setting.colors.define != null) {
@@ -113,7 +113,7 @@ public class TDScenarioParam {
 	}
 
 	public float GetTime(string value) {
-		float vec = GetValue(value, 0);
+		float vec = GetValue(value, 0f);
 		return vec * timeScale;
 	}
 
@@ -142,7 +142,7 @@ public class TDScenarioParam {
 		}
 
 		float val;
-		if(float.TryParse(value, out val)) {
+		if(float.TryParse(value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out val)) {
 			return val;
 		}
 		return def;
@@ -233,7 +233,7 @@ public class TDScenarioParam {
 			case "back":	pos.z = 1; break;
 			case "front":	pos.z = -1; break;
 			default:
-				pos.z = -GetValue(position, 0);
+				pos.z = -GetValue(position, 0f);
 				break;
 			}
 		}
