@@ -38,11 +38,11 @@ namespace TDScenarioResouceContainer {
 			string path = null;
 			if (sound.music != null) 
 			{
-				path = TDAssetName.GetSoundBGM(int.Parse(sound.music.number));
+				if (!string.IsNullOrEmpty(sound.music.number)) path = TDAssetName.GetSoundBGM(int.Parse(sound.music.number));
 			} 
 			else if (sound.se != null) 
 			{
-				path = TDAssetName.GetSoundSE(int.Parse(sound.se.number));
+				if (!string.IsNullOrEmpty(sound.se.number)) path = TDAssetName.GetSoundSE(int.Parse(sound.se.number));
 			}
 			if ( path != null)
 			{
