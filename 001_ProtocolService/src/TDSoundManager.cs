@@ -93,6 +93,15 @@ public class TDSoundManager : MonoBehaviour {
 	
 	private Dictionary<string, float> _singularSeExpireTime = new Dictionary<string, float>();
 	
+	// Counts how often each BGM source has started a clip, so an older fade-out can tell it no longer owns the source.
+	private Dictionary<AudioSource, int> _bgmPlayCount = new Dictionary<AudioSource, int>();
+	
+	private int GetBGMPlayCount(AudioSource audio) {
+		int count;
+		_bgmPlayCount.TryGetValue(audio, out count);
+		return count;
+	}
+	
 	/// <summary>
 	/// The first instance survives scene loads; any later copy destroys itself, so only one manager
 	/// owns the audio lists.
@@ -175,6 +184,7 @@ public class TDSoundManager : MonoBehaviour {
 		if(name != string.Empty && _bgmList.ContainsKey(name)) {
 			currentBGM = name;
 			Debug.Log("Play BGM:" + currentBGM);
+			_bgmPlayCount[_currentBGMSource] = GetBGMPlayCount(_currentBGMSource) + 1;
 			_currentBGMSource.clip = _bgmList[name];
 			_currentBGMSource.volume = 0.0f;
 			_currentBGMSource.Play();
@@ -226,11 +236,13 @@ public class TDSoundManager : MonoBehaviour {
 	
 	private IEnumerator Fadeout(float duration, AudioSource audio, float tick = 0.02f) {
 		if(audio != null) {
+			int playCount = GetBGMPlayCount(audio);
 			float currentTime = 0.0f;
 			while(duration > currentTime) {
 				currentTime += Time.deltaTime;
 				audio.volume = Mathf.Clamp01(_bgmVolume * (1.0f - Mathf.Clamp01(currentTime / duration)));
 				yield return new WaitForSeconds(tick);
+				if(GetBGMPlayCount(audio) != playCount) yield break;
 			}
 			audio.volume = 0.0f;
 			audio.Stop();
