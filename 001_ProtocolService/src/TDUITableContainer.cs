@@ -446,8 +446,8 @@ public class TDUITableContainer : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Clamps the window to the row count and binds pool widget i to row i; exceptions are only
-	/// logged.
+	/// Clamps the window to the row count and binds pool widget k to row _startIndex + k; exceptions
+	/// are only logged.
 	/// </summary>
 	void OnReposition() {
 		try {
@@ -465,6 +465,7 @@ public class TDUITableContainer : MonoBehaviour
 				}
 				
 				_endIndex = _startIndex + poolNum - 1;
+				_baseIndex = 0;
 				
 				List<GameObject> widgetPool = new List<GameObject>(itemWidgets.ToArray());
 				
@@ -475,10 +476,10 @@ public class TDUITableContainer : MonoBehaviour
 				}
 
 				for (int i = _startIndex; i <= _endIndex; i++) {
-					if (i < itemWidgets.Count) {
+					if (i - _startIndex < itemWidgets.Count) {
 						if (i < children.Count) {
 							TDUITableItem newItem = children[i].gameObject.GetComponent<TDUITableItem>();
-							TDUITableItemWidget newWidget = widgetPool[i].GetComponent<TDUITableItemWidget>();
+							TDUITableItemWidget newWidget = widgetPool[i - _startIndex].GetComponent<TDUITableItemWidget>();
 						
 							if (isAttachDraggablePanel) {
 								newWidget.GetComponent<UIDragPanelContents>().draggablePanel = drag;
@@ -488,13 +489,13 @@ public class TDUITableContainer : MonoBehaviour
 						} else {
 							// Pool slots beyond the last row are parked back under the container
 							// and hidden.
-							widgetPool[i].transform.parent = transform;
-							widgetPool[i].SetActiveRecursively(false);
+							widgetPool[i - _startIndex].transform.parent = transform;
+							widgetPool[i - _startIndex].SetActiveRecursively(false);
 						}
 					}
 				}
 
-				for (int i = _endIndex + 1; i < itemWidgets.Count; i++) {
+				for (int i = _endIndex + 1 - _startIndex; i < itemWidgets.Count; i++) {
 					widgetPool[i].SetActiveRecursively(false);
 				}
 			} else {
