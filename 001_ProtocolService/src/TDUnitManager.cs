@@ -169,6 +169,13 @@ public class TDUnitManager : MonoBehaviour
 				Destroy(value);
 			}
 		}
+		foreach(var key in _preloadUnitList.Keys)
+		{
+			if(dict.ContainsKey(key) == false && deleteList.Contains(key) == false)
+			{
+				deleteList.Add(key);
+			}
+		}
 		foreach(var key in deleteList)
 		{
 			_animationPrefabList.Remove(key);
