@@ -654,8 +654,11 @@ public class TDUserData
             if (service.response.status == 0)
             {
                 // 以前のデッキのカードを除去する
-                this.leaderCard.role = 0;
-                this.leaderCard.deckId = 0;
+                if (this.leaderCard != null)
+                {
+                    this.leaderCard.role = 0;
+                    this.leaderCard.deckId = 0;
+                }
                 
                 foreach (TDCardData tDCardData in this.deckData)
                 {
