@@ -113,7 +113,7 @@ public class TDXMLViewerButtonCopy : TDXMLViewerContent
 
 		// Reposition is deferred one frame so the active changes just made are applied before the
 		// tables lay out again.
-		this.StartCoroutine(CoResetActive());
+		this.viewer.StartCoroutine(CoResetActive());
 	}
 	
 	private IEnumerator CoResetActive()

@@ -108,7 +108,7 @@ public class TDXMLViewerButtonInput : TDXMLViewerContent
 		this._ResetActive(this.xml.active);
 
 		// Waits one frame so the new active states apply before the tables reposition.
-		this.StartCoroutine(CoResetActive());
+		this.viewer.StartCoroutine(CoResetActive());
 	}
 	
 	private IEnumerator CoResetActive()
