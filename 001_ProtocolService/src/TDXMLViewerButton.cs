@@ -124,7 +124,10 @@ public class TDXMLViewerButton : TDXMLViewerContent
 	public override void ResetActive()	
 	{
 		_ResetActive(xml.active);
-		StartCoroutine(CoResetActive());
+		if (gameObject.activeInHierarchy)
+			StartCoroutine(CoResetActive());
+		else
+			viewer.Reposition();
 	}
 
 	/// <summary>

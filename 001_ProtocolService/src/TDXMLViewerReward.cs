@@ -107,7 +107,10 @@ public class TDXMLViewerReward : TDXMLViewerContent
 	{
 		_ResetActive(xml.active);
 
-		StartCoroutine(CoResetActive());
+		if (gameObject.activeInHierarchy)
+			StartCoroutine(CoResetActive());
+		else
+			viewer.Reposition();
 	}
 
 	/// <summary>
