@@ -14,8 +14,8 @@ public class TitleAccountGacya : MonoBehaviour {
 	
 	void Awake() {
 		this._isRunnning = false;
-		// Fixed at 10 slots. Each card index is used as its slot, so more than 10 cards would
-		// overflow.
+		// Starts at 10 slots and grows in PlayGacya to fit the card count. Each card index is
+		// used as its slot.
 		this._textures = new Texture[10];
 	}
 
@@ -30,6 +30,9 @@ public class TitleAccountGacya : MonoBehaviour {
 
 		List<TDCardData> listCardData = TDDataManager.instance.userData.cardData;
 		this._loadCount = listCardData.Count;
+		if (listCardData.Count > this._textures.Length) {
+			System.Array.Resize(ref this._textures, listCardData.Count);
+		}
 		int index = 0;
 		listCardData.ForEach((TDCardData c) => {
 			AssetBundleLoader.instance.LoadAsset(
