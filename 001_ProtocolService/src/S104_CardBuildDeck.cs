@@ -276,7 +276,8 @@ public class S104_CardBuildDeck : CardSelectorSettings
 		List<TDCardData> cards = advicedDeck.FindAll(
 			a => {
 				SkillMap skillMap = SkillMap.GetSkill(a.leaderSkillId);
-				// Assumes every card has a leader skill; a null SkillMap throws here.
+				// A card without a leader skill is not a leader candidate.
+				if(skillMap == null) return false;
 				EnchantEffect addEffect = (EnchantEffect)skillMap.addEffectType;
 				
 				if((addEffect & EnchantEffect.AtkSpeedChange) == EnchantEffect.AtkSpeedChange && 
@@ -302,7 +303,7 @@ public class S104_CardBuildDeck : CardSelectorSettings
 					}
 					return 1;
 				}
-				else if(skillMapB.addEffectRate > skillMapA.addEffectRate) {
+				else if(skillMapA.addEffectRate > skillMapB.addEffectRate) {
 					return -1;
 				}
 				return 1;

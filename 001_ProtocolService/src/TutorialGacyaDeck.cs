@@ -151,12 +151,14 @@ public class TutorialGacyaDeck : CardSelectorSettings
 		
         item.card = changeCard;
 		
-        // Assumes a card already holds this role; the old card's cost is swapped for the new one.
+        // If a card already holds this role, the old card's cost is swapped for the new one.
         TDCardData removeCard = deckData.Find(o => o.role == changeCard.role);
 		
-		deckCost -= removeCard.deckCost; 
+		if (removeCard != null) {
+			deckCost -= removeCard.deckCost; 
 
-		deckData.Remove(removeCard);
+			deckData.Remove(removeCard);
+		}
 		
 		deckCost += changeCard.deckCost; 
 		deckData.Add(changeCard);
@@ -320,7 +322,8 @@ public class TutorialGacyaDeck : CardSelectorSettings
 
 				isAdviced = true;
 			} else {
-				// On failure the indicator stays up; only the dialog is shown.
+				// On failure the indicator is hidden and the dialog is shown.
+				TDSceneManager.instance.indicator.HideIndicator();
 				TDSceneManager.instance.ShowAlertDialog(DialogStyle.AlertDialog, null, base.gameObject, "隊伍編成失敗", "隊伍自動編成", false);
 				return;
 			}
@@ -337,6 +340,9 @@ public class TutorialGacyaDeck : CardSelectorSettings
 		List<TDCardData> leaderSearch = advicedDeck.FindAll((a)=>{
 
 			SkillMap sMap = SkillMap.GetSkill( a.leaderSkillId );
+			if (sMap == null) {
+				return false;
+			}
 			
 			EnchantEffect eff = (EnchantEffect)(sMap.addEffectType);
 			
@@ -367,7 +373,7 @@ public class TutorialGacyaDeck : CardSelectorSettings
 				}
 				return 1;
 			}
-			if (bsm.addEffectRate > asm.addEffectRate) {
+			if (asm.addEffectRate > bsm.addEffectRate) {
 				return -1;
 			}
 			return 1;
