@@ -122,7 +122,7 @@ public class TutorialRootHeader : S101_FooterHeaderBasis
 			SetSliderValue (
 				_slider_Level,
 				userData.exp - currentLevelExp,
-				userData.nextExp
+				userData.nextExp - currentLevelExp
 			);
 		} else {
 			_labelCurrentLevel.text						= ("-");
@@ -170,8 +170,10 @@ public class TutorialRootHeader : S101_FooterHeaderBasis
 		float duration = 1.5f * (Mathf.Abs(nextScale - currentScale) / _sliderMaxScale);
 		if (nextScale == 0) {
 			// At zero the sprite is hidden outright, since the scale may not reach exactly 0
-			// visually; it is not re-enabled here when the value rises.
+			// visually; it is re-enabled when the value rises.
 			slider.gameObject.SetActiveRecursively(false);
+		} else {
+			slider.gameObject.SetActiveRecursively(true);
 		}
 		// With no change there is no tween, which also avoids a zero-length tween.
 		if (currentScale == nextScale) return;
