@@ -377,7 +377,7 @@ public class S104_CardSynthesis : CardSelectorSettings
         {
             if (IsSelectedCard(cardData))
             {
-                materialCards.Remove(cardData);
+                materialCards.RemoveAll(c => c.seqId == cardData.seqId);
                 cardData.uiSelected = false;
             }
             else

@@ -337,7 +337,7 @@ public class Tutorial_CardSynthesis : CardSelectorSettings {
 		{
 			if (IsSelectedCard(cardData))
 			{
-				materialCards.Remove(cardData);
+				materialCards.RemoveAll(c => c.seqId == cardData.seqId);
 				cardData.uiSelected = false;
 			}
 			else
