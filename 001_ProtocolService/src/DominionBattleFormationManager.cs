@@ -505,8 +505,8 @@ public class DominionBattleFormationManager : MonoBehaviour
 					{
 						_gridFormation[_autoFormations[unit.cardData.seqId]] = unit.cardData;
 						
-						// This call throws if no handler is subscribed.
-						onRegistedFormationEvent(unit.cardData);
+						if (onRegistedFormationEvent != null)
+							onRegistedFormationEvent(unit.cardData);
 					}
 				}
 			}
@@ -784,8 +784,8 @@ public class DominionBattleFormationManager : MonoBehaviour
 
 			if (oldIndex >= 0)
 			{
-				// These two calls are not null-checked, unlike the one that follows.
-				onRegistedFormationEvent(oldCard);
+				if (onRegistedFormationEvent != null)
+					onRegistedFormationEvent(oldCard);
 			}
 			else
 			{

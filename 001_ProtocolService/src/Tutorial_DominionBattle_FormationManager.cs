@@ -491,9 +491,10 @@ public class Tutorial_DominionBattle_FormationManager : MonoBehaviour
                 {
                     unit.transform.parent = _player.stageUnitLayer.transform;
                     _gridFormation[_autoFormations[unit.cardData.seqId]] = unit.cardData;
-                    // Invoked without a null check; PlayFormation always attaches a handler here,
+                    // Invoked only when a handler is attached; PlayFormation attaches one here,
                     // but it removes itself after the first placement, so it may be null later.
-                    onRegistedFormationEvent(unit.cardData);
+                    if (onRegistedFormationEvent != null)
+                        onRegistedFormationEvent(unit.cardData);
                 }
             }
         }
@@ -703,7 +704,10 @@ public class Tutorial_DominionBattle_FormationManager : MonoBehaviour
         if(oldCard != null)
         {
             if(registedIndex >= 0)
-                onRegistedFormationEvent(oldCard);
+            {
+                if(onRegistedFormationEvent != null)
+                    onRegistedFormationEvent(oldCard);
+            }
             else
                 onUnregistedFormationEvent(oldCard);
 
