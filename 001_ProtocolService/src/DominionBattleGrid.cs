@@ -189,7 +189,7 @@ public class DominionBattleGrid : MonoBehaviour
 		var detail = TDCardUtility.GetDominionDetail(atkType);
 		Vector3 size = new Vector3(CellWidth, CellHeight, 1f);
 		float x = (1 - countCellX) * CellWidth * 0.5f;
-		float y = (1 - countCellY) * CellHeight * 0.5f;
+		float y = (countCellY - 1) * CellHeight * 0.5f;
 		foreach (var index in detail.heighlightIndex)
 		{
 			// Highlights are created lazily and reused; only the colour is updated on later calls
@@ -202,7 +202,7 @@ public class DominionBattleGrid : MonoBehaviour
 				_highlightings[index].transform.localRotation = Quaternion.Euler(Vector3.zero);
 				// Lays the cells out from the centre in grid-local units, e.g. 5 columns put
 				// column 0 at -128.
-				_highlightings[index].transform.localPosition = new Vector3(x + GetCellIndexX(index) * CellWidth, y + GetCellIndexY(index) * CellHeight, 0f);
+				_highlightings[index].transform.localPosition = new Vector3(x + GetCellIndexX(index) * CellWidth, y - GetCellIndexY(index) * CellHeight, 0f);
 			}
 			_highlightings[index].GetComponent<UISprite>().color = detail.heighlightColor;
 		}

@@ -281,7 +281,7 @@ public class Tutorial_DominionBattle_Grid : MonoBehaviour
         // Offsets to the centre of cell 0 so cell centres line up around the grid origin; with 3
         // columns, ox is -64.
         float ox = ((1 - countCellX) * CellWidth) * 0.5f;
-        float oy = ((1 - countCellY) * CellHeight) * 0.5f;
+        float oy = ((countCellY - 1) * CellHeight) * 0.5f;
 
         int[] indexList = detail.heighlightIndex;
         foreach(int index in indexList)
@@ -294,7 +294,7 @@ public class Tutorial_DominionBattle_Grid : MonoBehaviour
                 _highlightings[index].transform.parent = _viewRoot.transform;
                 _highlightings[index].transform.localScale = scale;
                 _highlightings[index].transform.localRotation = Quaternion.Euler(Vector3.zero);
-                _highlightings[index].transform.localPosition = new Vector3(ox + (GetCellIndexX(index) * CellWidth), oy + (GetCellIndexY(index) * CellHeight), 0);
+                _highlightings[index].transform.localPosition = new Vector3(ox + (GetCellIndexX(index) * CellWidth), oy - (GetCellIndexY(index) * CellHeight), 0);
             }
 
             _highlightings[index].GetComponent<UISprite>().color = detail.heighlightColor;
