@@ -329,7 +329,7 @@ public class Tutorial_DominionBattle_Resource : MonoBehaviour
 	private bool IsWinner(ProtocolService.DominionBattle.Line line)
 	{
 		// 同値なら自軍が勝ち
-		return line.selfAtk + line.selfHp >= line.selfAtk + line.enemyHp;
+		return line.selfAtk + line.selfHp >= line.enemyAtk + line.enemyHp;
 	}
 
 	private IEnumerator CoBuildDominionFormationResource()
