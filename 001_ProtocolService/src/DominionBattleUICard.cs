@@ -294,7 +294,7 @@ public class DominionBattleUICard : MonoBehaviour
 		// List scrolling is only forwarded when the hand holds at least canSlideCount (2) cards.
 		if(this.enabled && draggableListPanel != null && draggableGrid != null && draggableGrid.targets.Length >= canSlideCount)
 			draggableListPanel.Press(true, ev.fingerId, ev.rayCastHit.point);
-		_lastTouchPosition = Camera.mainCamera.ScreenToWorldPoint(ev.touchPoint);
+		_lastTouchPosition = UICamera.mainCamera.ScreenToWorldPoint(ev.touchPoint);
 		_isDragging = false;
 	}
 	private void OnTouchUp(CommonTouchEvent ev)

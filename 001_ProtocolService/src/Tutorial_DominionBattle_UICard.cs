@@ -348,7 +348,7 @@ public class Tutorial_DominionBattle_UICard : MonoBehaviour
         {
             draggableListPanel.Press(true, ev.fingerId, ev.rayCastHit.point);
         }
-        _lastTouchPosition = Camera.mainCamera.ScreenToWorldPoint(ev.touchPoint);
+        _lastTouchPosition = UICamera.mainCamera.ScreenToWorldPoint(ev.touchPoint);
         _isDragging = false;
     }
 
