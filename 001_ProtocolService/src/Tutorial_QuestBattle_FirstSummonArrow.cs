@@ -11,9 +11,9 @@ public class Tutorial_QuestBattle_FirstSummonArrow : MonoBehaviour
 	{
 		get
 		{
-			// The getters read the raw quaternion component of _body, not degrees, while the
+			// The getters read Euler degrees of this transform, as the
 			// setters write Euler degrees on this transform.
-			return _body.transform.localRotation.z;
+			return transform.localRotation.eulerAngles.z;
 		}
 		set
 		{
@@ -28,7 +28,7 @@ public class Tutorial_QuestBattle_FirstSummonArrow : MonoBehaviour
 	{
 		get
 		{
-			return _body.transform.localRotation.x;
+			return transform.localRotation.eulerAngles.x;
 		}
 		set
 		{
@@ -43,7 +43,7 @@ public class Tutorial_QuestBattle_FirstSummonArrow : MonoBehaviour
 	{
 		get
 		{
-			return _body.transform.localRotation.y;
+			return transform.localRotation.eulerAngles.y;
 		}
 		set
 		{
