@@ -255,10 +255,11 @@ public class P001_LoadAsset : P000_QuestPhaseBase {
 		Transform wallTransform = null;
 		Transform floorTransform = null;
 		
-		// On a failed load NextPhase is not called. The phase stays the same, so the loading loop
-		// runs that phase's load again.
+		// On a failed load the phase moves on, so the loading loop cannot request the same asset
+		// forever.
 		if(ab == null) {
 			Debug.LogError("アセットのロードに失敗しています");
+			NextPhase();
 			return;
 		}
 		

@@ -197,6 +197,7 @@ public class Tutorial_QuestBattle_P001_LoadAsset : Tutorial_QuestBattle_P000_Bas
         // ロードしたアセットがない場合
         if (ab == null) {
             Debug.LogError ("アセットのロードに失敗しています");
+            NextPhase ();
             return;
         }
         
