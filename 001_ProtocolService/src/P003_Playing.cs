@@ -371,7 +371,7 @@ public class P003_Playing : P000_QuestPhaseBase
 
         chara.transform.Translate(Vector3.up * height);
         Vector3 pos = chara.transform.localPosition;
-        float start = pos.y;
+        float start = target.y;
 
         float currentTime = 0;
         while (currentTime < duration)

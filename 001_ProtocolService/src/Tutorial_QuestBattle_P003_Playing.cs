@@ -508,7 +508,7 @@ public class Tutorial_QuestBattle_P003_Playing : Tutorial_QuestBattle_P000_Base 
 		Vector3 target = chara.transform.localPosition;
 		chara.transform.Translate(Vector3.up * height);
 		Vector3 pos = chara.transform.localPosition;
-		float start = pos.y;
+		float start = target.y;
 		float currentTime = 0;
 		
 		while(currentTime < duration){
@@ -2531,6 +2531,8 @@ public class Tutorial_QuestBattle_P003_Playing : Tutorial_QuestBattle_P000_Base 
 			effectController.SyncPlayEffect(EffectCode.GameOver);
 
 		_dropItemList.Clear();
+
+		BackToAreaList();
 	}
 		
 	
