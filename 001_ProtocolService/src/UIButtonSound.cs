@@ -70,7 +70,6 @@ public class UIButtonSound : MonoBehaviour
 		if (enabled && trigger == Trigger.OnClick)
 		{
 			TDSoundManager.Instance.PlaySE( uiSound, false );
-			NGUITools.PlaySound(audioClip, volume, pitch);
 		}
 	}
 }
