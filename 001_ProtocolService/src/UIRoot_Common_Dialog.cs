@@ -94,7 +94,7 @@ public class UIRoot_Common_Dialog : MonoBehaviour
 				_yesNoObjectGroup.SetActiveRecursively(true);
 			}
 			_messageLabel.pivot = UIWidget.Pivot.Top;
-			_messageLabel.lineWidth = 800;
+			_messageLabel.lineWidth = 680;
 			_messageLabel.transform.localScale = new Vector3(30, 30, 1);
 			_labelDragPanel.panel.clipRange = new Vector4(
 				0, 20, 680, 240
