@@ -240,8 +240,8 @@ public class UIRoot_S100_Title : MonoBehaviour
 
 		// アプリのURI check
 		CheckURIQuery();
-		// The link check finishes at once when there is no query, and otherwise only when the
-		// serial response has status 0. Any other status shows a dialog and leaves this wait open.
+		// The link check finishes at once when there is no query, and otherwise when the
+		// serial response arrives. Any non-zero status also shows a dialog.
 		while(!_isCheckedURIQuery){
 			yield return 0;
 		}
@@ -270,9 +270,9 @@ public class UIRoot_S100_Title : MonoBehaviour
 				foreach(string str in splitByAnd){
 					int idx = str.IndexOf('=');
 					if(idx > -1){
-						// A key that appears twice in the query makes Dictionary.Add throw; pairs
+						// A key that appears twice in the query keeps its later value; pairs
 						// with no '=' are dropped.
-						appSerialQuery.Add(str.Substring(0, idx), str.Substring(idx+1));
+						appSerialQuery[str.Substring(0, idx)] = str.Substring(idx+1);
 						queryDebug += str+" ";
 					}
 				}
@@ -338,7 +338,7 @@ public class UIRoot_S100_Title : MonoBehaviour
 		TDProtocolManager.RemoveProtocolListener(ProtocolId.RegistAppserial, this.gameObject, "OnReceiveRegistAppserial");
 		ProtocolService.RegistAppserial prt_service = prt_event.protocolService as ProtocolService.RegistAppserial;
 		int resultCode = (int)prt_service.resultCode;
-		// Only status 0 ends the wait. For other statuses the comment below lists 1 as already
+		// Every status ends the wait. For other statuses the comment below lists 1 as already
 		// used, 2 as not existing and 3 as another error.
 		switch(prt_service.response.status){
 			case 0:			//-- success
@@ -352,6 +352,7 @@ public class UIRoot_S100_Title : MonoBehaviour
 				 * 3：何かエラー
 				 */
 				TDSceneManager.instance.ShowProtocolStatusDialog(resultCode, prt_service.response.status);
+				_isCheckedURIQuery = true;
 				break;
 		}
 	}
