@@ -153,6 +153,7 @@ public class UIRoot_S107_Dominion_001_Menu : MonoBehaviour {
 		{
 			//エラー
 			TDSceneManager.instance.ChangeScene (TDSceneId.S102_MyPage);
+			return;
 		}
 
 		if( _monitoring != null )

@@ -240,11 +240,11 @@ public class UIRoot_S4050_DominionMenu : MonoBehaviour {
 		Debug.Log ("OnReceiveUpdateNotifySetting");
 		TDProtocolManager.RemoveProtocolListener (this.gameObject);
 		var protocol = prt_event.protocolService as ProtocolService.DominionTopInfo;
-		// On an error the scene change is requested, but execution continues below and may still
-		// start a tutorial sequence.
+		// On an error the scene change is requested and nothing below runs.
 		if (protocol.errorMessage != null)
 		{
 			TDSceneManager.instance.ChangeScene(TDSceneId.S102_MyPage);
+			return;
 		}
 
 		if (_monitoring != null) {
