@@ -160,13 +160,15 @@ public class UIRoot_S132_ChnageCountry : MonoBehaviour
 		}
 		// 通信に失敗した場合
 		else {
+			_selectAffilliation.isStopSwipe = false;
+			_selectAffilliation.buttonEnabled = true;
 			TDSceneManager.instance.ShowProtocolStatusDialog((int)service.resultCode, service.response.status, "OnTapBack", this.gameObject);
 		}
 	}
 
 	/// <summary>
-	/// isStopSwipe is set once a change has been confirmed, so back is ignored from then on,
-	/// including after a failed request.
+	/// isStopSwipe is set once a change has been confirmed, so back is ignored while the change
+	/// is in progress; a failed request clears it again.
 	/// </summary>
 	private void OnTapBack()
 	{

@@ -235,6 +235,31 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AChangeWithoutTheOrbItCostsIsRefusedAndItsDialogLeadsBackToTheMenu()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// The premium draw spends the user's 5 orbs; the gacha's return leads to my page.
+			game.Run("click GachaButton");
+			game.Run("click Button");
+			game.Run("click enterButton");
+			game.ChangeScene("S102_MyPage");
+			game.Run("click MenuButton");
+			// The first change is free; the second costs an orb, which the server finds missing.
+			for (int i = 0; i < 2; i++)
+			{
+				game.Run("click 所属国変更");
+				game.Run("click _btnChangeR");
+				game.Run("click _btnSelect");
+				game.Run("click YesButton");
+			}
+			Assert.Contains("StatusCode : 0001", game.Run("show"));
+			game.Run("click OkButton");
+			Assert.Equal("S120_Menu", game.currentScene);
+		}
+	}
+
+	[Fact]
 	public void ASerialIsIssuedForACampaignKeptByTheServerAndItsClaimIsAnswered()
 	{
 		using (GameRun game = AtTheMenu())
