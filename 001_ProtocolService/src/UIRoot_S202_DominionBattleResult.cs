@@ -52,14 +52,14 @@ public class UIRoot_S202_DominionBattleResult : MonoBehaviour {
 				break;
 			case DominionBattleResultBootParam.ResultCode.LosePerfect:	// 敗北(完全敗北)
 				_effectSprite.spriteName = "lbl_lose_perfect";
-				// LosePerfect jumps into the Lose branch. That branch then overwrites spriteName
-				// with "lbl_lose", so both losses end with the same sprite.
+				// LosePerfect jumps into the Lose branch. That branch keeps the perfect-loss
+				// sprite name and only sets "lbl_lose" for a plain loss.
 				goto case DominionBattleResultBootParam.ResultCode.Lose;
 			case DominionBattleResultBootParam.ResultCode.Lose:	// 敗北
 				_effectRoot.SetActiveRecursively(true);
 				_effectSprite.alpha = 0f;
 				TweenAlpha.Begin(_effectSprite.gameObject, 1.0f, 1.0f);
-				_effectSprite.spriteName = "lbl_lose";
+				_effectSprite.spriteName = (bootParam.resultCode == DominionBattleResultBootParam.ResultCode.LosePerfect) ? "lbl_lose_perfect" : "lbl_lose";
 				break;
 		}
 		
