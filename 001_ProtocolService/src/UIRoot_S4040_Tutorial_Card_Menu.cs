@@ -47,7 +47,7 @@ public class UIRoot_S4040_Tutorial_Card_Menu : MonoBehaviour
 		//ヘッダ、フッター非表示
 		TDSceneManager.instance.HideHeader();
 		TDSceneManager.instance.HideFooter();
-		NaviCharacter.main.HideBalloon(true);
+		if (NaviCharacter.main != null) NaviCharacter.main.HideBalloon(true);
 
 		//バックグラウンド表示
 		TDSceneManager.instance.ShowBackground();
