@@ -1,4 +1,4 @@
-// The card screens' scene data (issue 8): synthesis and its animation and result, class change and its
+// The card screens' scene data: synthesis and its animation and result, class change and its
 // animation and result, learning a skill, transform, the card list, the card selector's drop-down lists and the card
 // library.
 using System;

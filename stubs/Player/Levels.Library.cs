@@ -1,4 +1,4 @@
-// The card library's scene data (issue 8): the library (S123_CardLibrary) and the card menu's catalog
+// The card library's scene data: the library (S123_CardLibrary) and the card menu's catalog
 // (S104_Card_Catalog), one screen.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The Player's levels of the tutorial (S40xx, issue 13): the tutorial's root (its header, footer buttons,
+// The Player's levels of the tutorial (S40xx): the tutorial's root (its header, footer buttons,
 // guide character and pointing arrow) and the tutorial's screens.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The Player's levels of the tutorial's later screens (issue 13): the tutorial's my page with its finishing presents
+// The Player's levels of the tutorial's later screens: the tutorial's my page with its finishing presents
 // (S4011), the tutorial card menu and synthesis (S4040, S4041), the tutorial dominion menu, enemy choice, battle and
 // result (S4050, S4051, S4060, S4061).
 using System;

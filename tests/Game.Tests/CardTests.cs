@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Issue 8: the card screens, from my page through the footer's card menu, against the server stand-in's cards
+/// The card screens, from my page through the footer's card menu, against the server stand-in's cards
 /// (fourteen of nine kinds; the deck holds the first three).
 /// </summary>
 public class CardTests

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Issue 11: the dominion (menu, ranking, daily and weekly results, enemy choice, the battle and its
+/// The dominion (menu, ranking, daily and weekly results, enemy choice, the battle and its
 /// result), each job from my page through the Player's commands against the server stand-in; then the
 /// rules the battle rests on.
 /// </summary>

@@ -3,7 +3,7 @@ using System.Reflection;
 using Xunit;
 
 /// <summary>
-/// Issue 10: friends, friend requests and presents, from my page against the server stand-in's friends,
+/// Friends, friend requests and presents, from my page against the server stand-in's friends,
 /// requests and presents.
 /// </summary>
 public class FriendTests

@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the menu and its side screens, each job from my page through the Player's commands against
+/// The menu and its side screens, each job from my page through the Player's commands against
 /// the server stand-in.
 /// </summary>
 public class MenuTests

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Issue 4: from the start to my page (title, account, asset download, root and my page, login bonus,
+/// From the start to my page (title, account, asset download, root and my page, login bonus,
 /// alert dialog), each job through the Player's commands against the server stand-in.
 /// </summary>
 public class MyPageTests

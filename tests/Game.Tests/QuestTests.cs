@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Issue 7: quests and the quest battle, each job through the Player's commands against the server stand-in.
+/// Quests and the quest battle, each job through the Player's commands against the server stand-in.
 /// </summary>
 public class QuestTests
 {

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Issue 12: the raids from my page's raid notice (S203_Raid, script Raid), each job through the Player's
+/// The raids from my page's raid notice (S203_Raid, script Raid), each job through the Player's
 /// commands against the server stand-in, then the raid point and damage rules they rest on.
 /// </summary>
 public class RaidTests

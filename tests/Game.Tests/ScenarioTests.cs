@@ -3,7 +3,7 @@ using System.Reflection;
 using Xunit;
 
 /// <summary>
-/// The scenario player (issue 6): stories play from the scripts that the server serves.
+/// The scenario player: stories play from the scripts that the server serves.
 /// </summary>
 public class ScenarioTests
 {

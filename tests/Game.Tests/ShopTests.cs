@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// Issue 9: the shop, from my page through the footer, against the server stand-in.
+/// The shop, from my page through the footer, against the server stand-in.
 /// </summary>
 public class ShopTests
 {

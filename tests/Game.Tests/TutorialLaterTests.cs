@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Issue 13: the tutorial's later stages (the card menu and synthesis, the dominion), each from the tutorial step its
+/// The tutorial's later stages (the card menu and synthesis, the dominion), each from the tutorial step its
 /// stage starts at. The game never reaches them: its first quest battle ends the tutorial, nothing sets the steps
 /// 3 to 9 on the way, and the tutorial's root sets a step of 3 to 9 back to the first gacha on every start (the
 /// later stages were cut). So, as the story list in ScenarioTests, they are opened through the scene manager: the

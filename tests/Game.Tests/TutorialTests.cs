@@ -2,7 +2,7 @@ using System.IO;
 using Xunit;
 
 /// <summary>
-/// Issue 13: the tutorial of a brand-new user, stage after stage, through the Player's commands against the
+/// The tutorial of a brand-new user, stage after stage, through the Player's commands against the
 /// server stand-in (the guide's lines each wait for a tap).
 /// </summary>
 public class TutorialTests
