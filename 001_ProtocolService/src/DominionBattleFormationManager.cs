@@ -477,8 +477,9 @@ public class DominionBattleFormationManager : MonoBehaviour
 
 				if (card != null)
 				{
-					// This lookup throws if a placed card has no auto placement entry.
-					if (i != _autoFormations[card.seqId])
+					// Cards without an auto placement entry are cleared from the grid as well.
+					int autoCell;
+					if (!_autoFormations.TryGetValue(card.seqId, out autoCell) || i != autoCell)
 					{
 						_gridFormation[i] = null;
 					}
@@ -504,8 +505,8 @@ public class DominionBattleFormationManager : MonoBehaviour
 					{
 						_gridFormation[_autoFormations[unit.cardData.seqId]] = unit.cardData;
 						
-						// This call throws if no handler is subscribed.
-						onRegistedFormationEvent(unit.cardData);
+						if (onRegistedFormationEvent != null)
+							onRegistedFormationEvent(unit.cardData);
 					}
 				}
 			}
@@ -783,8 +784,8 @@ public class DominionBattleFormationManager : MonoBehaviour
 
 			if (oldIndex >= 0)
 			{
-				// These two calls are not null-checked, unlike the one that follows.
-				onRegistedFormationEvent(oldCard);
+				if (onRegistedFormationEvent != null)
+					onRegistedFormationEvent(oldCard);
 			}
 			else
 			{

@@ -61,10 +61,12 @@ public class TDUnitManager : MonoBehaviour
 		}
 		_animationPrefabList.Clear();
 		
-		foreach(KeyValuePair<int, List<GameObject>> units in _preloadUnitList) 
+		foreach(KeyValuePair<int, List<GameObject>> units in new List<KeyValuePair<int, List<GameObject>>>(_preloadUnitList)) 
 		{
-			foreach(GameObject go in units.Value)
+			while(units.Value.Count > 0)
 			{
+				GameObject go = units.Value[0];
+				units.Value.RemoveAt(0);
 				DestroyImmediate(go);
 				yield return 0;
 			}
@@ -165,6 +167,13 @@ public class TDUnitManager : MonoBehaviour
 			{
 				deleteList.Add(key);
 				Destroy(value);
+			}
+		}
+		foreach(var key in _preloadUnitList.Keys)
+		{
+			if(dict.ContainsKey(key) == false && deleteList.Contains(key) == false)
+			{
+				deleteList.Add(key);
 			}
 		}
 		foreach(var key in deleteList)

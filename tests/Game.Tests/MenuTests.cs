@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the menu and its side screens, each job from my page through the Player's commands against
+/// The menu and its side screens, each job from my page through the Player's commands against
 /// the server stand-in.
 /// </summary>
 public class MenuTests
@@ -231,6 +231,31 @@ public class MenuTests
 			Assert.Contains("_messageLabel [label: 消費寶珠１個", game.Run("show"));
 			game.Run("click YesButton");
 			Assert.Equal(4, (int)GameRun.Member(game.userData, "orbCnt"));
+		}
+	}
+
+	[Fact]
+	public void AChangeWithoutTheOrbItCostsIsRefusedAndItsDialogLeadsBackToTheMenu()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			// The premium draw spends the user's 5 orbs; the gacha's return leads to my page.
+			game.Run("click GachaButton");
+			game.Run("click Button");
+			game.Run("click enterButton");
+			game.ChangeScene("S102_MyPage");
+			game.Run("click MenuButton");
+			// The first change is free; the second costs an orb, which the server finds missing.
+			for (int i = 0; i < 2; i++)
+			{
+				game.Run("click 所属国変更");
+				game.Run("click _btnChangeR");
+				game.Run("click _btnSelect");
+				game.Run("click YesButton");
+			}
+			Assert.Contains("StatusCode : 0001", game.Run("show"));
+			game.Run("click OkButton");
+			Assert.Equal("S120_Menu", game.currentScene);
 		}
 	}
 
