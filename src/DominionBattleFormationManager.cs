@@ -443,8 +443,7 @@ public class DominionBattleFormationManager : MonoBehaviour
 			}
 		}
 
-		// Despite its name, this flag is true when the grid differs from the auto placement.
-		bool isSameAutoFormation = false;
+		bool isDifferentFromAutoFormation = false;
 
 		// 自動配置かどうかのチェック
 		foreach (var seqId in _autoFormations.Keys)
@@ -457,12 +456,12 @@ public class DominionBattleFormationManager : MonoBehaviour
 			// nullの場合も不一致
 			if (card == null || card.seqId != seqId)
 			{
-				isSameAutoFormation = true;
+				isDifferentFromAutoFormation = true;
 				break;
 			}
 		}
 
-		if (isSameAutoFormation == false)
+		if (isDifferentFromAutoFormation == false)
 		{
 			Debug.Log("再配置の必要なし");
 		}

@@ -127,7 +127,7 @@ public class S105_ShopMenu : MonoBehaviour {
 	/// <summary>
 	/// 会話待機時間の残り
 	/// </summary>
-	private float _restTalkTime;
+	private float _idleTime;
 
 	private bool endFirstShopAnime = false;
 
@@ -835,13 +835,13 @@ public class S105_ShopMenu : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// _restTalkTime counts up in seconds despite its name. OnTimer and OnShowFinished reset it to
+	/// _idleTime counts up in seconds. OnTimer and OnShowFinished reset it to
 	/// 0, so an idle line fires after 120 s without a show or idle line.
 	/// </summary>
 	private void Update() {
-		_restTalkTime += Time.deltaTime;
+		_idleTime += Time.deltaTime;
 		
-		if (_restTalkTime > IdleTalkTime) {
+		if (_idleTime > IdleTalkTime) {
 			OnTimer();
 		}
 	}
@@ -974,7 +974,7 @@ public class S105_ShopMenu : MonoBehaviour {
 		// リスナ追加と初期化
 		AttachTouchVoice(naviCharacter);
 		// Restarts the idle countdown after a greeting.
-		_restTalkTime = 0;
+		_idleTime = 0;
 	}
 
 	/// <summary>
@@ -1078,7 +1078,7 @@ public class S105_ShopMenu : MonoBehaviour {
 				NaviCharacter.main.PlayVoice(voiceIdTalkCharaIdle);
 			}
 		}
-		_restTalkTime = 0;
+		_idleTime = 0;
 	}
 
 	/// <summary>

@@ -799,7 +799,7 @@ public class TDUserData
     /// ルル加算のレスポンスセット
     /// </summary>
     /// <param name="service">Service.</param>
-    public void RuruSamplebb(ProtocolService.TransformCard service)
+    public void SetAddRuruResponse(ProtocolService.TransformCard service)
     {
         ruru = service.response.ruru += f;
         

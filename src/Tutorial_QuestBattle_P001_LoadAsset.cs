@@ -43,9 +43,9 @@ public class Tutorial_QuestBattle_P001_LoadAsset : Tutorial_QuestBattle_P000_Bas
         }
         
         if (TDApplication.isInitialized) {
-            var uiqq = Tutorial_QuestBattle_UIRoot_Quest.instance;
-            uiqq.pauseButton.isEnabled = false;
-            uiqq.speedUpButton.isEnabled = false;
+            var ui = Tutorial_QuestBattle_UIRoot_Quest.instance;
+            ui.pauseButton.isEnabled = false;
+            ui.speedUpButton.isEnabled = false;
             
             _loadAsset = true;
             _alPhase = AssetLoadPhase.CheckDatas;

@@ -421,7 +421,7 @@ public class Tutorial_QuestBattle_P002_PreStart : Tutorial_QuestBattle_P000_Base
         foreach (var card in cards) {
             card.textureSprite.renderer.material.shader = _cardShader;
             float t = 0;
-            float gt = 0;
+            float progress = 0;
             
             
             var startPosition = card.gameObject.transform.localPosition;
@@ -430,12 +430,12 @@ public class Tutorial_QuestBattle_P002_PreStart : Tutorial_QuestBattle_P000_Base
             
             while (t < duration) {
                 t += Time.deltaTime;
-                gt = Mathf.Clamp01(t / duration);
+                progress = Mathf.Clamp01(t / duration);
                 
-                var mte = 1 - gt * gt * gt;
+                var currentValue = 1 - progress * progress * progress;
                 
                 card.gameObject.transform.localPosition = startPosition +
-                    new Vector3 (0,-140 * mte,0);
+                    new Vector3 (0,-140 * currentValue,0);
                 yield return 0;
             }
             card.dragable = true;

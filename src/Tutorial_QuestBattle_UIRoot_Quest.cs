@@ -285,10 +285,10 @@ public class Tutorial_QuestBattle_UIRoot_Quest : MonoBehaviour {
 	/// <returns>true = Set complete</returns>
 	public bool UpdateSliderToSetStatus(S201_QuestUserData qud, bool isSyncLifeRedBar = false, float tick=0.02f) {
 		
-		bool ret1 = false;
-		bool ret2 = false;
+		bool manaReady = false;
+		bool lifeReady = false;
 		
-		float common = 0f;
+		float value = 0f;
 		
 		//********************************************
 		// Mana
@@ -296,19 +296,19 @@ public class Tutorial_QuestBattle_UIRoot_Quest : MonoBehaviour {
 		if( qud.mana > qud.manaMax )
 			qud.mana = qud.manaMax;
 		
-		common = qud.mana / qud.manaMax;
+		value = qud.mana / qud.manaMax;
 		_manaLabel.text = ((int)qud.mana).ToString() + "/"+((int)qud.manaMax).ToString();
 		
-		if(_manaBar.sliderValue > common){
+		if(_manaBar.sliderValue > value){
 			_manaBar.sliderValue -= tick;
-			if(_manaBar.sliderValue < common)_manaBar.sliderValue = common;
+			if(_manaBar.sliderValue < value)_manaBar.sliderValue = value;
 		}
-		else if(_manaBar.sliderValue < common){
+		else if(_manaBar.sliderValue < value){
 			_manaBar.sliderValue += tick;
-			if(_manaBar.sliderValue > common)_manaBar.sliderValue = common;
+			if(_manaBar.sliderValue > value)_manaBar.sliderValue = value;
 		}
 		else{
-			ret1 = true;
+			manaReady = true;
 		}
 		
 		//********************************************
@@ -317,24 +317,24 @@ public class Tutorial_QuestBattle_UIRoot_Quest : MonoBehaviour {
 		if(qud.life < 0)
 			qud.life = 0;
 		
-		common    = Mathf.Clamp01( qud.life / qud.lifeMax );
+		value    = Mathf.Clamp01( qud.life / qud.lifeMax );
 		
 		
-		// Below half life, the color shifts with the life ratio. Example: at 0.25, red = 0.2, so
+		// Below half life, the color shifts with the life ratio. Example: at 0.25, redVal = 0.2, so
 		// the first channel is 0.8. Under 0.15, alpha pulses as sin^2 of 5 times the elapsed time.
-		if(common < 0.5f){
-			float red = common * 0.8f;
-			float green = 0.8f - red + 0.2f;
+		if(value < 0.5f){
+			float redVal = value * 0.8f;
+			float r = 0.8f - redVal + 0.2f;
 			
-			float blue = 1.0f;
-			float brink = 0.2f;
+			float g = 1.0f;
+			float b = 0.2f;
 			
 			float alpha = 1.0f;
-			if(common < 0.15f){
+			if(value < 0.15f){
 				alpha = Mathf.Sin(5.0f*Time.time) * Mathf.Sin(5.0f*Time.time);
 			}
 			
-			_lifeBarSprite.color = new Color(green, blue, brink, alpha);
+			_lifeBarSprite.color = new Color(r, g, b, alpha);
 		}
 		else{
 			_lifeBarSprite.color = new Color(0.2f, 1f, 0.2f);
@@ -342,15 +342,15 @@ public class Tutorial_QuestBattle_UIRoot_Quest : MonoBehaviour {
 		
 		_lifeLabel.text = ((int)qud.life).ToString() + "/"+((int)qud.lifeMax).ToString();
 		
-		if(_lifeBar.sliderValue > common){
+		if(_lifeBar.sliderValue > value){
 			_lifeBar.sliderValue -= tick;
-			if(_lifeBar.sliderValue < common)_lifeBar.sliderValue = common;
+			if(_lifeBar.sliderValue < value)_lifeBar.sliderValue = value;
 		}
-		else if(_lifeBar.sliderValue < common){
+		else if(_lifeBar.sliderValue < value){
 			_lifeBar.sliderValue += tick;
-			if(_lifeBar.sliderValue > common)_lifeBar.sliderValue = common;
+			if(_lifeBar.sliderValue > value)_lifeBar.sliderValue = value;
 		}
-		else if(_lifeBar.sliderValue == common  || isSyncLifeRedBar ==true) {
+		else if(_lifeBar.sliderValue == value  || isSyncLifeRedBar ==true) {
             
 			// 即死攻撃で0になった時の。赤いゲージ	
             if(_lifeBar.sliderValue < _lifeRedBar.sliderValue){
@@ -360,14 +360,11 @@ public class Tutorial_QuestBattle_UIRoot_Quest : MonoBehaviour {
 
             // When syncing, the call is complete only after the red bar has caught up with the
             // life bar.
-            if( isSyncLifeRedBar ) ret2 = (_lifeBar.sliderValue == _lifeRedBar.sliderValue);
-            else                  ret2 = true;
+            if( isSyncLifeRedBar ) lifeReady = (_lifeBar.sliderValue == _lifeRedBar.sliderValue);
+            else                  lifeReady = true;
 		}
 		
-		bool result;
-		result  = (ret1 && ret2);
-       	
-		return result;
+		return manaReady && lifeReady;
 	}
 	
 	public void UpdateWinCond(float time, float maxTime) {

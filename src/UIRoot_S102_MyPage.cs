@@ -83,7 +83,7 @@ public class UIRoot_S102_MyPage : MonoBehaviour
 
     int _restBattleTime = 0;
 
-    float _restTalkTime = 0;
+    float _idleTime = 0;
 
     NaviCharacter _naviCharacter = null;
 
@@ -378,7 +378,7 @@ public class UIRoot_S102_MyPage : MonoBehaviour
         }
         AttachTouchVoice(naviCharacter);
 
-        _restTalkTime = 0;
+        _idleTime = 0;
     }
 
     void AttachTouchVoice(NaviCharacter naviCharacter)
@@ -626,7 +626,7 @@ public class UIRoot_S102_MyPage : MonoBehaviour
                 _naviCharacter.PlayVoice(randomID);
             }
         }
-        _restTalkTime = 0;
+        _idleTime = 0;
     }
 
     void OnDown(CommonTouchEvent ev)
@@ -1117,7 +1117,7 @@ public class UIRoot_S102_MyPage : MonoBehaviour
             ReloadBattleRestTime();
         }
 
-        _restTalkTime = 0;
+        _idleTime = 0;
         _topEventBannerButton.SetActiveRecursively(false);
 
         List<TDEventData> eventList = TDDataManager.instance.eventData;
@@ -1264,7 +1264,7 @@ public class UIRoot_S102_MyPage : MonoBehaviour
             _restBattleTime = 0;
         ReloadBattleRestTime();
 
-        _restTalkTime = 0;
+        _idleTime = 0;
         _topEventBannerButton.SetActiveRecursively(false);
 
         List<TDEventData> eventList = TDDataManager.instance.eventData;
@@ -1510,10 +1510,10 @@ public class UIRoot_S102_MyPage : MonoBehaviour
             }
         }
 
-        _restTalkTime += Time.deltaTime;
+        _idleTime += Time.deltaTime;
         // After 180 seconds the guide speaks an idle line; OnTimer resets the counter even when
         // the guide is already talking.
-        if (_restTalkTime > IdleTalkTime)
+        if (_idleTime > IdleTalkTime)
         {
             OnTimer();
         }

@@ -307,10 +307,10 @@ public class UIRoot_S4011_Tutorial_MyPage : MonoBehaviour
 				Debug.Log ("texture is Null");
 			}
 
-			UITexture Hoge = data as UITexture;
-			if(Hoge != null)
+			UITexture uiTexture = data as UITexture;
+			if(uiTexture != null)
 			{
-				Hoge.mainTexture = texture;
+				uiTexture.mainTexture = texture;
 			}
 		}
 	}
