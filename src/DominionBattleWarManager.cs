@@ -278,7 +278,7 @@ public class DominionBattleWarManager : MonoBehaviour {
 			lines.Add(i);
 		}
 		for(var i = 0;i < lines.Count;++i){
-			var rnd = UnityEngine.Random.Range(i, (int)lines.Count);
+			var rnd = UnityEngine.Random.Range(i, lines.Count);
 			if(i != rnd){
 				var d = lines[i];
 				lines[i] = lines[rnd];

@@ -270,10 +270,6 @@ public class EffectController : MonoBehaviour
 		sc.enabled = true;
 		sr.enabled = true;
 
-		// This fetches the same TweenRotation component as sr.
-		TweenRotation rr = _monsterRush.GetComponent<TweenRotation>();
-		rr.enabled = true;
-
 		yield return new WaitForSeconds(0.7f);
 		_monsterRush.SetActiveRecursively(false);
 	}

@@ -578,7 +578,7 @@ public class P003_Playing : P000_QuestPhaseBase
         if (ud != null)
         {
             //カードの新規作成
-            GameObject obj = TDCardManager.instance.AddCard((int)ud.cardData.cardId, container.gameObject, Card.CardSize.M);
+            GameObject obj = TDCardManager.instance.AddCard(ud.cardData.cardId, container.gameObject, Card.CardSize.M);
             Card card = obj.GetComponent<Card>();
             card.unitData = ud;
             obj.transform.localPosition = new Vector3(-217.5f + (qm.drawCardLimit - 1) * 109, -100.0f, 0);
@@ -2059,7 +2059,7 @@ public class P003_Playing : P000_QuestPhaseBase
                 unit.RegisterUserTrigger("Skill", new AnimeCallback(OnUnitSkill), to);
                 unit.ResetAttackCount();
                 started = true;
-                if ((int)sd.atkRange == 0)
+                if (sd.atkRange == AtkRange.Single)
                 {
                     break;
                 }
@@ -2262,7 +2262,7 @@ public class P003_Playing : P000_QuestPhaseBase
         }
         if (skill.knockback > 0)
         {
-            float rate = ((float)skill.knockback) / 1000f;
+            float rate = skill.knockback / 1000f;
             TargetKnockback(target, rate * Grid.GridScale);
         }
         if (skill.stop > 0)

@@ -77,10 +77,10 @@ public class RaidBattlePlayer : MonoBehaviour {
 	public Coroutine LoadCard(TDCardData cardData) {
 		// A seqId that is already loaded returns null, so callers yielding on the result continue
 		// at once.
-		if (cards.ContainsKey((int)cardData.seqId))
+		if (cards.ContainsKey(cardData.seqId))
 			return null;
 		var card	= TDGameObjectUtility.CreateObjectFromPrefab<RaidBattleCard>(_cardPrefab, cardRoot);
-		cards.Add((int)cardData.seqId, card);
+		cards.Add(cardData.seqId, card);
 
 		return card.LoadCard(cardData);
 	}
@@ -181,8 +181,8 @@ public class RaidBattlePlayer : MonoBehaviour {
         this._bossLifeSlider.sliderValue = 0;
 
 		foreach(TDRaidUnit ru in rbs.units) {
-			if (cards.ContainsKey((int)ru.seqId)) {
-				var rbc = cards[(int)ru.seqId];
+			if (cards.ContainsKey(ru.seqId)) {
+				var rbc = cards[ru.seqId];
 				rbc.raidUnit = ru;
 				if (rbc.card != null) {
 					rbc.card.SetActiveRecursively(true);
@@ -263,14 +263,14 @@ public class RaidBattlePlayer : MonoBehaviour {
 		if (this.isSkipbattle) yield break;
 		yield return new WaitForSeconds(0.2f);
 		foreach (TDRaidUnit ru in rbs.units) {if (this.isSkipbattle) yield break;
-			if (cards.ContainsKey((int)ru.seqId)) {
-				var rbc = cards[(int)ru.seqId];
+			if (cards.ContainsKey(ru.seqId)) {
+				var rbc = cards[ru.seqId];
 				rbc.raidUnit = ru;
 				rbc.card.SetActiveRecursively(true);
 				
 				rbc.gameObject.transform.localPosition = SummonerStartPosition;
 				rbc.gameObject.transform.localEulerAngles = new Vector3(0, 90, 0);
-				MoveObject(rbc.gameObject, Grid.GridLocaleToWorldPosition((Vector2)ru.position, 0) + UnitOffset, 0.5f);
+				MoveObject(rbc.gameObject, Grid.GridLocaleToWorldPosition(ru.position, 0) + UnitOffset, 0.5f);
 				RotateObject(rbc.gameObject, new Vector3(0, 90, 180), 0.5f);
 			}
 			yield return new WaitForSeconds(0.1f);
@@ -280,7 +280,7 @@ public class RaidBattlePlayer : MonoBehaviour {
 		foreach (RaidBattleCard rbc in cards.Values) {if (this.isSkipbattle) yield break;
 			// A summon effect is placed at each card's grid slot and the unit is spawned under
 			// that card. The card graphic is then hidden, so only the unit shows.
-			SetAndPlayEffect(EffectId.E00001SummonUnit, Grid.GridLocaleToWorldPosition((Vector2)rbc.raidUnit.position, -10));
+			SetAndPlayEffect(EffectId.E00001SummonUnit, Grid.GridLocaleToWorldPosition(rbc.raidUnit.position, -10));
 			var unit = SetUnit(rbc.cardData.unitId, rbc.gameObject.transform.position, rbc);
 			rbc.unit = unit;
 			rbc.card.SetActiveRecursively(false);
@@ -320,14 +320,14 @@ public class RaidBattlePlayer : MonoBehaviour {
 		
 		bool isCreate = false;
 		foreach (TDRaidUnit ru in rbs.units) {
-			int lederSkillID = (int)ru.cardData.leaderSkillId;
+			int lederSkillID = ru.cardData.leaderSkillId;
 			SkillMap skmap = SkillMap.GetSkill( lederSkillID );
 			CommonDebug.Log( string.Format("ユニットリーダスキルID ={0}, スキルマップボスタイプ ={1}, ユニットボスタイプ ={2}", lederSkillID, skmap.raidBossType, ru.favoritBossType) );
 			// Only units with favoritBossType 1 get the bonus icon, each followed by a 0.25 second
 			// pause.
 			if (ru.favoritBossType == 1) {
 				CommonDebug.Log( string.Format("演出対象カードID = {0}", ru.cardData.cardId) );
-				RaidBattleCard rbc = cards[(int)ru.seqId];
+				RaidBattleCard rbc = cards[ru.seqId];
 			
 				CreateBonus(rbc.transform.position, "p46_icon_tokkou");
 				isCreate = true;

@@ -21,7 +21,7 @@ public class S101_PrivateButton : MonoBehaviour
 	public void HidePrivateRoomUI()
 	{
 		// Falls back to a scene lookup by name when the field is not assigned.
-		if((GameObject)EnterButton == null)
+		if(EnterButton == null)
 				EnterButton = GameObject.Find("EnterRoomButton");
 		// Uses the same callback as leaving, which re-enables the enter button once the move ends.
 		iTween.MoveBy (EnterButton, iTween.Hash ("y", 10, "oncomplete", "OnCompEnterBtnAnimation"));

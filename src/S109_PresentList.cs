@@ -39,7 +39,7 @@ public class S109_PresentList : MonoBehaviour
 
 	public void OnPresentReceive(CommonProtocolEvent protocolEvent)
 	{
-		ProtocolService.GetPresentList getPresentList = (object)protocolEvent.protocolService as ProtocolService.GetPresentList;
+		ProtocolService.GetPresentList getPresentList = protocolEvent.protocolService as ProtocolService.GetPresentList;
 		// Copied into a new list so later Remove calls change only this screen's list, not the
 		// response object.
 		this.presents = new System.Collections.Generic.List<ProtocolService.PresentInfo>(getPresentList.response.presentList);

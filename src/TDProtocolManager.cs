@@ -47,13 +47,13 @@ public class TDProtocolManager : MonoBehaviour
     {
         get
         {
-            return (!(_instance != null)) ? false : (_instance._waitQueue.Count > 0);
+            return _instance != null && _instance._waitQueue.Count > 0;
         }
     }
 
     private void Awake()
     {
-        if ((bool)_instance)
+        if (_instance != null)
         {
             UnityEngine.Object.Destroy(base.gameObject);
             return;
@@ -72,7 +72,7 @@ public class TDProtocolManager : MonoBehaviour
 
     public static Coroutine Request(ProtocolServiceBase service, IndicatorPosition indicatorPosition = default(IndicatorPosition))
     {
-        if ((bool)_instance)
+        if (_instance != null)
         {
             CommonDebug.Log(string.Format("プロトコルの送信準備をします : protocolId:{0}", service.protocolId));
             return _instance.StartCoroutine(_instance.CoRequest(service, indicatorPosition, true));

@@ -265,9 +265,9 @@ public class Tutorial_QuestBattle_P003_Playing : Tutorial_QuestBattle_P000_Base 
 	private void PlayingUpdate () {
 
 		TDQuestManager qm = TDQuestManager.instance;
-		Tutorial_QuestBattle_UIRoot_Quest umc = Tutorial_QuestBattle_UIRoot_Quest.instance;
+		Tutorial_QuestBattle_UIRoot_Quest ui = Tutorial_QuestBattle_UIRoot_Quest.instance;
 
-		if (qm != null && umc != null) {
+		if (qm != null && ui != null) {
 			if (qm.userData != null) {
 				if (!S201_QuestUtil.Pause)
 				{
@@ -291,9 +291,9 @@ public class Tutorial_QuestBattle_P003_Playing : Tutorial_QuestBattle_P000_Base 
 					}
 				}
 
-				umc.UpdateSliderToSetStatus(qm.userData, false, 0.02f);
+				ui.UpdateSliderToSetStatus(qm.userData, false, 0.02f);
 
-				umc.UpdateWinCond(_time, qm.maxTime);
+				ui.UpdateWinCond(_time, qm.maxTime);
 			}
 		}
 		if (S201_QuestUtil.Pause) {
@@ -321,7 +321,7 @@ public class Tutorial_QuestBattle_P003_Playing : Tutorial_QuestBattle_P000_Base 
 		// The loop runs backwards because UnsummonUnit removes dead units from _unitAllList during
 		// the loop.
 		for(int i = _unitAllList.Count - 1; i >= 0; i--){
-			BaseUnitBehaviour unit = (BaseUnitBehaviour)_unitAllList[i];
+			BaseUnitBehaviour unit = _unitAllList[i];
 			if (unit == null) {
 				continue;
 			}
@@ -1888,7 +1888,7 @@ public class Tutorial_QuestBattle_P003_Playing : Tutorial_QuestBattle_P000_Base 
 				
 				// 対象配列を全探査し、範囲内にいるかを確認
 				for(int i = _unitAllList.Count - 1; i >= 0; i--){
-					BaseUnitBehaviour targetUnit = (BaseUnitBehaviour)_unitAllList[i];
+					BaseUnitBehaviour targetUnit = _unitAllList[i];
 					S201_UnitData targetData = targetUnit.unitData;
 					
 					if (targetUnit.IsPlayerSide() != isSelectFriend) {

@@ -157,7 +157,7 @@ public class UIRoot_S107_Dominion_002_Ranking : MonoBehaviour
 		
 		if( response.status != 0 )
 		{
-			TDSceneManager.instance.ShowProtocolStatusDialog((int)service.resultCode, (int)response.status );
+			TDSceneManager.instance.ShowProtocolStatusDialog((int)service.resultCode, response.status );
 			
 			return;
 		}

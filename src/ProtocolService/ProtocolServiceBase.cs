@@ -83,8 +83,8 @@ namespace ProtocolService {
 			}
 			// Microseconds since startup as float, so precision is lost as playtime grows.
 			float unityT = Time.time * 1000 * 1000; 
-			const float unityMax = 2147483647;
-			const float unityMin = -2147483648;
+			const float unityMax = Int32.MaxValue;
+			const float unityMin = Int32.MinValue;
 			// Same fold as for sec, so the later conversion stays in int range.
 			if (unityT >= unityMax) { 
 				while (unityT >= unityMax) {
