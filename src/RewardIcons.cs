@@ -110,7 +110,7 @@ public class RewardIcons : MonoBehaviour
 				// An item id missing from the table shows no skill icon.
 				ItemMap item = ItemMap.GetItem(data.value);
 				// タイプ0:スキル
-				if (item != null && item.type == 0)
+				if (item != null && item.type == (int)TDItemType.Skill)
 				{
 					SkillMap skill = SkillMap.GetSkill(item.value);
 					if (skill != null)

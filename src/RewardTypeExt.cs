@@ -207,7 +207,7 @@ public static class RewardTypeExt {
 			if(itemMap != null){
 				// An Item counts as a skill only when its map entry has type 0; unknown items use
 				// the plain atlas.
-				return itemMap.type == 0;
+				return itemMap.type == (int)TDItemType.Skill;
 			}else{
 				return false;
 			}

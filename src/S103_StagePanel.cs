@@ -104,7 +104,7 @@ public class S103_StagePanel : MonoBehaviour
                     else
                     {
                         TDGameObjectUtility.ChangeSpriteName(_stageBg, "global_banner_b");
-                        if (stageData.type == 1)
+                        if (stageData.type == (int)StageMap.StageType.LIMIT)
                         {
                             _stageNumber.text = "限定關卡";
                         }

@@ -63,7 +63,7 @@ public class S105_GachaMenu : MonoBehaviour
 			
 			// Fixed character and voice numbers; the voice plays only when the player has at least
 			// 1000 friend points.
-			NaviCharacter.main.characterNo = 9;
+			NaviCharacter.main.characterNo = (int)TDCharacterNo.Fairy;
 			NaviCharacter.main.ShowCharacter(NaviCharacter.Position.Right);
 			if (TDDataManager.instance.userData.friendPt >= 1000)
 			{

@@ -102,7 +102,7 @@ public class S105_ItemPurchaseMenu : MonoBehaviour
 				List<ItemMap> items = new List<ItemMap> (ItemMap._dictionary.Values);
 				// Keeps only items of type 0 whose buyType is not -1; filters apply only after
 				// they have been initialized.
-				ItemMap[] itemArray = items.FindAll (o => o.type == 0 && o.buyType != -1 && (!_isInitializedFilters || IsShow (o))).ToArray ();
+				ItemMap[] itemArray = items.FindAll (o => o.type == (int)TDItemType.Skill && o.buyType != -1 && (!_isInitializedFilters || IsShow (o))).ToArray ();
 				while (!container.init) {
 						yield return 0;
 				}

@@ -369,7 +369,7 @@ public class S105_ShopMenu : MonoBehaviour {
 		CommonDebug.Log(string.Format("キャラクターセット"));
 		// Character 18 with offset (-10, 50) is the shop guide. CoShopLayout and CoSetMenuWindow
 		// set the same pair, so change all three together.
-		NaviCharacter.main.characterNo = 18;
+		NaviCharacter.main.characterNo = (int)TDCharacterNo.Rayla;
 		NaviCharacter.main.balloonOffset = new Vector3(-10f,50f,0f);
 		//画像ロード終了まで待機
 		while(NaviCharacter.main.isLoadingImage){
@@ -815,7 +815,7 @@ public class S105_ShopMenu : MonoBehaviour {
 
 		TDSceneManager.instance.MoveRightHeader();
 		// Same guide and offset as in OnStartScene.
-		NaviCharacter.main.characterNo = 18;
+		NaviCharacter.main.characterNo = (int)TDCharacterNo.Rayla;
 		NaviCharacter.main.balloonOffset = new Vector3(-10f,50f,0f);
 		//画像ロード終了まで待機
 		while (NaviCharacter.main.isLoadingImage) {
@@ -861,7 +861,7 @@ public class S105_ShopMenu : MonoBehaviour {
 			yield return 0;
 		}
 		CommonDebug.Log(string.Format("キャラクターセット"));
-		NaviCharacter.main.characterNo = 18;
+		NaviCharacter.main.characterNo = (int)TDCharacterNo.Rayla;
 		NaviCharacter.main.balloonOffset = new Vector3(-10f,50f,0f);
 		// 画像ロード終了まで待機.
 		while (NaviCharacter.main.isLoadingImage) {

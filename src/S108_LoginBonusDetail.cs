@@ -75,7 +75,7 @@ public class S108_LoginBonusDetail : MonoBehaviour
 	                    var itemMst = ItemMap.GetItem(_data.reward); 						
 						// Only items of type 0 get a skill icon, using itemMst.value as the skill
 						// id; any other item shows no icon.
-						if (itemMst != null && itemMst.type == 0) // スキルアイテムならスキルアイコン
+						if (itemMst != null && itemMst.type == (int)TDItemType.Skill) // スキルアイテムならスキルアイコン
 						{
 							labelName.text = itemMst.name;
 							skillIcon.skillId = itemMst.value;

@@ -76,7 +76,7 @@ public class S109_PresentList : MonoBehaviour
 		int num = 0;
 		foreach (ProtocolService.PresentInfo current in this.presents)
 		{
-			if (current.itemType == 4)
+			if (current.itemType == (int)RewardType.Card)
 			{
 				num++;
 			}
@@ -105,7 +105,7 @@ public class S109_PresentList : MonoBehaviour
 		ProtocolService.PresentInfo present = s109_TableItemWidget.present;
 		// Card gifts are refused when owned cards already equal storage capacity; other gift types
 		// pass.
-		if (present.itemType == 4 && TDDataManager.instance.userData.cardData.Count == TDDataManager.instance.userData.storageCnt)
+		if (present.itemType == (int)RewardType.Card && TDDataManager.instance.userData.cardData.Count == TDDataManager.instance.userData.storageCnt)
 		{
 			TDSceneManager.instance.ShowAlertDialog(DialogStyle.AlertDialog, null, null, "卡片已達所持上限、\n無法收取禮物", "卡片所持上限", false);
 			return;

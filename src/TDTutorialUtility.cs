@@ -76,7 +76,7 @@ public class TDTutorialUtility
     service.isShowIndicator = false;
     service.request.tutorialStep = (int)step;
     // Any step at or past Finished also marks the tutorial as ended on the server.
-    service.request.tutorialEnd = (int)step >= (int)TDTutorialStep.Finished ? 1 : 0;
+    service.request.tutorialEnd = step >= TDTutorialStep.Finished ? 1 : 0;
     service.isUseDefaultStatusErrorHandler = false;
     yield return TDProtocolManager.Request(service, IndicatorPosition.Center);
 

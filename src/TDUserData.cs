@@ -468,7 +468,7 @@ public class TDUserData
         {
             // Values above 10 are capped at 10, so 12 becomes 10. Values below 10 are cast as they
             // are.
-            this.tutorialStep = (TDTutorialStep)((userinfo.tutorialStep >= 10) ? 10 : userinfo.tutorialStep);
+            this.tutorialStep = (TDTutorialStep)((userinfo.tutorialStep >= (int)TDTutorialStep.Finished) ? (int)TDTutorialStep.Finished : userinfo.tutorialStep);
         }
 
         // アクトが全快だったらリセットする

@@ -32,7 +32,7 @@ public class Tutorial_CardSynthesis_Result : MonoBehaviour {
 		synthesis.Release ();
 
 		NaviCharacter naviCharacter = synthesis.naviCharacter;
-		naviCharacter.characterNo = 9;
+		naviCharacter.characterNo = (int)TDCharacterNo.Fairy;
 
 		yield return new WaitForSeconds (2f);
 		while (naviCharacter.isLoadingImage)

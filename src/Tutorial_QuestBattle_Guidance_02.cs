@@ -293,7 +293,7 @@ public class Tutorial_QuestBattle_Guidance_02 : Tutorial_QuestBattle_Guidance
 			Tutorial_QuestBattle_P003_Playing.PlayingCommand.StepTransition, true	// 一時的にフラグ上書き
 		);
 		
-		naviCharacter.characterNo = 9;
+		naviCharacter.characterNo = (int)TDCharacterNo.Fairy;
 		// Starts off-screen below, at y -1000, so the tweens below slide it in.
 		naviCharacter.transform.localPosition = new Vector3(0.0f, -1000.0f, 0.0f);
 		while (naviCharacter.isLoadingImage) {

@@ -199,7 +199,7 @@ public class UIRoot_S002_AssetLoad : MonoBehaviour
             {
                 targetDlNo = 0;
             }
-            else if ((int)ud.tutorialStep < 10)
+            else if (ud.tutorialStep < TDTutorialStep.Finished)
             {
                 switch ((TDAffiliationCode)ud.affiliation)
                 {

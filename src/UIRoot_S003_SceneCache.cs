@@ -73,7 +73,7 @@ public class UIRoot_S003_SceneCache : MonoBehaviour
         // キャッシング処理終了後起動時の遷移先を決定する。
         if(TDDataManager.instance.userData.userId != 0)
         {
-            if ((int)TDDataManager.instance.userData.tutorialStep >= 10)
+            if (TDDataManager.instance.userData.tutorialStep >= TDTutorialStep.Finished)
             {
                 TDSceneManager.instance.ChangeScene(TDSceneId.S101_Root, null);
             }

@@ -119,19 +119,19 @@ public class UIRoot_S011_Loading : MonoBehaviour
                 switch ((TDAffiliationCode)affiliation) {
                     case TDAffiliationCode.Ferarudo:
                         // These numbers match AffiliationInfo.no for each code.
-                        _naviCharacter.characterNo = 1;
+                        _naviCharacter.characterNo = (int)TDCharacterNo.Line;
                         break;
                     case TDAffiliationCode.Randim:
-                        _naviCharacter.characterNo = 2;
+                        _naviCharacter.characterNo = (int)TDCharacterNo.Shull;
                         break;
                     case TDAffiliationCode.Gritennia:
-                        _naviCharacter.characterNo = 10;
+                        _naviCharacter.characterNo = (int)TDCharacterNo.Eris;
                         break;
                     case TDAffiliationCode.Murakumo:
-                        _naviCharacter.characterNo = 14;
+                        _naviCharacter.characterNo = (int)TDCharacterNo.Sakuya;
                         break;
                     default:
-                        _naviCharacter.characterNo = 1;
+                        _naviCharacter.characterNo = (int)TDCharacterNo.Line;
                         break;
                 }
                 _naviCharacter.characterPattern = 1;

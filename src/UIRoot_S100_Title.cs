@@ -386,7 +386,7 @@ public class UIRoot_S100_Title : MonoBehaviour
 			// tutorial.
 			if(TDDataManager.instance.userData.userId != 0){
 				//-- Korobokkle または 全画面チュートリアルを抜けていない
-				if((int)TDDataManager.instance.userData.tutorialStep >= 10){
+				if(TDDataManager.instance.userData.tutorialStep >= TDTutorialStep.Finished){
 					nextScene = TDSceneId.S101_Root;
 				}else{
 					nextScene = TDSceneId.S4010_Tutorial_Root;
@@ -497,7 +497,7 @@ public class UIRoot_S100_Title : MonoBehaviour
 		TDSceneId nextScene = TDSceneId.S100_Title_Account;
 		if(TDDataManager.instance.userData.userId != 0){
 			//-- Korobokkle または 全画面チュートリアルを抜けていない
-			if((int)TDDataManager.instance.userData.tutorialStep >= 10){
+			if(TDDataManager.instance.userData.tutorialStep >= TDTutorialStep.Finished){
 				nextScene = TDSceneId.S101_Root;
 			}else{
 				nextScene = TDSceneId.S4010_Tutorial_Root;

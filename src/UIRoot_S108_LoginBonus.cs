@@ -135,7 +135,7 @@ public class UIRoot_S108_LoginBonus : MonoBehaviour
 		_viewIcon.Reposition();
 		
 		// ナビキャラを9にする
-		NaviCharacter.main.characterNo = 9;
+		NaviCharacter.main.characterNo = (int)TDCharacterNo.Fairy;
 		while (NaviCharacter.main.isLoadingImage)
 		{
 			yield return 0;

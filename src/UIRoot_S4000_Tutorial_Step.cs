@@ -83,7 +83,7 @@ public class UIRoot_S4000_Tutorial_Step : MonoBehaviour
 	{
 		// ナビ
 		
-		_naviCharacter.characterNo = 9;
+		_naviCharacter.characterNo = (int)TDCharacterNo.Fairy;
 
 		_naviCharacter.transform.localPosition = new Vector3(0,-1000,0);
 		

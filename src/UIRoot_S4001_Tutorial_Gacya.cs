@@ -183,7 +183,7 @@ public class UIRoot_S4001_Tutorial_Gacya : MonoBehaviour
 		}
 		// The character is set only after voice loading ends, and the loop below waits for the
 		// image that this assignment loads.
-		_fairy.characterNo = 9;
+		_fairy.characterNo = (int)TDCharacterNo.Fairy;
 		while (_fairy.isLoadingImage)
 		{
 			yield return 0;
@@ -497,7 +497,7 @@ public class UIRoot_S4001_Tutorial_Gacya : MonoBehaviour
 		this._uideck.gameObject.SetActiveRecursively(true);
 		this._deck.gameObject.SetActiveRecursively(true);
 
-		this._fairy.characterNo = 9;
+		this._fairy.characterNo = (int)TDCharacterNo.Fairy;
 
 		// フェアリーを左上に移動
 		TweenPosition deckFairyPoint = TweenPosition.Begin(_fairy.gameObject, 0.5f, new Vector3(0, 80, -15));

@@ -200,7 +200,7 @@ public class UIRoot_S4011_Tutorial_MyPage : MonoBehaviour
 		if (voiceNo > 0)
 		{
 			// Only voiced steps use character number 9, not the affiliation character.
-			NaviCharacter.main.characterNo = 9;
+			NaviCharacter.main.characterNo = (int)TDCharacterNo.Fairy;
 			NaviCharacter.main.ShowCharacter(NaviCharacter.Position.Right);
 			while (NaviCharacter.main.isMoving) { yield return 0; }
 			NaviCharacter.main.PlayVoice(voiceNo);
