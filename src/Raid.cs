@@ -1643,7 +1643,7 @@ public class Raid : MonoBehaviour {
                 if (TDDataManager.instance.raidData.battleStatus.battleResult == TDRaidBattleStatus.BattleResult.Win) {
                     TDDataManager dm = TDDataManager.instance;
                     TDRaidBoss[] raidbosslist = dm.raidData.bosses.ToArray ();
-                    // Step 2 個人のハイスコアなどの情報を入れ替える
+                    // 個人のハイスコアなどの情報を入れ替える
                     for (int i=0; i<raidbosslist.Length; i++) {
                         // currentboss is swapped for the matching entry in the current raidData
                         // boss list, to pick up updated values such as the personal high score.
@@ -1842,7 +1842,7 @@ public class Raid : MonoBehaviour {
         if (TDDataManager.instance.raidData.battleStatus.battleResult == TDRaidBattleStatus.BattleResult.Win) {
             TDDataManager dm = TDDataManager.instance;
             TDRaidBoss[] raidbosslist = dm.raidData.bosses.ToArray ();
-            // Step 2 個人のハイスコアなどの情報を入れ替える
+            // 個人のハイスコアなどの情報を入れ替える
             for (int i=0; i<raidbosslist.Length; i++) {
                 if (currentboss.seqId == raidbosslist [i].seqId) {
                     currentboss = raidbosslist [i];

@@ -81,8 +81,8 @@ public class S4023_AreaPanel : MonoBehaviour
 		List<RewardIcons>	list	= new List<RewardIcons>(){_reward1, _reward2, _reward3, _reward4};
 		if(_selectable == true)
 		{
-			// A selectable area uses up one slot for each non-VM reward but gives it no data. As a
-			// result, every icon ends up hidden, including those slots.
+			// A selectable area uses up one slot for each non-VM reward but gives it no data, so
+			// those slots show the unknown icon; the icons left over are hidden.
 			foreach(TDRewardData tutoReward in TDTutorialUtility.GetQuestReward(areaNumberValue))
 			{
 				if(tutoReward.type != RewardType.VM)
