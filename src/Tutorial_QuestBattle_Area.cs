@@ -100,7 +100,7 @@ public class Tutorial_QuestBattle_Area : MonoBehaviour
 		RaycastHit hit;
 		
 		// Gridタグのついたオブジェクトだけあたり判定を出す
-		if (Physics.Raycast(ray, out hit, 5000, 1 << 10)) { // Gridタグ(10番)だけ当たる
+		if (Physics.Raycast(ray, out hit, 5000, 1 << TDLayer.QuestArea)) { // Gridタグ(10番)だけ当たる
 			Vector3 position = hit.point;
 
 			if ( _select != null ) {

@@ -341,7 +341,7 @@ public class UIRoot_S103_QuestStage : MonoBehaviour
             foreach (var reward in stageRewards)
             {
                 // 説明のみはスキップ
-                if (reward.category == 0)
+                if (reward.category == (int)PresentMap.PresentCategory.QUEST_SPECIAL_REWARD)
                 {
                     isShow004 = true;
                     break;
@@ -388,7 +388,7 @@ public class UIRoot_S103_QuestStage : MonoBehaviour
             foreach (var reward in progressRewards)
             {
                 // 説明のみはスキップ
-                if (reward.category == 0)
+                if (reward.category == (int)PresentMap.PresentCategory.QUEST_SPECIAL_REWARD)
                 {
                     isShow004 = true;
                     break;
@@ -436,7 +436,7 @@ public class UIRoot_S103_QuestStage : MonoBehaviour
         foreach (var reward in stageRewards)
         {
             // S奖励的场合
-            if (reward.category == 1)
+            if (reward.category == TDRewardType.ID_SERVANT)
             {
                 hasSRankReward = true;
 

@@ -55,7 +55,7 @@ public class UIRoot_S201_Area : MonoBehaviour {
 		Ray ray = TDQuestManager.instance.QuestCamera.ScreenPointToRay(e.touchPoint);
 		RaycastHit raycastHit;
 		// Hits only objects on layer 10, up to 5000 units away.
-		if(Physics.Raycast(ray,out raycastHit,5000f,1 << 10)){
+		if(Physics.Raycast(ray,out raycastHit,5000f,1 << TDLayer.QuestArea)){
 			Vector3 offset = raycastHit.point;
 			
 			if(_select != null){
