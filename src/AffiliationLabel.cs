@@ -29,8 +29,8 @@ public class AffiliationLabel : MonoBehaviour {
 	/// </summary>
 	public void Reposition() {
 		if (mStarted) {
-			center.repositionNow = repositionNow;
-			table.repositionNow = repositionNow;
+			center.repositionNow = true;
+			table.repositionNow = true;
 		} else {
 			repositionNow = true;
 		}

@@ -288,11 +288,11 @@ public class Card : MonoBehaviour
 			break;
 		case UIWidget.Pivot.Right:
 			x = -1 * scale.x;
-			y = -1 * scale.y;
+			y = -1 * scale.y/2;
 			break;
 		case UIWidget.Pivot.TopLeft:
 			x = 0;
-			y = -1 * scale.y/2;
+			y = -1 * scale.y;
 			break;
 		case UIWidget.Pivot.Top:
 			x = -1 * scale.x/2;

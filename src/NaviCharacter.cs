@@ -656,7 +656,7 @@ public class NaviCharacter : MonoBehaviour
     public void OnGUI()
     {
         // A tap steps forward only after the current clip has started. isLoadingVoice is cleared
-        // in OnVoiceStart, and only when a localized line was found.
+        // in OnVoiceStart, with or without a localized line.
         if (isStepVoiceToTap && isLoadingVoice == false && Event.current.isMouse && Input.GetMouseButton(0))
         {
             isTalking = false;
@@ -674,10 +674,9 @@ public class NaviCharacter : MonoBehaviour
         // are the same string.
         if (_voiceName == voiceKey)
         {
+            isLoadingVoice = false;
             if (Localization.instance.TryGet(voiceKey, out voiceKey))
             {
-
-                isLoadingVoice = false;
                 int direction = 0;
 
                 switch (position)

@@ -125,7 +125,8 @@ public class S108_LoginBonusIcons : MonoBehaviour
 				{
 					this.card.gameObject.SetActiveRecursively(false);
 					this.skill.gameObject.SetActiveRecursively(true); // スキルアイテム表示
-					this.skill.skillId = _data.value; // スキルアイテムアイコン
+					// An item reward's value is an item id; the item map gives its skill.
+					this.skill.skillId = _data.type == RewardType.Item ? ItemMap.GetItem(_data.value).value : _data.value; // スキルアイテムアイコン
 					foreach (var icon in this.icons)
 						icon.gameObject.SetActiveRecursively(false); // DefaultAvailableは非表示
 				}

@@ -106,9 +106,9 @@ public class S123_CardDetail : MonoBehaviour
             {
                 (card as Component).gameObject.SetActiveRecursively( true );
                 card.LoadTexture( _data.map.cardId, Card.CardSize.L );
+                // Zoom works only on Gotten cards. Encounted cards get the mask instead.
+                card.isEnabledZoom = _data.type == CardLibraryType.Gotten;
             }
-            // Zoom works only on Gotten cards. Encounted cards get the mask instead.
-            card.isEnabledZoom = _data.type == CardLibraryType.Gotten;
             maskSprite.gameObject.SetActiveRecursively( _data.type == CardLibraryType.Encounted );
         }
         else

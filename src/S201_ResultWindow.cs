@@ -206,6 +206,7 @@ public class S201_ResultWindow : FadeWindow
 				if(_isSkip) break;
 				yield return 0;
 			}
+			data.icons.gameObject.transform.localPosition = to;
 
 			if(data.detail is int)
 			{

@@ -173,13 +173,13 @@ public class SelectAffiliationPanel : MonoBehaviour {
 	/// are ignored once loading has started. A null list leaves the panel empty.
 	/// </summary>
 	public IEnumerator LoadCharacters(List<AffiliationInfo> list) {
-		this.list = list;
 		if (list == null) {
 			yield break;
 		}
 		if (this.isLoadedCharacters) {
 			yield break;
 		}
+		this.list = list;
 		// Set before the first yield so that a second call made while this one is still waiting on
 		// images returns at once.
 		isLoadedCharacters =  true;

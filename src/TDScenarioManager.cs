@@ -108,7 +108,7 @@ public class TDScenarioManager : MonoBehaviour {
 		HideNavigateArrow();
 
 		//シナリオ終了
-		if(_currentStepCount >= scenarioPlayer.scenarioScript.steps.Length) {
+		if(_workingActors.Count == 0 && _currentStepCount >= scenarioPlayer.scenarioScript.steps.Length) {
 			_currentStepCount = scenarioPlayer.scenarioScript.steps.Length + 1;
 			return false;
 		}

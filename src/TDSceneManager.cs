@@ -987,6 +987,7 @@ public partial class TDSceneManager : MonoBehaviour
 				pair.Value.isDestroyOnRemove	= true;	// NGUI.UntitledアタッチしてるときはProtocolManagerに参照が残るので、ここでdestroyを必ず呼ぶ。
 				if(pair.Value.isDestroyOnRemove == true)
 				{
+					_activeScenes.Remove(pair.Value);
 					DestroyImmediate(pair.Value.gameObject);
 					removes.Add(pair.Key);
 				}

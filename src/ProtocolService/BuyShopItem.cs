@@ -2,8 +2,7 @@ using UnityEngine;
 
 namespace ProtocolService{
 	/// <summary>
-	/// Reports ProtocolId.CreateDeck and the CreateDeck path, and has the same request and response
-	/// fields as CreateDeck.
+	/// Has the same request and response fields as CreateDeck.
 	/// </summary>
 	public class BuyShopItem : ProtocolServiceBase {
 		
@@ -25,12 +24,11 @@ namespace ProtocolService{
 		}
 	
 		override public ProtocolId protocolId{
-			// Anything that looks up a call by protocolId will find CreateDeck for this class.
-			get {return ProtocolId.CreateDeck;}
+			get {return ProtocolId.BuyShopItem;}
 		}
 		
 		override public string url {
-			get { return "/api/CreateDeck";}
+			get { return "/api/BuyShopItem";}
 		}
 		override public object requestObject{
 			get { return request;}

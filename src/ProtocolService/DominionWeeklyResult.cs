@@ -9,7 +9,7 @@ namespace ProtocolService {
 		public Response response = new Response();
 		
 		public override ProtocolId protocolId {
-			get { return ProtocolId.DominionTopInfo; }
+			get { return ProtocolId.DominionWeeklyResult; }
 		}
 		public override string url {
 			get { return "api/DominionWeeklyResult"; }

@@ -410,14 +410,21 @@ namespace TDScenario
                 else
                 {
                     _lastAlpha = effect.to;
-                    // The instant path changes only UIWidget targets; renderer alpha is left as
-                    // is.
                     if ( uiWidget != null )
                     {
                         uiWidget.alpha = actor.scenarioParam.GetValue(
                             effect.to,
                             uiWidget.alpha
                         );
+                    }
+                    else
+                    {
+                        Color c = target.renderer.material.color;
+                        c.a = actor.scenarioParam.GetValue(
+                            effect.to,
+                            c.a
+                        );
+                        target.renderer.material.color = c;
                     }
                     return null;
                 }

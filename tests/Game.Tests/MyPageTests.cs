@@ -115,6 +115,11 @@ public class MyPageTests
 			// Day 1 is stamped; day 2 of the sheet gives one item, shown in the detail dialog.
 			Assert.Equal(30, Regex.Matches(show, "_prefabIcons\\(Clone\\)").Count);
 			Assert.Contains("S108_BonusDetailDialog", show);
+			// The sheet's item days show the skill of their item (item 1 teaches skill 101).
+			object sceneManager = game.Static("TDSceneManager", "instance");
+			object scene = sceneManager.GetType().GetMethod("GetScene").Invoke(sceneManager, new[] { Enum.Parse(game.Type("TDSceneId"), "S108_LoginBonus") });
+			object[] days = (object[])scene.GetType().GetMethod("GetComponentsInChildren", Type.EmptyTypes).MakeGenericMethod(game.Type("S108_LoginBonusIcons")).Invoke(scene, null);
+			Assert.Contains(days, o => GameRun.Member(o, "data") is object day && GameRun.Member(day, "type").ToString() == "Item" && (int)GameRun.Member(GameRun.Member(o, "skill"), "skillId") == 101);
 			// That item (item 1, of which the seed holds 3) is the user's.
 			Assert.Contains(((System.Collections.IEnumerable)GameRun.Member(game.userData, "itemData")).Cast<object>(),
 				o => (int)GameRun.Member(o, "itemId") == 1 && (int)GameRun.Member(o, "itemCnt") == 4);

@@ -59,6 +59,23 @@ public class ProtocolTests
 	}
 
 	[Fact]
+	public void TheRetryDialogShowsAfterASceneChangeTookAnOpenAlertAway()
+	{
+		using (GameRun game = GameRun.SignedIn())
+		{
+			object sceneManager = game.Static("TDSceneManager", "instance");
+			sceneManager.GetType().GetMethod("ShowAlertDialog").Invoke(sceneManager, new object[] { Enum.Parse(game.Type("DialogStyle"), "AlertDialog"), null, null, "接続のお知らせ", "確認", false });
+			game.Run("wait");
+			game.ChangeScene("S120_Menu");
+			Assert.DoesNotContain("接続のお知らせ", game.Run("show"));
+			object server = game.Static("Program", "_server");
+			server.GetType().GetMethod("Stop").Invoke(server, null);
+			Request(game, "GetRandomUserName");
+			Assert.Contains("_messageLabel [label: 連線失敗", game.Run("show"));
+		}
+	}
+
+	[Fact]
 	public void AnAnswerThatIsNoJsonShowsTheErrorDialog()
 	{
 		using (GameRun game = new GameRun(GameRun.NewDataPath()))
