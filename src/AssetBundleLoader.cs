@@ -263,7 +263,7 @@ public class AssetBundleLoader : MonoBehaviour
 					// The Unity cache version is the file date minus info.version. Changing either
 					// value gives a new version and forces a fresh download. Without list info,
 					// the current minute is used, so every minute acts as a new version.
-					ver = System.Int32.Parse(dt.Value.ToString("yyMMddHHmm")) - info.version;
+					ver = (int)System.Int64.Parse(dt.Value.ToString("yyMMddHHmm")) - info.version;
 				}
 
 				//	DL禁止ならStreamingAssetsから取る
@@ -398,7 +398,7 @@ public class AssetBundleLoader : MonoBehaviour
 				dt = info.fileTime;
 			}
 			if(dt != null ){
-				ver = System.Int32.Parse(dt.Value.ToString("yyMMddHHmm")) - info.version;
+				ver = (int)System.Int64.Parse(dt.Value.ToString("yyMMddHHmm")) - info.version;
 			}
 		}
 		
@@ -536,7 +536,7 @@ public class AssetBundleLoader : MonoBehaviour
 				dt = info.fileTime;
 			}
 			if(dt != null ){
-				ver = System.Int32.Parse(dt.Value.ToString("yyMMddHHmm")) - info.version;
+				ver = (int)System.Int64.Parse(dt.Value.ToString("yyMMddHHmm")) - info.version;
 			}
 		}
 		
@@ -768,11 +768,13 @@ public class AssetBundleLoader : MonoBehaviour
                 TDSceneManager.instance.ShowErrorDialog("ファイルをロードできませんでした", "エラー");
                 break;
             // The server can redirect to an asset bundle. The script then arrives through
-            // OnScriptLoadComplete with the same stored handler.
+            // OnScriptLoadComplete with the same stored handler, so the request stays in flight
+            // until then.
             case (int)ProtocolService.GetScriptService.Status.LoadAsset:
                 Debug.Log("サーバーからAssetBundleを利用しろと言われたためAssetBundleをロード");
+                this.isConnecting = true;
                 AssetBundleLoader.instance.LoadAsset(prt.response.filename, OnScriptLoadComplete);
-                break;
+                return;
             default:
                 // 何かが起きた
                 TDSceneManager.instance.ShowErrorDialog("ファイルのロード中に予期せぬエラーが発生しました", "エラー");
@@ -783,7 +785,7 @@ public class AssetBundleLoader : MonoBehaviour
     }
 
     private void OnScriptLoadComplete(UnityEngine.Object ab, object data = null) {
-        if (ab == null) { Debug.LogError("アセットのロードに失敗しています"); return; }
+        if (ab == null) { Debug.LogError("アセットのロードに失敗しています"); this.isConnecting = false; return; }
 		var script = ab as TextAsset;
 		if (script == null) {
 			Debug.Log("script is Null");
@@ -868,9 +870,10 @@ public class AssetBundleLoader : MonoBehaviour
             case (int)ProtocolService.GetCollaboInfoService.Status.LoadAsset:
                 CommonDebug.Log("サーバーからAssetBundleを利用しろと言われたためAssetBundleをロード");
                 // The serial code travels as the data argument and comes back in
-                // OnCollaboScriptLoadComplete.
+                // OnCollaboScriptLoadComplete; the request stays in flight until then.
+                this.isCollaboConnecting = true;
                 AssetBundleLoader.instance.LoadAsset(prt.response.filename, OnCollaboScriptLoadComplete, null, null, prt.response.serialCode);
-                break;
+                return;
             default:
                 // 何かが起きた
                 TDSceneManager.instance.ShowErrorDialog("ファイルのロード中に予期せぬエラーが発生しました", "エラー");
@@ -881,7 +884,7 @@ public class AssetBundleLoader : MonoBehaviour
     }
 
     private void OnCollaboScriptLoadComplete(UnityEngine.Object ab, object data = null) {
-        if (ab == null) { CommonDebug.Log("アセットのロードに失敗しています"); return; }
+        if (ab == null) { CommonDebug.Log("アセットのロードに失敗しています"); this.isCollaboConnecting = false; return; }
         var script = ab as TextAsset;
         if (script == null) {
             CommonDebug.Log("スクリプトの取得ができません");

@@ -311,8 +311,9 @@ public partial class TDSceneManager : MonoBehaviour
 		set
 		{
 			_blockLock	= value;
-			// The blocker shows only while unlocked and no block request is outstanding.
-			_blocker.SetActiveRecursively(!value && _callBlockControlCount == 0);
+			// The blocker shows only while unlocked and a block request is outstanding, as
+			// BlockControl sets it.
+			_blocker.SetActiveRecursively(!value && _callBlockControlCount != 0);
 		}
 	}
 	/// <summary>
@@ -535,6 +536,7 @@ public partial class TDSceneManager : MonoBehaviour
 				{
 					Debug.Log(www.error);
 					indicator.HideIndicator();
+					_isPlayingMovie	= false;
 					yield break;
 				}
 
@@ -546,6 +548,7 @@ public partial class TDSceneManager : MonoBehaviour
 			{
 				Debug.Log(www.error);
 				indicator.HideIndicator();
+				_isPlayingMovie	= false;
 				yield break;
 			}
 			
@@ -593,7 +596,8 @@ public partial class TDSceneManager : MonoBehaviour
 			if(root != null && _activeScenes.Contains(root))
 			{
 				removes.Add(id);
-				Destroy(root);
+				_activeScenes.Remove(root);
+				Destroy(root.gameObject);
 				root	= null;
 				yield return 0;
 			}
